@@ -1,0 +1,26 @@
+using UnityEngine;
+using Core.MVC;
+
+/// <summary>
+/// Handles gold stolen during battle.
+/// </summary>
+public class CtrSpoilsChange : Controller
+{
+    public CtrSpoilsChange()
+    {
+    }
+
+    private void SpoilsChangeHandler(params object[] param)
+    {
+        int value = (int)param[0];
+        // The sound is skipped for a zero amount, but RobGold is still called with it.
+        if(value != 0)
+            ToolSingleton<ManagerSound>.ࣄ.PlaySound("Sound/battle/steal_coins_01");
+        ModelBattlefield.bxe.ajv.RobGold(value);
+    }
+
+	public override void RegistEventHandle ()
+	{
+        AddEventHandler(EventTypes.SpoilsChange, this.SpoilsChangeHandler);
+	}
+}

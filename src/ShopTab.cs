@@ -1,0 +1,65 @@
+using UnityEngine;
+
+public class ShopTab : MonoBehaviour
+{	
+	public UILabel lblCount;
+	public UISprite texIcon;
+	public GameObject selectedFrame;
+	public void Init(TemplateShop item,bool isSelect)
+	{
+		m_nId = int.Parse(item.id);
+		lblCount.text = PlayerPrefs.GetInt(item.id).ToString();
+		selectedFrame.SetActive(isSelect);
+		texIcon.spriteName = item.icon01;
+		m_nItems = item.item;
+		m_eMoneyType = (MoneyType)item.moneytype;
+        m_nRMB = item.num;
+		lblCount.gameObject.SetActive(m_nId != 50005);
+        m_tequan = item.tequan;
+	}
+	
+	public void UpdateCount()
+	{
+		lblCount.text = PlayerPrefs.GetInt(m_nId.ToString()).ToString();
+	}
+	
+	public void Selected(bool isSelect)
+	{
+		selectedFrame.SetActive(isSelect);
+	}
+	
+	public int itemID
+	{
+		get {return m_nId;}
+	}
+	
+	public string item
+	{
+		get {return m_nItems;}
+	}
+	
+	public string icon
+	{
+		get {return texIcon.spriteName;}
+	}
+	
+	public MoneyType GetMoneyType()
+	{
+		return m_eMoneyType;
+	}
+
+	public string num {
+		get{ return m_nRMB; }
+	}
+
+    public string tequans
+    {
+        get { return m_tequan; }
+    }
+	
+	private int m_nId;
+	private string m_nItems;
+	private MoneyType m_eMoneyType;
+	private string m_nRMB;
+    private string m_tequan;
+}

@@ -1,0 +1,80 @@
+using UnityEngine;
+using Core.MVC;
+using System;
+
+/// <summary>
+/// Stamina display that refills one point every recover minutes until it reaches MaxCount, with the
+/// count saved under key 55001.
+/// </summary>
+public class StaminaUpdate : MonoBehaviour 
+{
+    public UILabel _curStamina;
+    public UILabel _curTime;
+
+    int MaxCount;
+    int cd;
+	// Use this for initialization
+	void Start () 
+    {
+        // The cap is the configured max plus a bonus saved under 55000.
+        MaxCount = PlayerPrefs.GetInt(55000.ToString(), 0) + StaminaConfig.Instance().getInt("max");
+        int key = 55001;
+        int curStamina = PlayerPrefs.GetInt(key.ToString(), 0);
+
+        string lastRecordTime = PlayerPrefs.GetString("StaminaTime", "0");
+        // At full stamina the timer is restarted, so a refill cycle always begins when stamina
+        // first drops below the cap.
+        if (lastRecordTime == "0" || MaxCount == curStamina)
+        {
+            long ticks = System.DateTime.Now.ToFileTime();
+            PlayerPrefs.SetString("StaminaTime", ticks.ToString());
+        }
+        cd = StaminaConfig.Instance().getInt("recover");
+
+        _curStamina.text = curStamina.ToString() + "/" + MaxCount;
+	}
+	
+	// Update is called once per frame
+	void Update () 
+    {
+        int key = 55001;
+        int curStamina = PlayerPrefs.GetInt(key.ToString(), 0);
+
+        // At or above the cap the timer label is hidden and no refill happens.
+        bool isActiveTime = curStamina < MaxCount;
+        _curTime.transform.gameObject.SetActive(isActiveTime);
+        _curStamina.text = curStamina.ToString() + "/" + MaxCount;
+        if (!isActiveTime)
+        {
+            return;
+        }
+        
+        string savedTicks = PlayerPrefs.GetString("StaminaTime", "0");
+
+        TimeSpan t = System.DateTime.Now - System.DateTime.FromFileTime( long.Parse(savedTicks));
+        int seconds = cd * 60 - (int)t.TotalSeconds;
+        if (seconds <= 0 )
+        {
+            // The timer resets to now, so the leftover part of a cycle (-700 mod 300 = 100 s in
+            // that example) is dropped.
+            long ticks = System.DateTime.Now.ToFileTime();
+            PlayerPrefs.SetString("StaminaTime", ticks.ToString());
+
+            // This grants the cycles that passed while away. With cd = 5 and seconds = -700, that
+            // is 700 / 300 + 1 = 3 points, clamped to MaxCount.
+            int addCount = Mathf.Abs(seconds) / (cd * 60) + 1;
+            addCount += PlayerPrefs.GetInt(key.ToString(), 0);
+            if (addCount > MaxCount)
+            {
+                addCount = MaxCount;
+            }
+            PlayerPrefs.SetInt(key.ToString(), addCount);
+
+            _curStamina.text = PlayerPrefs.GetInt(key.ToString(), 0).ToString() + "/" + MaxCount;
+
+        }
+        float minute = seconds / 60;
+        int s = seconds % 60;
+        _curTime.text = ((int)minute).ToString("D2") + ":" + s.ToString("D2");
+	}
+}

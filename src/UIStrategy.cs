@@ -1,0 +1,83 @@
+using UnityEngine;
+
+public class UIStrategy : UIBaseWindow
+{
+    private TweenPosition m_TweenPosition;
+    private UISprite m_Background;
+    private UISprite textSprite;
+    public override void InitWindowOnAwake()
+    {
+        base.InitWindowOnAwake();
+        m_eWindowID = WindowID.WindowID_Strategy;
+
+        InitWindowData();
+        m_closeBtnGo = GameUtility.FindDeepChild(gameObject, "close").gameObject;
+
+        textSprite = GameUtility.FindDeepChild<UISprite>(gameObject, "text");
+        m_Background = GameUtility.FindDeepChild<UISprite>(gameObject, "view");
+    }
+
+    public override void InitWindowData()
+    {
+        base.InitWindowData();
+        windowData.eWindowType = UIWindowType.PopUp;
+        windowData.eShowMode = UIWindowShowMode.DoNothing;
+        windowData.eColliderMode = UIWindowColliderMode.WithBg;	
+    }
+
+    public override void ShowWindow(object param = null)
+    {
+        NGUITools.SetActive(gameObject, true);
+        isAnimation = true;
+        int imgId = (int)param + 1;
+        textSprite.spriteName = "strategy_" + imgId.ToString("D2");
+        textSprite.MakePixelPerfect();
+        m_Background.spriteName = "strategy" + imgId.ToString("D2");
+
+        EnterAnimation(() => {
+            isAnimation = false;
+        });
+    }
+
+    public override void HideWindow(System.Action cbFunc)
+    {
+        System.Action action = cbFunc;
+        isAnimation = true;
+        QuitAnimation(() => {
+            isAnimation = false;
+            NGUITools.SetActive(gameObject, false);
+            if (action != null)
+            {
+                action.Invoke();
+            }
+        });
+    }
+
+    public void EnterAnimation(EventDelegate.Callback cbFunc)
+    {
+        if (m_TweenPosition == null)
+        {
+            m_TweenPosition = gameObject.GetComponent<TweenPosition>();
+        }
+        m_TweenPosition.PlayForward();
+        EventDelegate.Set(m_TweenPosition.onFinished, cbFunc);
+    }
+
+    public void QuitAnimation(EventDelegate.Callback cbFunc)
+    {
+        if (m_TweenPosition == null)
+        {
+            m_TweenPosition = gameObject.GetComponent<TweenPosition>();
+        }
+        m_TweenPosition.PlayReverse();
+        EventDelegate.Set(m_TweenPosition.onFinished, cbFunc);
+    }
+
+    public void ResetAnimation()
+    {
+        if (m_TweenPosition != null)
+        {
+            m_TweenPosition.ResetToBeginning();
+        }
+    }
+}
