@@ -14,6 +14,7 @@ public class AchvItem : MonoBehaviour
     public UILabel lblCount;
     public GameObject btnGet;
     public UISlider progressBar;
+    public int tabId;
 
     int m_iID = 0;
     string m_strMsg;

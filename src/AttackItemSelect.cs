@@ -80,7 +80,7 @@ public class AttackItemSelect : UIView
 			int crtCount = (_myModel as ModelInventory)._militaryCount[key];
 			TemplateMilitary tempMilitary = CsvDoubleKeyManager.Instance.GetData<TemplateMilitary>(key,(int)TemplateMilitary.MilitaryColumn.level);
 
-			itemInfo.Init(key, crtCount, ( _myModel as ModelInventory).GetIcon(key), false, tempMilitary.speed, 0);
+			itemInfo.Init(key, crtCount, ( _myModel as ModelInventory).GetIcon(key), false, tempMilitary.unlockNeedLv, 0);
 			UIBtnListener btnListener = UIBtnListener.Get(itemObj as GameObject);
 			btnListener.SetClickListener(new UIBtnListener.IntDelegate(BtnClick), key);
 			m_itemObjList.Add(itemObj);

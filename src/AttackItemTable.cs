@@ -323,14 +323,14 @@ public class AttackItemTable : UIView
     /// </summary>
     public void BtnClick(int id)
     {
-        if (ManagerGameState.Instance.GetGameState() == GameState.GS_Select_AttackItem)
+        if (ManagerGameState.Instance.CurState == GameState.GS_Select_AttackItem)
         {
             selectDict.Remove(id);
             RemoveItem(id);
 
             UpdateItemList(id);
         }
-        else if (ManagerGameState.Instance.GetGameState() == GameState.GS_Game_Play)
+        else if (ManagerGameState.Instance.CurState == GameState.GS_Game_Play)
         {
             AttackIDChange(id);
             UpdateSelect(id);
@@ -339,7 +339,7 @@ public class AttackItemTable : UIView
                 if (!ModelBattlefield.Instance.modelInventory.CanUseInventory(id))
                 {
                     ShowWindowData data = new ShowWindowData();
-                    data.dataObj = id;
+                    data.parameters = id;
                     UIManager.GetInstance().ShowWindow(WindowID.WindowID_Shop, data);
                 }
             }
@@ -348,7 +348,7 @@ public class AttackItemTable : UIView
 
     public void PropClick(int index)
     {
-        if (ManagerGameState.Instance.GetGameState() == GameState.GS_Game_Play)
+        if (ManagerGameState.Instance.CurState == GameState.GS_Game_Play)
         {
             AttackIDChange(index);
             UpdateSelect(index);

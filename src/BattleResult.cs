@@ -82,7 +82,7 @@ public class BattleResult : MonoBehaviour
     public bool Result(int starCount)
     {
         gameObject.SetActive(true);
-        int levelId = LevelManager.Instance.GetSelfLevel();
+        int levelId = LevelManager.Instance.curLevel;
         int levelKey;
         if (UILevelWindow.IsGeneral())
         {
@@ -110,10 +110,10 @@ public class BattleResult : MonoBehaviour
       
         levelDifficult.SetActive(false);
         
-        if(!ModelBattlefield.Instance.modelVictory.isWin)
+        if(!ModelBattlefield.Instance.modelVictory.IsSuccess)
         {
-            CallDeviceAPI.GetInStance().LevelFail((LevelManager.Instance.GetSelfLevel() + 1).ToString(), "失败");
-            string fail = "LevelFail" + (LevelManager.Instance.GetSelfLevel() + 1).ToString();
+            CallDeviceAPI.GetInStance().LevelFail((LevelManager.Instance.curLevel + 1).ToString(), "失败");
+            string fail = "LevelFail" + (LevelManager.Instance.curLevel + 1).ToString();
             // Counts failures per level under "LevelFail" plus the level id + 1.
             PlayerPrefs.SetInt(fail, PlayerPrefs.GetInt(fail, 0) + 1);
 
@@ -131,7 +131,7 @@ public class BattleResult : MonoBehaviour
             return false;
         }
 
-        CallDeviceAPI.GetInStance().LevelWin((LevelManager.Instance.GetSelfLevel() + 1).ToString());
+        CallDeviceAPI.GetInStance().LevelWin((LevelManager.Instance.curLevel + 1).ToString());
         jiangli.SetActive(true);
 
         ManagerSound.Instance.PlaySound("Sound/battle/battle_win", null);
@@ -201,7 +201,7 @@ public class BattleResult : MonoBehaviour
             stuffLabels[i].transform.parent.gameObject.SetActive(false);
         }
 
-        TemplateCastleMap inTemplateCrystal = CsvManager.Instance.GetData<TemplateCastleMap>(ModelBattlefield.Instance.pMap);
+        TemplateCastleMap inTemplateCrystal = CsvManager.Instance.GetData<TemplateCastleMap>(ModelBattlefield.Instance.curStageId);
         int dwKey2 = (int)InventoryID.IID_CostItem_Crystal;
         int deltaCrystal = PlayerPrefs.GetInt(dwKey2.ToString(), 0);
         // The map's crystal cost is taken from the saved crystals, and the result can go below
@@ -214,7 +214,7 @@ public class BattleResult : MonoBehaviour
         // passing.
         LevelManager.Instance.PassLevel();
 
-        if (LevelManager.Instance.GetSelfLevel() == LevelManager.Instance.GetMaxLevel())
+        if (LevelManager.Instance.curLevel == LevelManager.Instance.GetMaxLevel())
         {
             gameoverEffect.SetActive(true);
             foreach (var item in gameoverEffect.transform)

@@ -17,10 +17,10 @@ public class CtrMissileExplode : Controller
     /// </summary>
     private void MissileExplodeHandle(params object[] param)
     {
-        ModelBattlefield.bxe.ࡈ.MissileExplode();
+        ModelBattlefield.Instance.ࡈ.MissileExplode();
         Vector3 explodePos = (Vector3)param[0];
         ModelMissile modelMissile = (ModelMissile)param[1];
-        ModelGrid gridModel = ModelBattlefield.bxe.ࡀ;
+        ModelGrid gridModel = ModelBattlefield.Instance.ࡀ;
         List<SingleGridInfo> gridList = new List<SingleGridInfo>();
         // A positive ࡶ gives a round blast of that radius; otherwise the blast is the rectangle
         // given by akr and aks.
@@ -39,7 +39,7 @@ public class CtrMissileExplode : Controller
                 }
                 if (modelMissile.ࡓ == ModelMissile.MissileType.MT_Attack)
                 {
-                    ModelBattlefield.bxe.ࡈ.UnitGetAttack(unitModel, modelMissile.ࡃ);
+                    ModelBattlefield.Instance.ࡈ.UnitGetAttack(unitModel, modelMissile.ࡃ);
                     // Only defence units have their HP bar redrawn here, and bxl must parse as an
                     // int or int.Parse throws.
                     if (ConstantFun.IsDefenseMilitary(int.Parse(unitModel.bxl))) {
@@ -64,13 +64,13 @@ public class CtrMissileExplode : Controller
                                 out hit, modelMissile.akr * 2, 2048))
             {
                 ModelUnit unitModel = hit.transform.gameObject.GetComponent<View>().MyModel as ModelUnit;
-                ModelBattlefield.bxe.ࡈ.UnitGetAttack(unitModel, modelMissile.ࡃ);
+                ModelBattlefield.Instance.ࡈ.UnitGetAttack(unitModel, modelMissile.ࡃ);
             }
             else if (Physics.Raycast(explodePos + Vector3.up * modelMissile.aks, Vector3.down,
                                      out hit, modelMissile.aks * 2, 2048))
             {
                 ModelUnit unitModel = hit.transform.gameObject.GetComponent<View>().MyModel as ModelUnit;
-                ModelBattlefield.bxe.ࡈ.UnitGetAttack(unitModel, modelMissile.ࡃ);
+                ModelBattlefield.Instance.ࡈ.UnitGetAttack(unitModel, modelMissile.ࡃ);
             }
         }
         if (gridList.Count != 0)

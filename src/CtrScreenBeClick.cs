@@ -13,7 +13,7 @@ public class CtrScreenBeClick : Controller
     private void ClickMouseHandle(params object[] param)
     {
         Vector3 pos = (Vector3)param[0];
-        int newId = ModelBattlefield.bxe.ࢅ;
+        int newId = ModelBattlefield.Instance.ࢅ;
         // While the UI's ࡔ flag is set, taps are ignored.
         if (UIManager.GetInstance().ࡔ) {
             return;
@@ -31,9 +31,9 @@ public class CtrScreenBeClick : Controller
             return;
         }
         Vector3 detPos = pos.ToScenePos();
-        if (ManagerBattlefield.bwo)
+        if (ManagerBattlefield.Instance)
         {
-            if (ManagerBattlefield.bwo.bwm || ToolSingleton<ManagerGameState>.ࣄ.bwq != GameState.GS_Game_Play)
+            if (ManagerBattlefield.Instance.bwm || ToolSingleton<ManagerGameState>.Instance.CurState != GameState.GS_Game_Play)
             {
                 return;
             }
@@ -41,25 +41,25 @@ public class CtrScreenBeClick : Controller
         if (ConstantFun.IsMilitary(newId))
         {
             // A unit is not placed when a non-empty grid cell lies within 2 of the point.
-            if (ModelBattlefield.bxe.ࡀ.IsNonemptyGridAround(detPos, 2)) {
+            if (ModelBattlefield.Instance.ࡀ.IsNonemptyGridAround(detPos, 2)) {
                 return;
             }
         }
         else if (ConstantFun.IsMissile(newId))
         {
-            if (!ModelBattlefield.bxe.ࢇ.CanUseInventory(newId)) {
+            if (!ModelBattlefield.Instance.modelInventory.CanUseInventory(newId)) {
                 ShowWindowData param2 = new ShowWindowData{
-                    bkg = newId
+                    parameters = newId
                 };
                 UIManager.GetInstance().ShowWindow(WindowID.WindowID_Shop, param2);
             }
         }
         else if (ConstantFun.IsProp(newId))
         {
-            if (!ModelBattlefield.bxe.ࢇ.CanUseInventory(newId))
+            if (!ModelBattlefield.Instance.modelInventory.CanUseInventory(newId))
             {
-                int hasBuyCount = ModelBattlefield.bxe.ࢇ.GetUseCount(newId);
-                EffectProp prop = CsvDoubleKeyManager.ࡩ.GetData<EffectProp>(newId, PlayerPrefs.GetInt(newId.ToString(), 1));
+                int hasBuyCount = ModelBattlefield.Instance.modelInventory.GetUseCount(newId);
+                EffectProp prop = CsvDoubleKeyManager.Instance.GetData<EffectProp>(newId, PlayerPrefs.GetInt(newId.ToString(), 1));
                 // abt holds a ';'-separated price per purchase; empty or "0" means the item can't
                 // be bought any more.
                 if (prop.abt.Equals(string.Empty) || prop.abt.Equals("0")) {
@@ -79,7 +79,7 @@ public class CtrScreenBeClick : Controller
                 int cost = int.Parse(costs[hasBuyCount]);
                 // As written, this shows the CD message and stops when the key-50001 balance
                 // covers the cost or the item is still on cooldown.
-                if (diamond >= cost || ModelBattlefield.bxe.ࢇ.GetCDTime(newId) > 0) {
+                if (diamond >= cost || ModelBattlefield.Instance.modelInventory.GetCDTime(newId) > 0) {
                     UIManager.GetInstance().ShowErrorMessage("CD时间未到！");
                     return;
                 }
@@ -98,7 +98,7 @@ public class CtrScreenBeClick : Controller
                     // nothing is spent.
                     if ((int)gold > userRmb) {
                         ShowWindowData param3 = new ShowWindowData{
-                            bkg = 50000
+                            parameters = 50000
                         };
                         UIManager.GetInstance().ShowWindow(WindowID.WindowID_Shop, param3);
                         return;
@@ -111,18 +111,18 @@ public class CtrScreenBeClick : Controller
         }
         // This runs even after the purchase dialog is shown, because the dialog's callback runs
         // later.
-        ModelBattlefield.bxe.ࡈ.CreateMilitary(newId, detPos);
+        ModelBattlefield.Instance.ࡈ.CreateMilitary(newId, detPos);
         
         UIGame uiGame = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Game) as UIGame;
-        if(uiGame != null && ToolSingleton<ManagerGameState>.ࣄ.bwq == GameState.GS_Game_Play)
+        if(uiGame != null && ToolSingleton<ManagerGameState>.Instance.CurState == GameState.GS_Game_Play)
             uiGame.ShowCountdown();
     }
     private void GuideMouseHandle(params object[] param)
     {
         Vector3 pos = (Vector3)param[0];
         Vector3 newPos = pos.ToScenePos();
-        int id = ModelBattlefield.bxe.ࢅ;
-        ModelBattlefield.bxe.ࡈ.CreateMilitary(id, newPos);
+        int id = ModelBattlefield.Instance.ࢅ;
+        ModelBattlefield.Instance.ࡈ.CreateMilitary(id, newPos);
     }
     /// <summary>
     /// A long press is treated the same as a tap.

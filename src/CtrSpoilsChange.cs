@@ -15,8 +15,8 @@ public class CtrSpoilsChange : Controller
         int value = (int)param[0];
         // The sound is skipped for a zero amount, but RobGold is still called with it.
         if(value != 0)
-            ToolSingleton<ManagerSound>.ࣄ.PlaySound("Sound/battle/steal_coins_01");
-        ModelBattlefield.bxe.ajv.RobGold(value);
+            ToolSingleton<ManagerSound>.Instance.PlaySound("Sound/battle/steal_coins_01");
+        ModelBattlefield.Instance.modelGold.RobGold(value);
     }
 
 	public override void RegistEventHandle ()

@@ -39,7 +39,7 @@ public class CtrUILogic : Controller
             // anything is written.
             if(costInt > userRmb) {
                 ShowWindowData param2 = new ShowWindowData{
-                    bkg = 50000
+                    parameters = 50000
                 };
                 UIManager.GetInstance().ShowWindow(WindowID.WindowID_Shop, param2);
                 return;
@@ -65,11 +65,11 @@ public class CtrUILogic : Controller
 
         UITopbar uiTopbar = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_TopBar) as UITopbar;
         if(uiTopbar){
-            uiTopbar.bxz = gold.ToString();
+            uiTopbar.strGold = gold.ToString();
         }
         UIMoneyExchange uiMoneyExchange = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_MoneyExchange) as UIMoneyExchange;
         if(uiMoneyExchange){
-            uiMoneyExchange.ࣆ = gold.ToString();
+            uiMoneyExchange.money = gold.ToString();
         }
         UIMilitaryUpgrade uiMilitaryUpgrade = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_MilitaryUpgrade) as UIMilitaryUpgrade;
         if(uiMilitaryUpgrade){
@@ -77,7 +77,7 @@ public class CtrUILogic : Controller
         }
         UIGame uiGame = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Game) as UIGame;
         if(uiGame){
-            uiGame.ࡃ = gold.ToString();
+            uiGame.GameGold = gold.ToString();
         }
     }
 
@@ -108,13 +108,13 @@ public class CtrUILogic : Controller
         float rand = UnityEngine.Random.Range(0,100);
         Debuger.Log("显示礼包随机数："+rand);
 
-        if(ToolSingleton<LevelManager>.ࣄ.bwn>10 && PlayerPrefs.GetInt("VIP",0)==0 && rand>40){
+        if(ToolSingleton<LevelManager>.Instance.curLevel>10 && PlayerPrefs.GetInt("VIP",0)==0 && rand>40){
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_VipPanel,null);
         }else if(gift_type == ShowGiftType.SGT_Fail){
             float temp = UnityEngine.Random.Range(0,100);
             if(temp>50){
                 ShowWindowData param2 = new ShowWindowData{
-                    bkg = 3
+                    parameters = 3
                 };
                 UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIGift,param2);
             }else{
@@ -122,7 +122,7 @@ public class CtrUILogic : Controller
             }
         }else{
             ShowWindowData param3 = new ShowWindowData{
-                bkg = 2
+                parameters = 2
             };
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIGift,param3);
         }
@@ -131,28 +131,28 @@ public class CtrUILogic : Controller
     private void ShowBombItemHandle(params object[] param)
     {
         // When ࠐ.aae is 0 the bomb pop-up and death counting are turned off.
-        if(ModelBattlefield.bxe.ࢇ.ࠐ.aae == 0){
+        if(ModelBattlefield.Instance.modelInventory.ࠐ.aae == 0){
             return;
         }
         // Clearing bws stops UnitDieHandle from showing the pop-up again, and the game is paused
         // while it is open.
-        ToolSingleton<ManagerGameState>.ࣄ.bws = false;
-        ToolSingleton<ManagerGameState>.ࣄ.ࠂ = GameState.GS_Game_Pause;
+        ToolSingleton<ManagerGameState>.Instance.bws = false;
+        ToolSingleton<ManagerGameState>.Instance.CurState = GameState.GS_Game_Pause;
         UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIBomb,null);
     }
 
     private void UnitDieHandle(params object[] param)
     {
-        if(ModelBattlefield.bxe.ࢇ.ࠐ.aae == 0){
+        if(ModelBattlefield.Instance.modelInventory.ࠐ.aae == 0){
             return;
         }
         // Deaths are counted even when the pop-up can no longer be shown.
-        ModelBattlefield.bxe.ࢇ.ࠏ++;
-        if(!ToolSingleton<ManagerGameState>.ࣄ.bws){
+        ModelBattlefield.Instance.modelInventory.ࠏ++;
+        if(!ToolSingleton<ManagerGameState>.Instance.bws){
             return;
         }
         //即使游戏已经结束，除开胜利后死亡数量还是不变，故加这个判断
-        if(ToolSingleton<ManagerGameState>.ࣄ.bwq == GameState.GS_Game_Over){
+        if(ToolSingleton<ManagerGameState>.Instance.CurState == GameState.GS_Game_Over){
             Debuger.Log("游戏已经结束，取消道具礼包的弹窗。");
             return;
         }
@@ -160,15 +160,15 @@ public class CtrUILogic : Controller
         if(uiGame==null){
             return;
         }
-        List<AttackItem> itemConfigs = uiGame.azv.GetAttackList();
+        List<AttackItem> itemConfigs = uiGame.AttackTable.GetAttackList();
         //加载已配置的炸弹或者道具礼包的总数量
-        int totalCount = itemConfigs.Where(it=>it.GetId()!=0).Sum(it=>ModelBattlefield.bxe.ࢇ.GetUseCount(it.GetId())+ModelBattlefield.bxe.ࢇ.GetCount(it.GetId()));
+        int totalCount = itemConfigs.Where(it=>it.GetId()!=0).Sum(it=>ModelBattlefield.Instance.modelInventory.GetUseCount(it.GetId())+ModelBattlefield.Instance.modelInventory.GetCount(it.GetId()));
         // The pop-up shows once deaths go over 70% of bombs and items used plus held; with 10 in
         // total, the 8th death triggers it. A total of 0 gives infinity or NaN.
-        float tempNum = ((float)ModelBattlefield.bxe.ࢇ.ࠏ)/totalCount;
+        float tempNum = ((float)ModelBattlefield.Instance.modelInventory.ࠏ)/totalCount;
         if(tempNum > 0.7f){
-            ToolSingleton<ManagerGameState>.ࣄ.bws = false;
-            ToolSingleton<ManagerGameState>.ࣄ.ࠂ = GameState.GS_Game_Pause;
+            ToolSingleton<ManagerGameState>.Instance.bws = false;
+            ToolSingleton<ManagerGameState>.Instance.CurState = GameState.GS_Game_Pause;
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIBomb,null);
         }
     }

@@ -35,7 +35,7 @@ public class CtrUnitAttack : Controller
         if(uiGame==null){
             return;
         }
-        uiGame.ࠑ.UpdateUnitLifeCount((string)param[0]);
+        uiGame.GameTarget.UpdateUnitLifeCount((string)param[0]);
     }
 
     private void UnitAttackUnit(params object[] param)

@@ -14,7 +14,7 @@ public class CtrUnitBeAttacked : Controller
         // A param[0] that is not a ModelUnit comes through as null and is passed on unchecked.
         ModelUnit model = param[0] as ModelUnit;
         int damage = (int)param[1];
-        ModelBattlefield.bxe.ࡈ.UnitGetAttack(model, damage);
+        ModelBattlefield.Instance.ࡈ.UnitGetAttack(model, damage);
     }
 
     private void UnitBeRepelHandle(params object[] param)
@@ -23,7 +23,7 @@ public class CtrUnitBeAttacked : Controller
         // param[1] must be a boxed float; an int throws InvalidCastException when unboxed.
         float speed = (float)param[1];
         int damage = (int)param[2];
-        ModelBattlefield.bxe.ࡈ.UnitRepel(model, speed, damage);
+        ModelBattlefield.Instance.ࡈ.UnitRepel(model, speed, damage);
     }
 
     private void UnitSubAttackSpeedHandle(params object[] param)
@@ -31,14 +31,14 @@ public class CtrUnitBeAttacked : Controller
         ModelUnit model = param[0] as ModelUnit;
         int percent = (int)param[1];
         float duration = (float)param[2];
-        ModelBattlefield.bxe.ࡈ.SubAttackSpeed(model, percent, duration);
+        ModelBattlefield.Instance.ࡈ.SubAttackSpeed(model, percent, duration);
     }
 
     private void UnitStopMoveHandle(params object[] param)
     {
         ModelUnit model = param[0] as ModelUnit;
         float duration = (float)param[1];
-        ModelBattlefield.bxe.ࡈ.StopMove(model, duration);
+        ModelBattlefield.Instance.ࡈ.StopMove(model, duration);
     }
 
     private void UnitByRangeDamageHandle(params object[] param)
@@ -55,7 +55,7 @@ public class CtrUnitBeAttacked : Controller
             {
                 continue;
             }
-            ModelBattlefield.bxe.ࡈ.UnitGetAttack(unit, modelBullet.aim);
+            ModelBattlefield.Instance.ࡈ.UnitGetAttack(unit, modelBullet.aim);
         }
     }
 

@@ -22,7 +22,7 @@ public class CtrUnitPunchAttack : Controller
                 Vector3 newPos = pos;
                 newPos.x += i;
                 newPos.y += j;
-                SingleGridInfo gridInfo = ModelBattlefield.bxe.ࡀ.GetGridInfoByPos(newPos);
+                SingleGridInfo gridInfo = ModelBattlefield.Instance.ࡀ.GetGridInfoByPos(newPos);
                 // Points with no grid cell, such as those off the map, are skipped.
                 if (gridInfo != null)
                 {

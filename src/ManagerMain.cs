@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Msg;
 
 public class ManagerMain : MonoBehaviour
 {
@@ -33,7 +32,7 @@ public class ManagerMain : MonoBehaviour
         ManagerTimer mt = ManagerTimer.Instance;
         BuyManager mu = BuyManager.Instance;
         CallDeviceAPI.GetInStance().Initialization();
-        Msg.bww.OrderManager = OrderManagerCall;
+        Msg.Instance.OrderManager = OrderManagerCall;
     }
 
     void LoadConfig()
@@ -71,11 +70,11 @@ public class ManagerMain : MonoBehaviour
                     {
                         int _iCnt = PlayerPrefs.GetInt(item.Value.nItemID);
                         PlayerPrefs.SetInt(item.Value.nItemID, _iCnt + item.Value.nReward);
-                        if (ConstantFun.IsMissile(int.Parse(item.Value.nItemID)) && ManagerGameState.Instance.GameState == GameState.GS_Game_Play)
+                        if (ConstantFun.IsMissile(int.Parse(item.Value.nItemID)) && ManagerGameState.Instance.CurState == GameState.GS_Game_Play)
                         {
                             UIGame _uiGame = (UIGame)UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Game);
                             if (_uiGame != null)
-                                _uiGame.m_Skill.SetItemCount(int.Parse(item.Value.nItemID), PlayerPrefs.GetInt(item.Value.nItemID));
+                                _uiGame.AttackTable.SetItemCount(int.Parse(item.Value.nItemID), PlayerPrefs.GetInt(item.Value.nItemID));
                         }
                     }
                 }
@@ -88,11 +87,11 @@ public class ManagerMain : MonoBehaviour
                     {
                         int _iCnt = PlayerPrefs.GetInt(item.Value.nItemID);
                         PlayerPrefs.SetInt(item.Value.nItemID, _iCnt + item.Value.nReward);
-                        if (ConstantFun.IsMissile(int.Parse(item.Value.nItemID)) && ManagerGameState.Instance.GameState == GameState.GS_Game_Play)
+                        if (ConstantFun.IsMissile(int.Parse(item.Value.nItemID)) && ManagerGameState.Instance.CurState == GameState.GS_Game_Play)
                         {
                             UIGame _uiGame = (UIGame)UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Game);
                             if (_uiGame != null)
-                                _uiGame.m_Skill.SetItemCount(int.Parse(item.Value.nItemID), PlayerPrefs.GetInt(item.Value.nItemID));
+                                _uiGame.AttackTable.SetItemCount(int.Parse(item.Value.nItemID), PlayerPrefs.GetInt(item.Value.nItemID));
                         }
                     }
                 }

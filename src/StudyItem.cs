@@ -32,14 +32,14 @@ public class StudyItem : MonoBehaviour
     {
         flag.SetActive(false);
 		int lev = PlayerPrefs.GetInt(tid.ToString(),1);
-		int max=CsvDoubleKeyManager.Load.GetDataByType<EffectProp>(tid).Count;
+		int max=CsvDoubleKeyManager.Instance.GetDataByType<EffectProp>(tid).Count;
 		if(lev>=max)
 		{
 			return;
 		}
-		var attribute = CsvDoubleKeyManager.Load.GetData<EffectProp>(tid, lev);
+		var attribute = CsvDoubleKeyManager.Instance.GetData<EffectProp>(tid, lev);
 		float values=0;
-		var tempAttr = attribute.material.Split(';');
+		var tempAttr = attribute.Des_Stuff.Split(';');
 		for(int i=0; i<tempAttr.Length;i += 2)
         {
 			int num=int.Parse(tempAttr[i+1]);

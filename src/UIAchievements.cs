@@ -68,9 +68,10 @@ public class UIAchievements : UIBaseWindow
 				UIDragScrollView drag = itemObj.GetComponent<UIDragScrollView>();
 				AchvItem view = itemObj.GetComponent<AchvItem>();
 				view.Init(item.Value);
+				view.tabId = i;
 				view.gameObject.SetActive(true);
 				var getBtnListener = UIBtnListener.Get(view.btnGet);
-				getBtnListener.SetClickListener(new UIBtnListener.IntDelegate(ItemClick), item.Value.id);
+				getBtnListener.SetClickListener(new UIBtnListener.IntDelegate(ItemClick), item.Value.ID);
 				// targetCondition must be "type;target"; a missing field or non-number throws and
 				// aborts building the rest of the window.
 				string[] taskPara =	item.Value.targetCondition.Split(';');
@@ -133,7 +134,7 @@ public class UIAchievements : UIBaseWindow
 		var itemView = gameObject.transform.parent.GetComponent<AchvItem>();
 		// rewardPara is read in groups of three, "x;type;amount", e.g. "0;50001;200" adds 200 to
 		// key 50001; a length not divisible by three throws on the last group.
-		string[] resources = itemView.rewardPara.Split(';');
+		string[] resources = itemView.ItemGet.Split(';');
 		for(int i = 0; i < resources.Length; i += 3)
 		{
 			int add = int.Parse(resources[i+2]);
@@ -173,7 +174,7 @@ public class UIAchievements : UIBaseWindow
 				{
 					// Keeps the game window's inventory model in step with the stored count when
 					// that window exists.
-					gameWin._modelInventory.SetItemCount(resType, add);
+					gameWin.AttackTable.SetItemCount(resType, add);
 				}
 				break;
 			}
@@ -205,7 +206,7 @@ public class UIAchievements : UIBaseWindow
 						next.gameObject.SetActive(false);
 						// Moves on to the next view only while the current one is claimed and has
 						// lower progressNum, so the first unclaimed step of a chain is kept.
-						return right.progressNum < next.progressNum && PlayerPrefs.GetInt("Ach" + right.id.ToString(), 0) == 1 
+						return right.get_m_count < next.get_m_count && PlayerPrefs.GetInt("Ach" + right.AchiverID.ToString(), 0) == 1 
 							? next : right;
 					}
 				);

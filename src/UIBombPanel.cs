@@ -36,7 +36,7 @@ public class UIBombPanel : UIBaseWindow,IWindowAnimation {
 				if(gameWwindow != null)
 				{
 					// The in-game item counter is updated only when the game window exists.
-					gameWwindow._SkyWidget.SetItemCount(itemID,value);
+					gameWwindow.AttackTable.SetItemCount(itemID,value);
 				}
 				curDiamond=curDiamond-cost;
 				PlayerPrefs.SetInt(diamondKeyCode.ToString(),curDiamond);
@@ -107,12 +107,12 @@ public class UIBombPanel : UIBaseWindow,IWindowAnimation {
 		itemID = random > 50 ? 40000 : 40001;
 		var config = CsvManager.Instance.GetData<TemplateShop>(itemID.ToString());
 		// priceList holds "amount;price" pairs. Only the first pair is used, because of the break.
-		string[] priceList = config.priceList.Split(";"[0]);
+		string[] priceList = config.item.Split(";"[0]);
 		for(int i=0;i<priceList.Length;i+=2)
 		{
 			mub=int.Parse(priceList[i]);
 			cost=int.Parse(priceList[i+1]);
-			content.Init(config.icon,(MoneyType)config.coinType,priceList[i+1],priceList[i],int.Parse(config.discount));
+			content.Init(config.icon01,(MoneyType)config.moneytype,priceList[i+1],priceList[i],int.Parse(config.discount),"1");
 			break;
 		}
 		EnterAnimation(()=>{});
@@ -120,9 +120,9 @@ public class UIBombPanel : UIBaseWindow,IWindowAnimation {
 	public override void HideWindow( Action call = null )
 	{
 		// Closing resumes play only if the game was paused.
-		if(ManagerGameState.Instance.CurrentGameState == GameState.GS_Game_Pause)
+		if(ManagerGameState.Instance.CurState == GameState.GS_Game_Pause)
 		{
-			ManagerGameState.Instance.CurrentGameState = GameState.GS_Game_Play;
+			ManagerGameState.Instance.CurState = GameState.GS_Game_Play;
 		}
 		QuitAnimation(()=>{
 			base.HideWindow(call);
@@ -131,7 +131,7 @@ public class UIBombPanel : UIBaseWindow,IWindowAnimation {
 	private void HideFinish()
 	{
 		// Opens the shop with 50000 as data, the diamond key.
-		ShowWindowData data = new ShowWindowData { objData = 50000 };
+		ShowWindowData data = new ShowWindowData { parameters = 50000 };
 		UIManager.GetInstance().ShowWindow(WindowID.WindowID_Shop, data);
 	}
 }

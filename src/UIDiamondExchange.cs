@@ -49,9 +49,9 @@ public class UIDiamondExchange : UIBaseWindow, IWindowAnimation
     {
         base.InitWindowOnAwake();
         this.InitWindowData();
-        Type = WindowID.WindowID_DiamondExchange;
+        windowID = WindowID.WindowID_DiamondExchange;
         _AnimationNode = GameUtility.FindDeepChild(gameObject, "Center").gameObject; // 开启动画的地址
-        m_CloseBtn = GameUtility.FindDeepChild(gameObject, "Center/Btns/Close").gameObject;
+        closeButton = GameUtility.FindDeepChild(gameObject, "Center/Btns/Close").gameObject;
         _leftBtn = GameUtility.FindDeepChild(gameObject, "Center/Btns/LeftBtn").gameObject;
 
         _count = GameUtility.FindDeepChild<UILabel>(gameObject, "Center/Diamond/count");
@@ -123,21 +123,21 @@ public class UIDiamondExchange : UIBaseWindow, IWindowAnimation
     public override void InitWindowData()
     {
         base.InitWindowData();
-        windowData.UiWindowType = UIWindowType.PopUp;
-        windowData.MutexWindowMode = UIWindowShowMode.DoNothing;
-        windowData.ColliderMode = UIWindowColliderMode.WithBg;
+        windowData.windowType = UIWindowType.PopUp;
+        windowData.windowShowMode = UIWindowShowMode.DoNothing;
+        windowData.windowColliderMode = UIWindowColliderMode.WithBg;
     }
 
     #region 窗口显示和隐藏
     public override void ShowWindow(object data = null)
     {
         NGUITools.SetActive(gameObject, true);
-        IsPlayingAnimation = true;
+        isOnAnimation = true;
 
         // 执行开启动画
         EnterAnimation(() =>
         {
-            IsPlayingAnimation = false;
+            isOnAnimation = false;
         });
     }
 
@@ -147,10 +147,10 @@ public class UIDiamondExchange : UIBaseWindow, IWindowAnimation
         var onThisFinish = onFinish;
 
         // 播放关闭动画
-        IsPlayingAnimation = true;
+        isOnAnimation = true;
         QuitAnimation(delegate
         {
-            IsPlayingAnimation = false;
+            isOnAnimation = false;
 
             // Deactivate only after the reverse tween ends, or the closing animation would never
             // be seen.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Core.MVC;
-using Debuger;
 using UnityEngine;
 
 /// <summary>
@@ -67,7 +66,7 @@ public class UIGame : UIBaseWindow
         UIEventListener.VoidDelegate delUIPause = delegate
         {
             ShowWindowData newWinData = new ShowWindowData();
-            newWinData.showingData = ManagerGameState.Instance.preGameState;
+            newWinData.parameters = ManagerGameState.Instance.preGameState;
             ManagerGameState.Instance.CurState = GameState.GS_Game_Pause;
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_Pause, newWinData);
         };
@@ -76,7 +75,7 @@ public class UIGame : UIBaseWindow
 
         UIEventListener.Get(mGameStart).onClick = delegate
         {
-            int m_InMissileCount = ModelBattlefield.Instance.modelBag.GetCount(40000);
+            int m_InMissileCount = ModelBattlefield.Instance.modelInventory.GetCount(40000);
             // Start is allowed only with item 40000 in the bag or a military selection for the
             // current level; otherwise the click does nothing.
             if (m_InMissileCount > 0 || AttackTable.IsSelectMilitary(ToolSingleton<LevelManager>.Instance.curLevel))
@@ -164,7 +163,7 @@ public class UIGame : UIBaseWindow
     public override void InitWindowData()
     {
         base.InitWindowData();
-        windowData.showMode = UIWindowShowMode.HideOther;
+        windowData.windowShowMode = UIWindowShowMode.HideOther;
     }
 
     public void RemoveAttackItem(int index)
@@ -184,10 +183,10 @@ public class UIGame : UIBaseWindow
         isShowedCountDown = false;
         // The gold counter starts from the PlayerPrefs key "50001", defaulting to 0.
         this.mGameGold.Init(PlayerPrefs.GetInt("50001", 0));
-        AttackTable.Init(ModelBattlefield.Instance.modelBag);
+        AttackTable.Init(ModelBattlefield.Instance.modelInventory);
         AttackTable.SetRemoveItemFun(RemoveAttackItem);
-        AttackSelect.Init(ModelBattlefield.Instance.modelBag);
-        mGameTarget.Init(ModelBattlefield.Instance.modelBag);
+        AttackSelect.Init(ModelBattlefield.Instance.modelInventory);
+        mGameTarget.Init(ModelBattlefield.Instance.modelInventory);
         mGameTarget.gameObject.SetActive(true);
         TemplateCastleMap stagemap = CsvManager.Instance.GetData<TemplateCastleMap>(ModelBattlefield.Instance.curStageId);
         int _max = stagemap.Consume + stagemap.AddConsume;
@@ -218,7 +217,7 @@ public class UIGame : UIBaseWindow
         mNeedLevel.transform.parent.gameObject.SetActive(ManagerBattlefield.Instance != null);
 
 
-        AttackSelect.upgradeParentModel = AttackTable;
+        AttackSelect.table = AttackTable;
 
         mCountdown.gameObject.SetActive(false);
         mGameStart.SetActive(true);
@@ -231,7 +230,7 @@ public class UIGame : UIBaseWindow
         mBossHpBar.InitBoosBar(tempMil.Durable, tempMil.Durable, tempMil.WalkSpeed);
         // Having missiles hides attack selection and shows the missile panel with the count
         // instead.
-        int m_InMissileCount = ModelBattlefield.Instance.modelBag.GetCount(40000);
+        int m_InMissileCount = ModelBattlefield.Instance.modelInventory.GetCount(40000);
         if (m_InMissileCount > 0)
         {
             AttackSelect.Hide();

@@ -1,5 +1,4 @@
 using Core.MVC;
-using Debuger;
 using UnityEngine;
 
 
@@ -23,7 +22,7 @@ public class UIGameOver : UIBaseWindow
         base.InitWindowOnAwake();
         InitWindowData();
         
-        m_CloseObj = GameUtility.FindDeepChild(gameObject, "Close").gameObject;
+        closeButton = GameUtility.FindDeepChild(gameObject, "Close").gameObject;
         mBack = GameUtility.FindDeepChild(this.gameObject, "btnDifficult").gameObject;
         mEffect = GameUtility.FindDeepChild(this.gameObject, "Effect").gameObject;
         UIEventListener.Get(mBack).onClick = delegate(GameObject arg1)
@@ -36,8 +35,8 @@ public class UIGameOver : UIBaseWindow
     {
         base.InitWindowData();
         windowData.windowType = UIWindowType.PopUp;
-        windowData.showMode = UIWindowShowMode.DoNothing;
-        windowData.colliderMode = UIWindowColliderMode.WithBg;
+        windowData.windowShowMode = UIWindowShowMode.DoNothing;
+        windowData.windowColliderMode = UIWindowColliderMode.WithBg;
     }
 
     public override void ShowWindow(object data = null)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Core.MVC;
-using Debuger;
 using UnityEngine;
 
 /// <summary>
@@ -25,7 +24,7 @@ public class UIGiftPanel : UIBaseWindow, IWindowAnimation
         windowID = WindowID.WindowID_UIGift;
         InitWindowData();
 
-        m_CloseObj = GameUtility.FindDeepChild(gameObject, "Close").gameObject;
+        closeButton = GameUtility.FindDeepChild(gameObject, "Close").gameObject;
         mShopItem1 = GameUtility.FindDeepChild(gameObject, "ShopItem2").GetComponent<ShopItem2>();
         GameObject perObject = Resources.Load<GameObject>("UserInterface/Prefab/giftitem");
         mListGift = new List<GiftItem>();
@@ -42,7 +41,7 @@ public class UIGiftPanel : UIBaseWindow, IWindowAnimation
             Debuger.Log(string.Format("花{0}钱买{1}物品", money, itemType));
             // The callback is registered before payment starts so the result is sent to BuyManager
             // and this window closes.
-            Msg.uiMsg.onCallBack = this.OnCallBack;
+            Msg.Instance.onCallBack = this.OnCallBack;
             ToolSingleton<BuyManager>.Instance.StartBuy(money, itemType, 50005);
             //调用充值接口
             CallDeviceAPI.GetInStance().PayMoney(itemType==2?"001":"002", money.ToString(), itemType);
@@ -62,8 +61,8 @@ public class UIGiftPanel : UIBaseWindow, IWindowAnimation
     {
         base.InitWindowData();
         windowData.windowType = UIWindowType.PopUp;
-        windowData.showMode = UIWindowShowMode.DoNothing;
-        windowData.colliderMode = UIWindowColliderMode.WithBg;
+        windowData.windowShowMode = UIWindowShowMode.DoNothing;
+        windowData.windowColliderMode = UIWindowColliderMode.WithBg;
     }
 
     public void EnterAnimation(EventDelegate.Callback callback)

@@ -117,7 +117,7 @@ public class UIItemLevel : MonoBehaviour
         if (ToolSingleton<LevelManager>.Instance.curTopLevel == levelIndex && !ToolSingleton<LevelManager>.Instance.UnlockCondition(configLevel))
         {
             ShowWindowData newData = new ShowWindowData();
-            newData.showingData = configLevel;
+            newData.parameters = configLevel;
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_LevelLock, newData);
         }
         else

@@ -22,7 +22,7 @@ public class UILevelLock : UIBaseWindow,IWindowAnimation
         base.InitWindowOnAwake();
         InitWindowData();
         windowID = WindowID.WindowID_LevelLock;
-        m_CloseObj = GameUtility.FindDeepChild(gameObject, "Close").gameObject;
+        closeButton = GameUtility.FindDeepChild(gameObject, "Close").gameObject;
         mLabelFirst = GameUtility.FindDeepChild<UILabel>(gameObject, "item1/Label");
         mFirstObj = GameUtility.FindDeepChild(gameObject, "item1/finish").gameObject;
         mSecondObj = GameUtility.FindDeepChild(gameObject, "item2/finish").gameObject;
@@ -46,14 +46,14 @@ public class UILevelLock : UIBaseWindow,IWindowAnimation
         if (ManagerGameState.Instance.preGameState != GameState.GS_Battle_Pre)
         {
             ModelBattlefield.Instance.DestorySelf();
-            ManagerController.inst.ReleaseCTR(BattlefieldContainer.FromTownContainer);
+            ManagerController.Instance.ReleaseCTR(BattlefieldContainer.FromTownContainer);
             AssetPrefabFactory.Instance.Clean();
             NotifyManager.RaiseEvent(EventTypes.ChangeSceneBegin, SceneNames.SceneLevel, "MilitaryUpgrade");
         }
         else
         {
             ShowWindowData data = new ShowWindowData();
-            data.showingData = mMilitaryId;
+            data.parameters = mMilitaryId;
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_MilitaryUpgrade, data);
         }
     }
@@ -61,9 +61,9 @@ public class UILevelLock : UIBaseWindow,IWindowAnimation
     public override void InitWindowData()
     {
         base.InitWindowData();
-        windowData.showMode = UIWindowShowMode.DoNothing;
+        windowData.windowShowMode = UIWindowShowMode.DoNothing;
         windowData.windowType = UIWindowType.PopUp;
-        windowData.colliderMode = UIWindowColliderMode.WithBg;
+        windowData.windowColliderMode = UIWindowColliderMode.WithBg;
     }
 
     /// <summary>
@@ -112,7 +112,7 @@ public class UILevelLock : UIBaseWindow,IWindowAnimation
             TemplateMilitary tempateMilitary = CsvDoubleKeyManager.Instance.GetData<TemplateMilitary>(mMilitaryId,
                 int.Parse(str[1]));
             string _name = tempateMilitary.MilitaryName;
-            string _iconname = tempateMilitary.SelectImg;
+            string _iconname = tempateMilitary.Icon;
 
 
             // The military level is read from PlayerPrefs key "<id>level", defaulting to 1; the

@@ -153,7 +153,7 @@ public class UILottery : UIBaseWindow, IWindowAnimation
         int count = PlayerPrefs.GetInt(id.ToString(), 0);
         // The reward grows with level: count * (level + 1)^xishu. With count 10, level 4 and xishu
         // 0.5, the reward is 10 * 5^0.5 ≈ 22.36, stored as 22.
-        float value = LotteryConfig.Instance().getFloat(index, "count") * Mathf.Pow(LevelManager.Instance.currentLevelID + 1, LotteryConfig.Instance().getFloat(index, "xishu"));
+        float value = LotteryConfig.Instance().getFloat(index, "count") * Mathf.Pow(LevelManager.Instance.curLevel + 1, LotteryConfig.Instance().getFloat(index, "xishu"));
 
         // The (int) cast truncates, and the shown prize uses the same truncated value.
         count += (int)value;
@@ -165,7 +165,7 @@ public class UILottery : UIBaseWindow, IWindowAnimation
         }
         else if (id == 50000)
         {
-            NotifyManager.RaiseEvent(EventTypes.DiamondChange, ((int)value), true, id, value);
+            NotifyManager.RaiseEvent(EventTypes.DiamondChange, ((int)value), true, id, (int)value);
         }
 
         if (dict.ContainsKey(id))

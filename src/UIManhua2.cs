@@ -24,6 +24,6 @@ public class UIManhua2 : UIBaseWindow{
 	{
 	    UIManager.GetInstance().HideWindow(WindowID.WindowID_Guidance15);
         // The window is hidden first, then the game state changes.
-        ManagerGameState.Instance.CurrentGameState = GameState.GS_Game_Over;
+        ManagerGameState.Instance.CurState = GameState.GS_Game_Over;
 	}
 }

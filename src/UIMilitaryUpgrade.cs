@@ -55,7 +55,7 @@ public class UIMilitaryUpgrade : UIBaseWindow
     {
         base.InitWindowOnAwake();
         this.InitWindowData();
-        Type = WindowID.WindowID_MilitaryUpgrade;
+        windowID = WindowID.WindowID_MilitaryUpgrade;
 
         this.RegisterReturnLogic(new BoolDelegate(RetrunPreLogic));
 
@@ -120,7 +120,7 @@ public class UIMilitaryUpgrade : UIBaseWindow
             var data = CsvDoubleKeyManager.Instance.GetData<TemplateMilitary>(i, 1);
             var stuffId = data.stuffId;
             // The grid item receives the level-1 stuffId, which it uses for its material icon.
-            Item.Init(i, 0, data.nameId, false, data.unlockNeedLv,stuffId);
+            Item.Init(i, 0, data.Icon, false, data.unlockNeedLv,stuffId);
             UIBtnListener btnListener = UIBtnListener.Get(item);
             btnListener.SetClickListener(BtnClick, i);
             m_allGridLists.Add(item);
@@ -172,9 +172,9 @@ public class UIMilitaryUpgrade : UIBaseWindow
     public override void InitWindowData()
     {
         base.InitWindowData();
-        windowData.MutexWindowMode = UIWindowShowMode.HideOther;
-        windowData.UiWindowType = UIWindowType.Normal;
-        windowData.ColliderMode = UIWindowColliderMode.None;
+        windowData.windowShowMode = UIWindowShowMode.HideOther;
+        windowData.windowType = UIWindowType.Normal;
+        windowData.windowColliderMode = UIWindowColliderMode.None;
     }
 
 
@@ -272,7 +272,7 @@ public class UIMilitaryUpgrade : UIBaseWindow
                 if (DiamondNeed > nowPlayerDiamond)
                 {
                     ShowWindowData showData = new ShowWindowData();
-                    showData.WindowData =  playerDiamond;
+                    showData.parameters =  playerDiamond;
                     UIManager.GetInstance().ShowWindow(WindowID.WindowID_Shop, showData);
                     return;
                 }
@@ -410,21 +410,21 @@ public class UIMilitaryUpgrade : UIBaseWindow
         _Level.text = "lv-" + nowLevel;
 
         // 属性暂时更新
-        _Name.text = data.title;
+        _Name.text = data.MilitaryName;
         _description.text = data.description;
-        _life.SetCount(data.blood);
+        _life.SetCount(data.health);
         _attack.SetCount(data.attack);
-        _defin.SetCount(data.deffensive);
+        _defin.SetCount(data.defence);
 
         // At max level there is no next row, so the next-level fields are cleared.
         if (nowLevel < maxLv)
         {
             var dataNext = CsvDoubleKeyManager.Instance.GetData<TemplateMilitary>(nowSelectMilId, nowLevel + 1);
-            var offset = dataNext.blood - data.blood;
+            var offset = dataNext.health - data.health;
             _lifeNext.text = "+" + offset;
             offset = dataNext.attack - data.attack;
             _attackNext.text = "+" + offset;
-            offset = dataNext.deffensive - data.deffensive;
+            offset = dataNext.defence - data.defence;
             _definNext.text = "+" + offset;
             int stuffId = dataNext.stuffId;
             _stuffIcon.spriteName = StuffExchange.Instance().get(stuffId - 50001, "icon");

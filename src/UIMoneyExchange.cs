@@ -29,11 +29,11 @@ public class UIMoneyExchange : UIBaseWindow, IWindowAnimation{
 
 		InitWindowData();
 
-		uiWindowID = WindowID.WindowID_MoneyExchange;
+		windowID = WindowID.WindowID_MoneyExchange;
 
 		ItemGrid = GameUtility.FindDeepChild<UIGrid>(gameObject, "ItemGrid");
 
-		closeBtn = GameUtility.FindDeepChild(gameObject, "Close").gameObject;
+		closeButton = GameUtility.FindDeepChild(gameObject, "Close").gameObject;
 
 		self = GameUtility.FindDeepChild<UpdateNum>(gameObject, "Self");
 
@@ -48,7 +48,7 @@ public class UIMoneyExchange : UIBaseWindow, IWindowAnimation{
 		nums[2] = GameUtility.FindDeepChild<UpdateNum>(gameObject, "Top/Stuff3");
 
 		items = new List<GameObject>();
-		Dictionary<string, TemplateMoney> csv = CsvManager.inst.GetCsv<TemplateMoney>();
+		Dictionary<string, TemplateMoney> csv = CsvManager.Instance.GetCsv<TemplateMoney>();
 
 		// Builds at most three CSV rows, keyed "1", "2", "3", each giving three buttons, so a full
 		// table yields nine buttons in the grid; a missing key throws.
@@ -107,7 +107,7 @@ public class UIMoneyExchange : UIBaseWindow, IWindowAnimation{
 	{
 		Action completeAction = action;
 		QuitAnimation (delegate() {
-			IsInAni = false;
+			isOnAnimation = false;
 			NGUITools.SetActive(gameObject, false);
 			if (completeAction != null) {
 				completeAction();

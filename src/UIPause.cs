@@ -29,7 +29,7 @@ public class UIPause : UIBaseWindow, IWindowAnimation {
 	{
 		// The window ID is set before the base init, unlike the exchange window which sets it
 		// after.
-		uiWindowID = WindowID.WindowID_Pause;
+		windowID = WindowID.WindowID_Pause;
 		base.InitWindowOnAwake();
 
 		InitWindowData();
@@ -44,7 +44,7 @@ public class UIPause : UIBaseWindow, IWindowAnimation {
 		lbLevel = GameUtility.FindDeepChild<UILabel>(gameObject, "Center/Level");
 
 		UIEventListener.Get(btnReturn).onClick = delegate(GameObject obj) {
-			ToolSingleton<ManagerGameState>.inst.gs = GameState.GS_Game_Play;
+			ToolSingleton<ManagerGameState>.Instance.CurState = GameState.GS_Game_Play;
 			UIManager.GetInstance().HideWindow(WindowID.WindowID_Pause);
 		};
 
@@ -53,20 +53,20 @@ public class UIPause : UIBaseWindow, IWindowAnimation {
 			// Time scale and the pause flag are reset before restarting, so the restarted level
 			// does not start frozen.
 			Time.timeScale = 1;
-			ToolSingleton<ManagerGameState>.inst.IsGamePause = false;
+			ToolSingleton<ManagerGameState>.Instance.IsGamePause = false;
 			// Restart goes to whichever of the battlefield or activity manager exists; if neither
 			// is present, nothing restarts.
-			if(ManagerBattlefield.inst){
-				ManagerBattlefield.inst.Restart();
-			}else if(ManagerActivity.inst){
-				ManagerActivity.inst.Restart();
+			if(ManagerBattlefield.Instance){
+				ManagerBattlefield.Instance.Restart();
+			}else if(ManagerActivity.Instance){
+				ManagerActivity.Instance.Restart();
 			}
 		};
 
 		UIEventListener.Get(btnMenu).onClick = delegate(GameObject obj) {
 			UIManager.GetInstance().HideWindow(WindowID.WindowID_Pause);
 			Time.timeScale = 1;
-			ToolSingleton<ManagerGameState>.inst.IsGamePause = false;
+			ToolSingleton<ManagerGameState>.Instance.IsGamePause = false;
 			// returnType tells the map which screen to return to; it keeps its last value between
 			// shows.
 			NotifyManager.RaiseEvent(EventTypes.ReturnMap, new object[]{returnType});
@@ -114,7 +114,7 @@ public class UIPause : UIBaseWindow, IWindowAnimation {
 	public override void ShowWindow(object data = null)
 	{
 		base.ShowWindow (data);
-		IsInAni = true;
+		isOnAnimation = true;
 		// data must be a boxed int; null or another type throws on this cast.
 		if((int)data == 2)
 		{
@@ -122,12 +122,12 @@ public class UIPause : UIBaseWindow, IWindowAnimation {
 			returnType = 1;//从哪打开的界面 回哪去
 		}
 		UpdateSoundBtn();
-		lbLevel.text = string.Format("第{0}关", ToolSingleton<LevelManager>.inst.CurLevel + 1);
+		lbLevel.text = string.Format("第{0}关", ToolSingleton<LevelManager>.Instance.curLevel + 1);
 		// The level label shows only inside a battlefield; CurLevel is zero-based, so level 0
 		// shows as 1.
-		lbLevel.gameObject.SetActive(ManagerBattlefield.inst != null);
+		lbLevel.gameObject.SetActive(ManagerBattlefield.Instance != null);
 		EnterAnimation(delegate{
-			IsInAni = false;
+			isOnAnimation = false;
 		});
 
 		CallDeviceAPI.GetInStance().UIPause();

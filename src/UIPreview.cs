@@ -15,7 +15,7 @@ public class UIPreview : UIBaseWindow, IWindowAnimation {
 	
 	public override void InitWindowOnAwake()
 	{
-		uiWindowID = WindowID.WindowID_Preview;
+		windowID = WindowID.WindowID_Preview;
 		base.InitWindowOnAwake();
 		
 		InitWindowData();

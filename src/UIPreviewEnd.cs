@@ -16,7 +16,7 @@ public class UIPreviewEnd : UIBaseWindow {
 	
 	public override void InitWindowOnAwake()
 	{
-		uiWindowID = WindowID.WindowID_PreviewEnd;
+		windowID = WindowID.WindowID_PreviewEnd;
 		base.InitWindowOnAwake();
 		
 		InitWindowData();
@@ -38,9 +38,9 @@ public class UIPreviewEnd : UIBaseWindow {
 			// Order matters: the battlefield model and controller are released and the prefab
 			// cache cleared before the scene change event, so nothing from the battle is carried
 			// into the new scene.
-			ModelBattlefield.inst.DestorySelf();
-			ManagerController.inst.ReleaseCTR((int)ControllerType.Battlefield);
-			ToolSingleton<Core.Asset.AssetPrefabFactory>.inst.Clean();
+			ModelBattlefield.Instance.DestorySelf();
+			ManagerController.Instance.ReleaseCTR((int)ControllerType.Battlefield);
+			ToolSingleton<Core.Asset.AssetPrefabFactory>.Instance.Clean();
 
 			NotifyManager.RaiseEvent(EventTypes.ChangeSceneBegin, new object[]{SceneNames.SceneLevel, "Level"});
 		});

@@ -30,7 +30,7 @@ public class UIResult : UIBaseWindow , IWindowAnimation{
 
 	public override void InitWindowOnAwake()
 	{
-		uiWindowID = WindowID.WindowID_Result;
+		windowID = WindowID.WindowID_Result;
 		base.InitWindowOnAwake();
 
 		InitWindowData();
@@ -49,15 +49,15 @@ public class UIResult : UIBaseWindow , IWindowAnimation{
 		strategy = GameUtility.FindDeepChild(gameObject, "Battle/BtnStrategy").gameObject;
 
 		UIEventListener.Get(returnBtn).onClick = delegate(GameObject obj){
-			ManagerBattlefield.inst.ReturnUILevel();
+			ManagerBattlefield.Instance.ReturnUILevel();
 		};
 
 		UIEventListener.Get(nextLevel).onClick = delegate(GameObject obj){
-			ManagerBattlefield.inst.NextLevel();
+			ManagerBattlefield.Instance.NextLevel();
 		};
 		
 		UIEventListener.Get(restart).onClick = delegate(GameObject obj){
-			ManagerBattlefield.inst.Restart();
+			ManagerBattlefield.Instance.Restart();
 		};
 
 		UIEventListener.Get(share).onClick = delegate(GameObject obj){
@@ -65,7 +65,7 @@ public class UIResult : UIBaseWindow , IWindowAnimation{
 
 		UIEventListener.Get(strategy).onClick = delegate(GameObject go) {
 			ShowWindowData data = new ShowWindowData();
-			data.userData = ToolSingleton<LevelManager>.inst.CurLevel;
+			data.parameters = ToolSingleton<LevelManager>.Instance.curLevel;
 
 			UIManager.GetInstance().ShowWindow(WindowID.WindowID_Strategy, data);
 		};
@@ -92,18 +92,18 @@ public class UIResult : UIBaseWindow , IWindowAnimation{
 		UIGame uiGame = (UIGame)UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Game);
 		// The finished-goal count must be read before the game's goal panel is hidden further
 		// down.
-		battleResult.Result(uiGame.UITarget.GetTargetFinishCount());
+		battleResult.Result(uiGame.GameTarget.GetTargetFinishCount());
 		uiGame.HideCountdown();
 
 		// A next level needs both a later level to exist and a won level.
-		bool hasNext = ToolSingleton<LevelManager>.inst.CurLevel < ToolSingleton<LevelManager>.inst.GetMaxLevel() && ModelBattlefield.inst.sdccb.IsSuccess;
+		bool hasNext = ToolSingleton<LevelManager>.Instance.curLevel < ToolSingleton<LevelManager>.Instance.GetMaxLevel() && ModelBattlefield.Instance.modelVictory.IsSuccess;
 		if (UILevelWindow.IsGeneral ()) {
 			nextLevel.SetActive(hasNext);
 		} else {
-			int curLevel = ToolSingleton<LevelManager>.inst.GetNormalAcLevel();
+			int curLevel = ToolSingleton<LevelManager>.Instance.GetNormalAcLevel();
 			// Outside the general mode, next also requires the current level to be below the
 			// reached normal level.
-			nextLevel.SetActive(hasNext && ToolSingleton<LevelManager>.inst.CurLevel < curLevel);
+			nextLevel.SetActive(hasNext && ToolSingleton<LevelManager>.Instance.curLevel < curLevel);
 		}
 
 		// The goal copy from the previous result is destroyed first, so copies do not pile up
@@ -111,7 +111,7 @@ public class UIResult : UIBaseWindow , IWindowAnimation{
 		if(targetTran != null){
 			DestroyObject(targetTran.gameObject);
 		}
-		if(ModelBattlefield.inst.sdccb.IsSuccess)
+		if(ModelBattlefield.Instance.modelVictory.IsSuccess)
 		{
 			// Clones the live goal panel from the game HUD; if that object is missing, Find
 			// returns null and this throws.
@@ -122,10 +122,10 @@ public class UIResult : UIBaseWindow , IWindowAnimation{
 			targetTran.localRotation = targetParent.localRotation;
 			targetTran.localScale = targetParent.localScale;
 		}
-		uiGame.UITarget.gameObject.SetActive(false);
+		uiGame.GameTarget.gameObject.SetActive(false);
 
 		// Strategy shows only in general mode when there is no next level to go to.
-		strategy.SetActive (UILevelWindow.IsGeneral () && !hasNext && ModelBattlefield.inst.sdccb.IsStrategy ());
+		strategy.SetActive (UILevelWindow.IsGeneral () && !hasNext && ModelBattlefield.Instance.modelVictory.IsStrategy ());
 		EnterAnimation(delegate{
 			OpenFinish();
 		});
@@ -136,17 +136,17 @@ public class UIResult : UIBaseWindow , IWindowAnimation{
 		battleResult.ShowReward();
 
 		// The guidance hint shows while the reached normal level is 2 or less.
-		guidance.SetActive(ToolSingleton<LevelManager>.inst.GetNormalAcLevel() <= 2);
+		guidance.SetActive(ToolSingleton<LevelManager>.Instance.GetNormalAcLevel() <= 2);
 
-		IsInAni = false;
+		isOnAnimation = false;
 
 		// The activity guidance event is raised only after a win and until the "ActivityGuidance"
 		// key turns nonzero.
-		if (PlayerPrefs.GetInt("ActivityGuidance", 0) == 0 && ModelBattlefield.inst.sdccb.IsSuccess) {
+		if (PlayerPrefs.GetInt("ActivityGuidance", 0) == 0 && ModelBattlefield.Instance.modelVictory.IsSuccess) {
 			NotifyManager.RaiseEvent(EventTypes.ShowGameResult, new object[]{1});
 		}
 
-		if (!ModelBattlefield.inst.sdccb.IsSuccess)
+		if (!ModelBattlefield.Instance.modelVictory.IsSuccess)
 		{
 			NotifyManager.RaiseEvent(EventTypes.ShowGift, new object[]{ShowGiftType.SGT_Fail});
 		}
@@ -155,9 +155,9 @@ public class UIResult : UIBaseWindow , IWindowAnimation{
 	public override void HideWindow(Action action)
 	{
 		Action completeAction = action;
-		IsInAni = true;
+		isOnAnimation = true;
 		QuitAnimation (delegate() {
-			IsInAni = false;
+			isOnAnimation = false;
 			NGUITools.SetActive(gameObject, false);
 			if (completeAction != null) {
 				completeAction();

@@ -15,12 +15,12 @@ public class UIService : UIBaseWindow, IWindowAnimation {
 
 	public override void InitWindowOnAwake()
 	{
-		uiWindowID = WindowID.WindowID_Service;
+		windowID = WindowID.WindowID_Service;
 		base.InitWindowOnAwake();
 
 		InitWindowData();
 
-		closeBtn = GameUtility.FindDeepChild(gameObject, "Center/Close").gameObject;
+		closeButton = GameUtility.FindDeepChild(gameObject, "Center/Close").gameObject;
 	}
 
 	public override void InitWindowData()

@@ -19,7 +19,7 @@ public class UISet : UIBaseWindow, IWindowAnimation {
 	
 	public override void InitWindowOnAwake()
 	{
-		uiWindowID = WindowID.WindowID_Set;
+		windowID = WindowID.WindowID_Set;
 		base.InitWindowOnAwake();
 		
 		InitWindowData();
@@ -77,11 +77,11 @@ public class UISet : UIBaseWindow, IWindowAnimation {
 		base.ShowWindow (data);
 		// IsInAni stays true from show until the enter tween finishes, covering the whole opening
 		// animation.
-		IsInAni = true;
+		isOnAnimation = true;
 		UpdateSoundBtn();
 
 		EnterAnimation(delegate{
-			IsInAni = false;
+			isOnAnimation = false;
 		});
 	}
 
@@ -90,9 +90,9 @@ public class UISet : UIBaseWindow, IWindowAnimation {
 		Action completeAction = action;
 		// Set before the reverse tween and cleared in its callback, so the flag covers the whole
 		// close.
-		IsInAni = true;
+		isOnAnimation = true;
 		QuitAnimation (delegate() {
-			IsInAni = false;
+			isOnAnimation = false;
 			NGUITools.SetActive(gameObject, false);
 			if (completeAction != null) {
 				completeAction();

@@ -23,11 +23,11 @@ public class UIShop : UIBaseWindow, IWindowAnimation
 
 	public override void InitWindowOnAwake()
     {		
-        m_eWindowID = WindowID.WindowID_Shop;
+        windowID = WindowID.WindowID_Shop;
         base.InitWindowOnAwake();
         InitWindowData();
         
-        m_closeBtnGo = GameUtility.FindDeepChild(gameObject, "topLeft/Close").gameObject;      
+        closeButton = GameUtility.FindDeepChild(gameObject, "topLeft/Close").gameObject;      
         
         m_TabGrid = GameUtility.FindDeepChild<UIGrid>(gameObject, "Center/TabGrid");
 		m_ScrollView = GameUtility.FindDeepChild<UIScrollView>(gameObject, "Center/Scroll View");
@@ -37,14 +37,14 @@ public class UIShop : UIBaseWindow, IWindowAnimation
         CloseButton2 = GameUtility.FindDeepChild(gameObject, "Center/Close2").gameObject;
         giftGrid = GameUtility.FindDeepChild<UIGrid>(gameObject, "Center/GiftGrid");
 		UIEventListener.Get(CloseButton2).onClick = (obj)=>{
-			UIManager.GetInstance().HideWindow(m_eWindowID);
+			UIManager.GetInstance().HideWindow(windowID);
 		};
 		
 		m_listTabs = new List<GameObject>();
 		m_listItems = new List<GameObject>();
 		m_listGifts = new List<GameObject>();
 		
-		Dictionary<string, TemplateShop> m_ListTabses = CsvManager.Load.GetCsv<TemplateShop>();
+		Dictionary<string, TemplateShop> m_ListTabses = CsvManager.Instance.GetCsv<TemplateShop>();
 		int shopId = 1;
 		foreach(var kv in m_ListTabses)
 		{
@@ -75,12 +75,12 @@ public class UIShop : UIBaseWindow, IWindowAnimation
 
 					ShopItem2 item = itemObj.GetComponent<ShopItem2>();					
 
-					var dict = CsvDoubleKeyManager.Load.GetDataByType<FirstRechargeConfig>(int.Parse(list[i*2]));
+					var dict = CsvDoubleKeyManager.Instance.GetDataByType<FirstRechargeConfig>(int.Parse(list[i*2]));
 					
 					foreach (var kv2 in dict) 
 					{
 						GameObject newGift = NGUITools.AddChild(item.grid.gameObject, Resources.Load<GameObject>("UserInterface/Prefab/giftitem"));
-						newGift.GetComponent<GiftItem>().Init(kv2.Value.iconname, " *"+kv2.Value.icon);
+						newGift.GetComponent<GiftItem>().Init(kv2.Value.Icon, " *"+kv2.Value.icon);
 					}
 				}
 			}
@@ -107,9 +107,9 @@ public class UIShop : UIBaseWindow, IWindowAnimation
 	public override void InitWindowData()
 	{
         base.InitWindowData();
-        windowData.eWindowType = UIWindowType.PopUp;
-		windowData.eShowMode = UIWindowShowMode.DoNothing;
-        windowData.eColliderMode = UIWindowColliderMode.WithBg;	
+        windowData.windowType = UIWindowType.PopUp;
+		windowData.windowShowMode = UIWindowShowMode.DoNothing;
+        windowData.windowColliderMode = UIWindowColliderMode.WithBg;	
 	}
 	
 	private void BtnClick(GameObject obj, int shopId)
@@ -198,7 +198,7 @@ public class UIShop : UIBaseWindow, IWindowAnimation
 					UIGame Game = (UIGame)UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Game);
 					if(Game!=null)
 					{
-						Game.m_CombGrid.SetItemCount(selItem.GetItemId(), numItem);
+						Game.AttackTable.SetItemCount(selItem.GetItemId(), numItem);
 					}
 		
 					int nHave = money - selItem.GetMoney();					
@@ -244,7 +244,7 @@ public class UIShop : UIBaseWindow, IWindowAnimation
                 buy = "是否花费人民币" + selItem.GetMoney() + "元购买" + selItem.GetItemCount() + "颗钻石";
             }
             UIManager.GetInstance().ShowMessageBox(buy, "购买", (gameObj) =>{
-                Msg.Instance().onCallBack = OnCallBack;
+                Msg.Instance.onCallBack = OnCallBack;
                 BuyManager.Instance.StartBuy(m_BuyRMBAmount, m_BuyAmount, m_BuyItemId);
                 CallDeviceAPI.GetInStance().PayMoney(shopId.ToString("D3"), selItem.GetMoney().ToString(), m_BuyAmount);
                 UIManager.GetInstance().CloseMessageBox();
@@ -289,9 +289,9 @@ public class UIShop : UIBaseWindow, IWindowAnimation
 	public override void HideWindow(System.Action cbFunc)
 	{
 		System.Action action = cbFunc;
-		isAnimation = true;
+		isOnAnimation = true;
 		QuitAnimation(()=>{
-			isAnimation = false;
+			isOnAnimation = false;
 			NGUITools.SetActive(gameObject, false);
 			if(action!=null)
 			{

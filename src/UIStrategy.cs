@@ -8,10 +8,10 @@ public class UIStrategy : UIBaseWindow
     public override void InitWindowOnAwake()
     {
         base.InitWindowOnAwake();
-        m_eWindowID = WindowID.WindowID_Strategy;
+        windowID = WindowID.WindowID_Strategy;
 
         InitWindowData();
-        m_closeBtnGo = GameUtility.FindDeepChild(gameObject, "close").gameObject;
+        closeButton = GameUtility.FindDeepChild(gameObject, "close").gameObject;
 
         textSprite = GameUtility.FindDeepChild<UISprite>(gameObject, "text");
         m_Background = GameUtility.FindDeepChild<UISprite>(gameObject, "view");
@@ -20,31 +20,31 @@ public class UIStrategy : UIBaseWindow
     public override void InitWindowData()
     {
         base.InitWindowData();
-        windowData.eWindowType = UIWindowType.PopUp;
-        windowData.eShowMode = UIWindowShowMode.DoNothing;
-        windowData.eColliderMode = UIWindowColliderMode.WithBg;	
+        windowData.windowType = UIWindowType.PopUp;
+        windowData.windowShowMode = UIWindowShowMode.DoNothing;
+        windowData.windowColliderMode = UIWindowColliderMode.WithBg;	
     }
 
     public override void ShowWindow(object param = null)
     {
         NGUITools.SetActive(gameObject, true);
-        isAnimation = true;
+        isOnAnimation = true;
         int imgId = (int)param + 1;
         textSprite.spriteName = "strategy_" + imgId.ToString("D2");
         textSprite.MakePixelPerfect();
         m_Background.spriteName = "strategy" + imgId.ToString("D2");
 
         EnterAnimation(() => {
-            isAnimation = false;
+            isOnAnimation = false;
         });
     }
 
     public override void HideWindow(System.Action cbFunc)
     {
         System.Action action = cbFunc;
-        isAnimation = true;
+        isOnAnimation = true;
         QuitAnimation(() => {
-            isAnimation = false;
+            isOnAnimation = false;
             NGUITools.SetActive(gameObject, false);
             if (action != null)
             {

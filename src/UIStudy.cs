@@ -66,7 +66,7 @@ public class UIStudy : UIBaseWindow
             StudyItem item = itemObj.GetComponent<StudyItem>();
             var level = PlayerPrefs.GetInt(element.Key.ToString(),1);
             var count = CsvDoubleKeyManager.Instance.GetDataByType<EffectProp>(element.Key).Count;
-            item.Init(element.Key,level.ToString() + "/" + count.ToString(),element.Value[1].Des_player);
+            item.Init(element.Key,level.ToString() + "/" + count.ToString(),element.Value[1].aIcon,false);
             UIBtnListener lisenter = UIBtnListener.Get(itemObj);
             lisenter.SetClickListener(ItemClick,element.Key);
             m_ListStudyItem.Add(item);
@@ -88,9 +88,9 @@ public class UIStudy : UIBaseWindow
         base.InitWindowData();
 
         // 设置窗体属性
-        windowData.showMode = UIWindowShowMode.HideOther;
+        windowData.windowShowMode = UIWindowShowMode.HideOther;
         windowData.windowType = UIWindowType.Normal;
-        windowData.colliderMode = UIWindowColliderMode.None;
+        windowData.windowColliderMode = UIWindowColliderMode.None;
     }
 
     /// <summary>
@@ -204,7 +204,7 @@ public class UIStudy : UIBaseWindow
                if(m_need_diamond > count)
                {
                        ShowWindowData obj = new ShowWindowData();
-                       obj.data = diamondID;
+                       obj.parameters = diamondID;
                     UIManager.GetInstance().ShowWindow(WindowID.WindowID_Shop,obj);
                }else{
                    count -= m_need_diamond;

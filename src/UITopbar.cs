@@ -41,7 +41,7 @@ public class UITopbar : UIBaseWindow
 
         UIEventListener.Get(m_DiamondBtn).onClick = go=>{
             ShowWindowData _data = new ShowWindowData();
-            _data.data = 50000;
+            _data.parameters = 50000;
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_Shop,_data);
         };
 

@@ -74,8 +74,8 @@ public class UIUnlock : UIBaseWindow,IWindowAnimation
 
         // 设置窗体属性
         windowData.windowType = UIWindowType.PopUp;
-        windowData.showMode = UIWindowShowMode.DoNothing;
-        windowData.colliderMode = UIWindowColliderMode.WithBg;
+        windowData.windowShowMode = UIWindowShowMode.DoNothing;
+        windowData.windowColliderMode = UIWindowColliderMode.WithBg;
     }
 
     /// <summary>
@@ -85,10 +85,10 @@ public class UIUnlock : UIBaseWindow,IWindowAnimation
     {
         base.ShowWindow(data);
 
-        showAnimation = true;
+        isOnAnimation = true;
        
         EnterAnimation(()=>{
-            showAnimation = false;
+            isOnAnimation = false;
         });
     }
 
@@ -97,10 +97,10 @@ public class UIUnlock : UIBaseWindow,IWindowAnimation
     /// </summary>
     public override void HideWindow(System.Action cb)
     {
-        showAnimation = true;
+        isOnAnimation = true;
         
         QuitAnimation(()=>{
-            showAnimation = false;
+            isOnAnimation = false;
             NGUITools.SetActive(gameObject,false);
             if(cb!=null)
                 cb();
@@ -143,10 +143,10 @@ public class UIUnlock : UIBaseWindow,IWindowAnimation
     {
         var military = CsvDoubleKeyManager.Instance.GetData<TemplateMilitary>(int.Parse(id),1);
         m_Icon.spriteName = military.Icon+ "2";
-        m_UnitName.text = military.Name;
-        m_UnitDesLabel.text = military.Des;
-        m_LifeLabel.text = military.HP.ToString();
-        m_AttackLabel.text = military.Attack.ToString();
-        m_DefenseLabel.text = military.Arm.ToString();
+        m_UnitName.text = military.MilitaryName;
+        m_UnitDesLabel.text = military.description;
+        m_LifeLabel.text = military.health.ToString();
+        m_AttackLabel.text = military.attack.ToString();
+        m_DefenseLabel.text = military.defence.ToString();
     }
 }

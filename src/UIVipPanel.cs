@@ -23,7 +23,7 @@ public class UIVipPanel : UIBaseWindow,IWindowAnimation
         InitWindowData();
 
         btnRecharge = GameUtility.FindDeepChild(gameObject,"recharge").gameObject;
-        btnClose = GameUtility.FindDeepChild(gameObject,"close").gameObject;
+        closeButton = GameUtility.FindDeepChild(gameObject,"close").gameObject;
         BuySucceed = GameUtility.FindDeepChild(gameObject,"BuySucceed").gameObject;
         btnReStore = GameUtility.FindDeepChild(gameObject,"reStore").gameObject;
         BuySucceed.SetActive(false);
@@ -52,13 +52,13 @@ public class UIVipPanel : UIBaseWindow,IWindowAnimation
             
             btnRecharge.SetActive(PlayerPrefs.GetInt("VIP",0) == 0);
             BuySucceed.SetActive(PlayerPrefs.GetInt("VIP",0) == 1);
-            if(ToolSingleton<ManagerGameState>.Instance.GameState == GameState.GS_Select_AttackItem)
+            if(ToolSingleton<ManagerGameState>.Instance.CurState == GameState.GS_Select_AttackItem)
             {
                 var uiGame = (UIGame)UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Game);
                 if(uiGame)
                 {
-                    uiGame.bottomPanel.UpdateVip();
-                    uiGame.actionTable.UpdateItemList();
+                    uiGame.AttackSelect.UpdateVip();
+                    uiGame.AttackTable.UpdateItemList();
                 }
             }
             CallDeviceAPI.GetInStance().PayStat(8,0);
@@ -74,8 +74,8 @@ public class UIVipPanel : UIBaseWindow,IWindowAnimation
 
         // 设置窗体属性
         windowData.windowType = UIWindowType.PopUp;
-        windowData.showMode = UIWindowShowMode.DoNothing;
-        windowData.colliderMode = UIWindowColliderMode.WithBg;
+        windowData.windowShowMode = UIWindowShowMode.DoNothing;
+        windowData.windowColliderMode = UIWindowColliderMode.WithBg;
     }
 
     /// <summary>

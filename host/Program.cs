@@ -1,0 +1,131 @@
+// 宿主：代替 Unity 引擎运行游戏的一个小例子。
+// 它创建第一个场景里带 ManagerMain 的物体，逐帧运行，并从标准输入读命令：
+//   tap <path>            向该层级路径的物体发送 OnClick（如同 NGUI 的相机）
+//   press <path> <秒>     OnPress(true)，等待，再 OnPress(false)
+//   touch <x> <y>         在屏幕点 (x, y) 按下并抬起（经由 Input）
+//   wait <秒>             运行若干帧
+//   quit                  退出
+// 每条命令之后打印屏幕上的内容：显示中的窗口，以及其下显示中的文字和图片名。
+// 选项 --prefs <目录>（或环境变量 GAME_PREFS_DIR）设置 PlayerPrefs 的存放目录。
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+
+public static class Program
+{
+	const float FrameTime = 1f / 30f;
+
+	public static void Main(string[] args)
+	{
+		for (int i = 0; i + 1 < args.Length; i++)
+			if (args[i] == "--prefs")
+				PlayerPrefs.Folder = args[i + 1];
+
+		new GameObject("ManagerMain").AddComponent<ManagerMain>();
+		Run(1f);
+		Print();
+
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#"))
+				continue;
+			Console.WriteLine("> " + line.Trim());
+			switch (words[0])
+			{
+				case "tap":
+					Send(Rest(words, 1), "OnClick", null);
+					Run(1f);
+					break;
+				case "press":
+					Send(Rest(words, 1, 1), "OnPress", true);
+					Run(Number(words[words.Length - 1]));
+					Send(Rest(words, 1, 1), "OnPress", false);
+					Run(0.2f);
+					break;
+				case "touch":
+					Vector3 pos = new Vector3(Number(words[1]), Number(words[2]), 0);
+					Input.SetMouse(pos, true);
+					Run(FrameTime);
+					Input.SetMouse(pos, false);
+					Run(0.5f);
+					break;
+				case "wait":
+					Run(Number(words[1]));
+					break;
+				case "quit":
+					return;
+				default:
+					Console.WriteLine("? tap <path> | press <path> <seconds> | touch <x> <y> | wait <seconds> | quit");
+					continue;
+			}
+			Print();
+		}
+	}
+
+	static float Number(string s)
+	{
+		return float.Parse(s, CultureInfo.InvariantCulture);
+	}
+
+	static string Rest(string[] words, int from, int dropLast = 0)
+	{
+		return string.Join(" ", words, from, words.Length - from - dropLast);
+	}
+
+	static void Run(float seconds)
+	{
+		for (float t = 0; t < seconds; t += FrameTime)
+			Engine.Frame(FrameTime);
+	}
+
+	static void Send(string path, string message, object arg)
+	{
+		GameObject go = GameObject.Find(path);
+		if (go == null)
+		{
+			Console.WriteLine("no active object at " + path);
+			return;
+		}
+		if (arg == null)
+			go.SendMessage(message);
+		else
+			go.SendMessage(message, arg);
+	}
+
+	static void Print()
+	{
+		List<UIBaseWindow> windows = new List<UIBaseWindow>();
+		List<UILabel> labels = new List<UILabel>();
+		List<UISprite> sprites = new List<UISprite>();
+		foreach (GameObject root in Engine.RootObjects)
+		{
+			if (!root.activeSelf)
+				continue;
+			root.GetComponentsInChildren<UIBaseWindow>(windows);
+			foreach (UIBaseWindow window in windows)
+			{
+				Console.WriteLine("[" + PathOf(window.transform) + "]");
+				window.gameObject.GetComponentsInChildren<UILabel>(labels);
+				foreach (UILabel label in labels)
+					if (!string.IsNullOrEmpty(label.text))
+						Console.WriteLine("  " + PathOf(label.transform) + "  \"" + label.text.Replace("\n", "\\n") + "\"");
+				window.gameObject.GetComponentsInChildren<UISprite>(sprites);
+				foreach (UISprite sprite in sprites)
+					if (!string.IsNullOrEmpty(sprite.spriteName))
+						Console.WriteLine("  " + PathOf(sprite.transform) + "  <" + sprite.spriteName + ">");
+			}
+		}
+		Console.WriteLine();
+	}
+
+	static string PathOf(Transform t)
+	{
+		string path = t.name;
+		for (Transform p = t.parent; p != null; p = p.parent)
+			path = p.name + "/" + path;
+		return path;
+	}
+}

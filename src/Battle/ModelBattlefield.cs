@@ -1,0 +1,48 @@
+using Core.MVC;
+
+/// <summary>
+/// 一场战斗的数据根：进入关卡时新建，离开时 DestorySelf。
+/// ࢅ 是当前选中的攻击 id（单位、炸弹或道具），由 ChangeAttackID 事件设置。
+/// </summary>
+public class ModelBattlefield
+{
+    public static ModelBattlefield Instance { get; private set; }
+
+    public int curStageId;          // 关卡配置 id（TemplateCastleMap 的键）
+    public int ࢅ;
+    public ModelInventory modelInventory;
+    public ModelVictory modelVictory;
+    public ModelGold modelGold;
+    public ModelGold modelMain;     // 界面上的金币来源，就是 modelGold
+    public ModelWave waveModel;
+    public ModelMilitary ࡈ;
+    public ModelGrid ࡀ;
+
+    public ModelBattlefield(int stageId)
+    {
+        curStageId = stageId;
+        modelInventory = new ModelInventory();
+        modelVictory = new ModelVictory();
+        modelGold = new ModelGold();
+        modelMain = modelGold;
+        waveModel = new ModelWave();
+        ࡈ = new ModelMilitary();
+        ࡀ = new ModelGrid();
+        Instance = this;
+        NotifyManager.AddEventHandler(EventTypes.ChangeAttackID, ChangeAttackIDHandle);
+    }
+
+    void ChangeAttackIDHandle(params object[] param)
+    {
+        ࢅ = (int)param[0];
+    }
+
+    public void DestorySelf()
+    {
+        NotifyManager.RemoveEventHandler(EventTypes.ChangeAttackID, ChangeAttackIDHandle);
+        if (Instance == this)
+        {
+            Instance = null;
+        }
+    }
+}

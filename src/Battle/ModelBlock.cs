@@ -1,0 +1,44 @@
+using UnityEngine;
+using Core.MVC;
+
+/// <summary>
+/// 一座建筑（城墙、塔……）：id 建筑 id，hp 当前耐久。被摧毁时从网格移除，并把 PlayerPrefs[id] 加 1（摧毁建筑成就）。
+/// </summary>
+public class ModelBlock : Model
+{
+    public int id;
+    public int hp;
+    public int maxHp;
+    public float frozenEndTime;
+
+    public ModelBlock(int id, int hp)
+    {
+        this.id = id;
+        this.hp = hp;
+        maxHp = hp;
+    }
+
+    public void GetAttack(int damage)
+    {
+        if (hp <= 0)
+        {
+            return;
+        }
+        hp -= damage;
+        if (hp <= 0)
+        {
+            hp = 0;
+            ModelBattlefield.Instance.ࡀ.RemoveBlock(this);
+            PlayerPrefs.SetInt(id.ToString(), PlayerPrefs.GetInt(id.ToString(), 0) + 1);
+        }
+    }
+
+    /// <summary>
+    /// 冰弹：受到伤害并冻结 duration 秒。
+    /// </summary>
+    public void Frozen(int damage, float duration)
+    {
+        GetAttack(damage);
+        frozenEndTime = Time.time + duration;
+    }
+}
