@@ -6,7 +6,7 @@
 //   wait <秒>             运行若干帧
 //   quit                  退出
 // 每条命令之后打印屏幕上的内容：显示中的窗口，以及其下显示中的文字和图片名。
-// 选项 --prefs <目录>（或环境变量 GAME_PREFS_DIR）设置 PlayerPrefs 的存放目录。
+// 选项 --prefs <目录>（或环境变量 GAME_PREFS_DIR）设置 PlayerPrefs 的存放目录；--editor 在地图之后换到房间编辑场景。
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -23,6 +23,9 @@ public static class Program
 				PlayerPrefs.Folder = args[i + 1];
 
 		new GameObject("ManagerMain").AddComponent<ManagerMain>();
+		Run(1f);
+		if (Array.IndexOf(args, "--editor") >= 0)
+			NotifyManager.RaiseEvent(EventTypes.ChangeSceneBegin, SceneNames.SceneEditor, "Editor");
 		Run(1f);
 		Print();
 
@@ -83,16 +86,44 @@ public static class Program
 
 	static void Send(string path, string message, object arg)
 	{
-		GameObject go = GameObject.Find(path);
-		if (go == null)
+		// "路径#n" 选同名的第 n 个（从 1 数）
+		int n = 1;
+		int mark = path.LastIndexOf('#');
+		if (mark > 0)
+		{
+			n = int.Parse(path.Substring(mark + 1));
+			path = path.Substring(0, mark);
+		}
+		List<GameObject> found = new List<GameObject>();
+		foreach (GameObject root in Engine.RootObjects)
+			Collect(root.transform, path.Split('/'), found);
+		if (found.Count < n)
 		{
 			Console.WriteLine("no active object at " + path);
 			return;
 		}
 		if (arg == null)
-			go.SendMessage(message);
+			found[n - 1].SendMessage(message);
 		else
-			go.SendMessage(message, arg);
+			found[n - 1].SendMessage(message, arg);
+	}
+
+	// 显示中的、路径以 names 结尾的物体
+	static void Collect(Transform t, string[] names, List<GameObject> found)
+	{
+		if (!t.gameObject.activeSelf)
+			return;
+		Transform x = t;
+		int i = names.Length - 1;
+		while (i >= 0 && x != null && x.name == names[i])
+		{
+			x = x.parent;
+			i--;
+		}
+		if (i < 0)
+			found.Add(t.gameObject);
+		foreach (Transform child in t)
+			Collect(child, names, found);
 	}
 
 	static void Print()

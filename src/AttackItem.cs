@@ -104,6 +104,15 @@ public class AttackItem : MonoBehaviour {
 			clickAction(id);
 	}
 	
+	// NGUI 按下/抬起时发来 OnPress
+	void OnPress(bool isPressed)
+	{
+		if (isPressed)
+			OnPressed();
+		else
+			OnReleased();
+	}
+
 	public void OnPressed()
 	{
 		if(ConstantFun.IsMissile(id) || ConstantFun.IsProp(id))

@@ -22,8 +22,14 @@ public class CtrScreenChange : Controller
         SceneNames preSceneName = (SceneNames)System.Enum.Parse(typeof(SceneNames), param[0].ToString());
         UIManager.GetInstance().SceneChangeFinish(preSceneName,(string)param[1]);
     }
+    private void EnterLevelHandle(params object[] param)
+    {
+        new ModelBattlefield((int)param[0]);
+        NotifyManager.RaiseEvent(EventTypes.ChangeSceneBegin, SceneNames.SceneBattle, "Battle");
+    }
     public override void RegistEventHandle()
     {
+        AddEventHandler(EventTypes.EnterLevel, EnterLevelHandle);
         AddEventHandler(EventTypes.ChangeSceneBegin, SceneChangeBeginHandle);
         AddEventHandler(EventTypes.ChangeSceneFinish, ChangeSceneFinishHandle);
     }

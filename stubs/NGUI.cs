@@ -88,6 +88,13 @@ public class UIToggledObjects : MonoBehaviour
 {
     public List<GameObject> activate = new List<GameObject>();
     public List<GameObject> deactivate = new List<GameObject>();
+
+    // A click on the tab turns its objects on and the others off (in place of the toggle beside it in a prefab).
+    void OnClick()
+    {
+        foreach (GameObject g in activate) g.SetActive(true);
+        foreach (GameObject g in deactivate) g.SetActive(false);
+    }
 }
 
 // Turns the OnClick / OnPress messages of its object into its delegates.

@@ -20,6 +20,8 @@ public abstract class GameTest : IDisposable
 		SetStatic(typeof(UILevelWindow), "isGeneral", true);
 		SetStatic(typeof(ToolScene), "curScene", SceneNames.SceneLevel);
 		((System.Collections.IDictionary)GetStatic(typeof(Core.MVC.NotifyManager), "handlers")).Clear();
+		if (ModelBattlefield.Instance != null)
+			ModelBattlefield.Instance.DestorySelf();
 	}
 
 	public virtual void Dispose()

@@ -2,8 +2,8 @@ using UnityEngine;
 using Core.Asset;
 
 /// <summary>
-/// 战斗场景的根物体（切到战斗场景时由代码创建）：Awake 时注册战斗控制器，只在战斗场景里 Instance 不为 null。
-/// bwm 为 true 时点击战场不放兵。
+/// 战斗场景的根物体（切到战斗场景时由代码创建）：Awake 时注册战斗控制器并填好本关奖励，Start 时打开选兵的 UIGame。
+/// 只在战斗场景里 Instance 不为 null。bwm 为 true 时点击战场不放兵。
 /// 离开战斗的拆除顺序同 BattleResult：DestorySelf → ReleaseCTR → Clean → ChangeSceneBegin。
 /// </summary>
 public class ManagerBattlefield : MonoBehaviour
@@ -16,32 +16,96 @@ public class ManagerBattlefield : MonoBehaviour
     {
         Instance = this;
         ManagerController.Instance.InitCTR(BattlefieldContainer.FromTownContainer);
+        NotifyManager.AddEventHandler(EventTypes.ReturnMap, ReturnMapHandle);
+        // 奖励：每颗星 StarGold 金币；首次通关 WinDiamond 钻石、WinItem 和 WinStuff（"id;数量"）
+        TemplateCastleMap map = CsvManager.Instance.GetData<TemplateCastleMap>(ModelBattlefield.Instance.curStageId);
+        ModelVictory victory = ModelBattlefield.Instance.modelVictory;
+        victory.starReward.reGold = map.StarGold;
+        victory.winReward.reCoin = map.WinDiamond;
+        string[] item = map.WinItem.Split(';');
+        victory.winReward.rewarDict.Add(int.Parse(item[0]), int.Parse(item[1]));
+        string[] stuff = map.WinStuff.Split(';');
+        victory.winReward.stuff.Add(int.Parse(stuff[0]), int.Parse(stuff[1]));
+    }
+
+    void Start()
+    {
+        gameObject.AddComponent<BattleField>();
+        ManagerGameState.Instance.CurState = GameState.GS_Select_AttackItem;
+        UIManager.GetInstance().ShowWindow(WindowID.WindowID_Game);
     }
 
     void OnDestroy()
     {
+        NotifyManager.RemoveEventHandler(EventTypes.ReturnMap, ReturnMapHandle);
         if (Instance == this)
         {
             Instance = null;
         }
     }
 
+    void ReturnMapHandle(params object[] param)
+    {
+        ReturnUILevel();
+    }
+
+    /// <summary>
+    /// 战斗结束：胜利且首次通关解锁了兵种时先显示解锁界面（它的按钮再打开结算），否则直接结算。
+    /// </summary>
+    public void GameOver(bool win)
+    {
+        ModelBattlefield.Instance.modelVictory.IsSuccess = win;
+        ManagerGameState.Instance.CurState = GameState.GS_Game_Over;
+        int level = LevelManager.Instance.curLevel;
+        if (win && UILevelWindow.IsGeneral() && level == LevelManager.Instance.GetNormalAcLevel())
+        {
+            foreach (var item in CsvDoubleKeyManager.Instance.GetCsv<TemplateMilitary>())
+            {
+                // 通过第 level+1 关后，解锁要求为第 level+2 关的兵种解锁
+                if (item.Value[1].unlockNeedLv == level + 2)
+                {
+                    ((UIUnlock)UIManager.GetInstance().ShowWindow(WindowID.WindowID_Unlock)).SetIcon(item.Key.ToString());
+                    return;
+                }
+            }
+        }
+        UIManager.GetInstance().ShowWindow(WindowID.WindowID_Result);
+    }
+
     public void ReturnUILevel()
+    {
+        Leave();
+        NotifyManager.RaiseEvent(EventTypes.ChangeSceneBegin, SceneNames.SceneLevel, "Level");
+    }
+
+    void Leave()
     {
         ModelBattlefield.Instance.DestorySelf();
         ManagerController.Instance.ReleaseCTR(BattlefieldContainer.FromTownContainer);
         AssetPrefabFactory.Instance.Clean();
-        NotifyManager.RaiseEvent(EventTypes.ChangeSceneBegin, SceneNames.SceneLevel, "Level");
+        ManagerGameState.Instance.CurState = GameState.GS_Battle_Pre;
     }
 
-    // 下一关、重来属于战斗流程（后续 issue），现在先回到关卡地图
+    /// <summary>
+    /// 下一关：同地图上点下一关，未满足解锁条件时显示解锁条件界面。
+    /// </summary>
     public void NextLevel()
     {
-        ReturnUILevel();
+        int stageId = ModelBattlefield.Instance.curStageId + 1;
+        LevelManager.Instance.curLevel++;
+        if (!LevelManager.Instance.UnlockCondition(stageId))
+        {
+            UIManager.GetInstance().ShowWindow(WindowID.WindowID_LevelLock, new ShowWindowData { parameters = stageId });
+            return;
+        }
+        Leave();
+        NotifyManager.RaiseEvent(EventTypes.EnterLevel, stageId);
     }
 
     public void Restart()
     {
-        ReturnUILevel();
+        int stageId = ModelBattlefield.Instance.curStageId;
+        Leave();
+        NotifyManager.RaiseEvent(EventTypes.EnterLevel, stageId);
     }
 }

@@ -2,20 +2,23 @@ using UnityEngine;
 using Core.MVC;
 
 /// <summary>
-/// 一座建筑（城墙、塔……）：id 建筑 id，hp 当前耐久。被摧毁时从网格移除，并把 PlayerPrefs[id] 加 1（摧毁建筑成就）。
+/// 一座建筑（城墙、塔……）：id 建筑 id（TemplateEditRoom），hp 当前耐久，gold 被摧毁时抢到的金币。
+/// 被摧毁时从网格移除，发 SpoilsChange(gold)，并把 PlayerPrefs[id] 加 1（摧毁建筑成就）。
 /// </summary>
 public class ModelBlock : Model
 {
     public int id;
     public int hp;
     public int maxHp;
+    public int gold;
     public float frozenEndTime;
 
-    public ModelBlock(int id, int hp)
+    public ModelBlock(int id, int hp, int gold)
     {
         this.id = id;
         this.hp = hp;
         maxHp = hp;
+        this.gold = gold;
     }
 
     public void GetAttack(int damage)
@@ -30,11 +33,12 @@ public class ModelBlock : Model
             hp = 0;
             ModelBattlefield.Instance.ࡀ.RemoveBlock(this);
             PlayerPrefs.SetInt(id.ToString(), PlayerPrefs.GetInt(id.ToString(), 0) + 1);
+            NotifyManager.RaiseEvent(EventTypes.SpoilsChange, gold);
         }
     }
 
     /// <summary>
-    /// 冰弹：受到伤害并冻结 duration 秒。
+    /// 冰弹：受到伤害并冻结 duration 秒（冻结时不还击）。
     /// </summary>
     public void Frozen(int damage, float duration)
     {

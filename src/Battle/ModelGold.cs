@@ -1,7 +1,7 @@
 using Core.MVC;
 
 /// <summary>
-/// 本场战斗收集的金币；敌人偷走的金币用 RobGold 扣掉。
+/// 本场战斗收集的金币；摧毁建筑抢到的金币用 RobGold 加上（SpoilsChange 事件）。
 /// </summary>
 public class ModelGold : Model
 {
@@ -9,10 +9,6 @@ public class ModelGold : Model
 
     public void RobGold(int value)
     {
-        curGoldNum -= value;
-        if (curGoldNum < 0)
-        {
-            curGoldNum = 0;
-        }
+        curGoldNum += value;
     }
 }

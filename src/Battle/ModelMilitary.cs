@@ -1,11 +1,16 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// 战场上的单位操作：控制器把伤害、击退、减速、定身和放置都转到这里。
-/// 单位、炸弹和道具的实际生成属于战斗循环，这里只扣背包。
+/// units 是放到战场上的兵（BattleField 给它们建视图、每帧推动），boss 是守城首领，createCount 是已放下的兵数。
 /// </summary>
 public class ModelMilitary
 {
+    public List<ModelUnit> units = new List<ModelUnit>();
+    public ModelUnit boss;
+    public int createCount;
+
     /// <summary>
     /// 炸弹爆炸、结算伤害之前调用。
     /// </summary>
@@ -24,6 +29,7 @@ public class ModelMilitary
 
     /// <summary>
     /// 点击时也会在购买对话框之后调用，所以这里再检查一次背包。
+    /// 兵放在 scenePos；炸弹在 scenePos 爆炸（MissileExplode 事件）；道具作用于场上所有的兵。
     /// </summary>
     public void CreateMilitary(int id, Vector3 scenePos)
     {
@@ -33,6 +39,39 @@ public class ModelMilitary
             return;
         }
         inventory.UseInventory(id);
+        if (ConstantFun.IsMissile(id))
+        {
+            TemplateMissile data = CsvManager.Instance.GetData<TemplateMissile>(id);
+            ModelMissile missile = new ModelMissile();
+            missile.ࡶ = data.radius;
+            missile.ࡓ = (ModelMissile.MissileType)data.type;
+            missile.ࡃ = data.damage;
+            missile.akr = data.halfWidth;
+            missile.aks = data.halfHeight;
+            missile.aku = data.frozenTime;
+            NotifyManager.RaiseEvent(EventTypes.MissileExplode, scenePos, missile);
+            return;
+        }
+        if (ConstantFun.IsProp(id))
+        {
+            EffectProp prop = CsvDoubleKeyManager.Instance.GetData<EffectProp>(id, PlayerPrefs.GetInt(id.ToString(), 1));
+            foreach (ModelUnit unit in units)
+            {
+                // 30001 治疗：恢复 nValue% 生命；30002 狂暴：攻击提高 nValue%
+                if (id == 30001)
+                {
+                    unit.bxn = Mathf.Min(unit.ࠓ, unit.bxn + unit.ࠓ * prop.nValue / 100);
+                }
+                else if (id == 30002)
+                {
+                    unit.attack += unit.attack * prop.nValue / 100;
+                }
+            }
+            return;
+        }
+        TemplateMilitary military = CsvDoubleKeyManager.Instance.GetData<TemplateMilitary>(id, PlayerPrefs.GetInt(id + "level", 1));
+        units.Add(new ModelUnit(id.ToString(), military.health, military.attack, scenePos));
+        createCount++;
     }
 
     public void UnitRepel(ModelUnit unit, float speed, int damage)

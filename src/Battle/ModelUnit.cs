@@ -2,37 +2,37 @@ using UnityEngine;
 using Core.MVC;
 
 /// <summary>
-/// 一个单位：bxl 模板 id，bxn 当前血量，ࠓ 最大血量。血量到 0 时发 MilitaryDie(bxl)。
-/// 定身、减攻速的结束时间按 Time.time 记。
+/// 一个单位（进攻方的兵，或守城首领）：bxl 模板 id，bxn 当前血量，ࠓ 最大血量，attack 攻击力，pos 场景位置。
+/// 定身、减攻速的结束时间按 Time.time 记；血量到 0 后由战场移除（兵阵亡时发 MilitaryDie(bxl)）。
 /// </summary>
 public class ModelUnit : Model
 {
     public string bxl;
     public int bxn;
     public int ࠓ;
+    public int attack;
+    public Vector3 pos;
+    public float nextAttackTime;
     public float repelSpeed;
     public int subAttackSpeedPercent;
     public float subAttackSpeedEndTime;
     public float stopMoveEndTime;
 
-    public ModelUnit(string id, int health)
+    public ModelUnit(string id, int health, int attack, Vector3 pos)
     {
         bxl = id;
         bxn = health;
         ࠓ = health;
+        this.attack = attack;
+        this.pos = pos;
     }
 
     public void GetAttack(int damage)
     {
-        if (bxn <= 0)
-        {
-            return;
-        }
         bxn -= damage;
-        if (bxn <= 0)
+        if (bxn < 0)
         {
             bxn = 0;
-            NotifyManager.RaiseEvent(EventTypes.MilitaryDie, bxl);
         }
     }
 
@@ -45,5 +45,17 @@ public class ModelUnit : Model
     {
         subAttackSpeedPercent = percent;
         subAttackSpeedEndTime = Time.time + duration;
+    }
+
+    /// <summary>
+    /// 两次攻击的间隔：1 秒，减攻速期间按百分比变长。
+    /// </summary>
+    public float AttackInterval()
+    {
+        if (Time.time < subAttackSpeedEndTime)
+        {
+            return 100f / (100 - subAttackSpeedPercent);
+        }
+        return 1f;
     }
 }

@@ -7,16 +7,16 @@ namespace Core.MVC
     /// </summary>
     public class Controller
     {
-        List<KeyValuePair<EventTypes, NotifyHandler>> handlers = new List<KeyValuePair<EventTypes, NotifyHandler>>();
+        List<KeyValuePair<System.Enum, NotifyHandler>> handlers = new List<KeyValuePair<System.Enum, NotifyHandler>>();
 
         public virtual void RegistEventHandle()
         {
         }
 
-        protected void AddEventHandler(EventTypes type, NotifyHandler handler)
+        protected void AddEventHandler(System.Enum type, NotifyHandler handler)
         {
             NotifyManager.AddEventHandler(type, handler);
-            handlers.Add(new KeyValuePair<EventTypes, NotifyHandler>(type, handler));
+            handlers.Add(new KeyValuePair<System.Enum, NotifyHandler>(type, handler));
         }
 
         public virtual void Release()

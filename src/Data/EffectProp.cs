@@ -20,4 +20,6 @@ public class EffectProp
     public string EffectDescription;
     public string Des_NextAdd;
     public int nCdTime;
+    // 效果百分比：治疗恢复的生命、狂暴提高的攻击
+    public int nValue;
 }

@@ -15,4 +15,9 @@ public class TemplateCastleMap
     public string TotalStar;
     // 解锁所需 "兵种id;等级"，空为无要求
     public string RequirMilitaryNeed;
+    // 胜利奖励：每颗星的金币；首次通关的钻石、物品 "id;数量"、材料 "id;数量"
+    public int StarGold;
+    public int WinDiamond;
+    public string WinItem;
+    public string WinStuff;
 }

@@ -10,6 +10,9 @@ public enum Layers
 public enum SceneNames
 {
     SceneLevel,
+    SceneBattle,
+    SceneActivity,
+    SceneEditor,
 }
 
 public enum MouseState

@@ -1,7 +1,7 @@
 using System.Collections;
 
 /// <summary>
-/// 切换场景：下一帧清掉旧场景（DontDestroyOnLoad 的除外），再发 ChangeSceneFinish(旧场景, 参数)。
+/// 切换场景：下一帧清掉旧场景（DontDestroyOnLoad 的除外），建起新场景的根物体（战斗、活动、房间编辑），再发 ChangeSceneFinish(旧场景, 参数)。
 /// </summary>
 public static class ToolScene
 {
@@ -17,6 +17,18 @@ public static class ToolScene
         yield return null;
         SceneNames preScene = curScene;
         UnityEngine.Engine.LoadScene();
+        if (scene == SceneNames.SceneBattle)
+        {
+            new UnityEngine.GameObject("ManagerBattlefield").AddComponent<ManagerBattlefield>();
+        }
+        else if (scene == SceneNames.SceneActivity)
+        {
+            new UnityEngine.GameObject("ManagerActivity").AddComponent<ManagerActivity>();
+        }
+        else if (scene == SceneNames.SceneEditor)
+        {
+            new UnityEngine.GameObject("ManagerEditRoom").AddComponent<ManagerEditRoom>();
+        }
         curScene = scene;
         NotifyManager.RaiseEvent(EventTypes.ChangeSceneFinish, preScene, param);
     }

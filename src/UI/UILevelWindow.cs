@@ -68,6 +68,7 @@ public class UILevelWindow : UIBaseWindow
     public override void ShowWindow(object data = null)
     {
         base.ShowWindow(data);
+        ManagerSound.Instance.SetBackgroundMusic("Sound/music/map");
         UpdateLevelItems();
         UpdateAchievementFlag();
     }
@@ -90,11 +91,6 @@ public class UILevelWindow : UIBaseWindow
             GameObject tile = NGUITools.AddChild(levelGrid.gameObject, itemPrefab);
             tile.name = "Level" + (levelItems.Count + 1);
             UIItemLevel item = tile.GetComponent<UIItemLevel>();
-            item.starArray = new GameObject[3];
-            for (int i = 0; i < 3; i++)
-            {
-                item.starArray[i] = GameUtility.FindDeepChild(tile, "Stars/Star" + (i + 1)).gameObject;
-            }
             UIEventListener.Get(tile).onClick = go => item.OnLevelItemClick();
             levelItems.Add(item);
         }
