@@ -126,8 +126,13 @@ public static class Program
 			Collect(child, names, found);
 	}
 
+	static int logsShown;
+
 	static void Print()
 	{
+		// 新的日志（如 SDK 桥的调用与回答）
+		for (; logsShown < Debug.Logs.Count; logsShown++)
+			Console.WriteLine("log: " + Debug.Logs[logsShown]);
 		List<UIBaseWindow> windows = new List<UIBaseWindow>();
 		List<UILabel> labels = new List<UILabel>();
 		List<UISprite> sprites = new List<UISprite>();

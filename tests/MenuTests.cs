@@ -198,7 +198,8 @@ public class MenuTests : GameTest
 		Tap("UISet/Center/Close");
 		Assert.False(Shown(WindowID.WindowID_Set));
 
-		Tap("LevelGrid/Level1", 2f);
+		PlayerPrefs.SetInt("0", 3);
+		Tap("LevelGrid/Level2", 2f);
 		Tap("TopLeft/PauseGame");
 		UIPause pause = Window<UIPause>(WindowID.WindowID_Pause);
 		Assert.Equal("icon_9", Child(pause, "Center/BtnSound").GetComponent<UIButton>().normalSprite);

@@ -33,6 +33,36 @@ public class PartsTests : GameTest
 		return new Vector3(480 + x * 100, 320 + y * 100, 0);
 	}
 
+	// 第 0 关（教学）：开场、对话，回到 UIGame；再看 GuideMouse、漫画和 UIPreviewEnd 各自的结果
+	[Fact]
+	public void TutorialPreviewTalkGuideComicAndEnd()
+	{
+		StartGame();
+		Tap("UILevelWindow/LevelGrid/Level1", 2f);
+		Assert.True(Shown(WindowID.WindowID_Preview) && !Shown(WindowID.WindowID_Game));
+		GameObject talk = Window<UITalk>(WindowID.WindowID_Guidance10).gameObject;
+		Assert.Equal(CsvManager.Instance.GetData<TemplateTalk>("10000").text, Texts(talk)[0]);
+		Tap("UITalk");
+		Assert.Equal(CsvManager.Instance.GetData<TemplateTalk>("10001").text, Texts(talk)[0]);
+		Tap("UITalk");
+		Assert.True(Shown(WindowID.WindowID_Game) && !Shown(WindowID.WindowID_Preview) && !talk.activeSelf);
+
+		Tap("AttackSelect/MilitoryList/itemPerfab(Clone)");
+		Tap("BottomRight/StartGame", 0);
+		NotifyManager.RaiseEvent(EventTypes.GuideMouse, Screen(-2, 1));
+		Assert.Equal(new Vector3(-2, 1, 0), ModelBattlefield.Instance.ࡈ.units[0].pos);
+		UIManager.GetInstance().ShowWindow(WindowID.WindowID_Guidance15);
+		Run(2.5f);
+		Assert.False(Shown(WindowID.WindowID_Guidance15));
+		Assert.Equal(GameState.GS_Game_Over, ManagerGameState.Instance.CurState);
+		UIManager.GetInstance().ShowWindow(WindowID.WindowID_PreviewEnd);
+		Run(2f);
+		Assert.True(Shown(WindowID.WindowID_Level));
+		Assert.Null(ModelBattlefield.Instance);
+		Assert.Null(ManagerBattlefield.Instance);
+		Assert.Empty(Debug.Exceptions);
+	}
+
 	[Fact]
 	public void EditorAddsSelectsMovesAndDeletesRooms()
 	{

@@ -27,12 +27,12 @@ public class BattleField : MonoBehaviour
     Dictionary<ModelUnit, GameObject> unitViews = new Dictionary<ModelUnit, GameObject>();
     float pressTime;
     bool longPressed;
-    bool bombOffered;
     bool over;
 
     void Start()
     {
         field = ModelBattlefield.Instance;
+        NotifyManager.AddEventHandler(EventTypes.StartGame, StartGameHandle);
         TemplateCastleMap stage = CsvManager.Instance.GetData<TemplateCastleMap>(field.curStageId);
         foreach (RoomDatas room in CsvDoubleKeyManager.Instance.GetDataByType<RoomDatas>(stage.RoomGroupId).Values)
         {
@@ -55,6 +55,19 @@ public class BattleField : MonoBehaviour
         TemplateMilitary boss = CsvDoubleKeyManager.Instance.GetData<TemplateMilitary>(bossId, 1);
         field.ࡈ.boss = new ModelUnit(bossId.ToString(), boss.Durable, boss.attack, BossPos);
         unitViews.Add(field.ࡈ.boss, NewUnitView(field.ࡈ.boss, 11));
+    }
+
+    void OnDestroy()
+    {
+        NotifyManager.RemoveEventHandler(EventTypes.StartGame, StartGameHandle);
+    }
+
+    /// <summary>
+    /// 开战：本场的炸弹礼包还可以弹出（bws）。
+    /// </summary>
+    void StartGameHandle(params object[] param)
+    {
+        ManagerGameState.Instance.bws = true;
     }
 
     GameObject NewView(string name, Vector3 pos)
@@ -280,7 +293,7 @@ public class BattleField : MonoBehaviour
 
     /// <summary>
     /// 首领或全部建筑倒下为胜；倒计时走完，或场上没兵、也没兵可放、也没炸弹可用为负。
-    /// 没兵可放时先发一次 ShowBombItem（炸弹礼包，会暂停游戏），之后仍然如此才算负。
+    /// 没兵可放时若炸弹礼包还没弹过（bws），先发 ShowBombItem（弹出礼包并暂停，清掉 bws），之后仍然如此才算负。
     /// </summary>
     void CheckEnd()
     {
@@ -311,10 +324,10 @@ public class BattleField : MonoBehaviour
                 return;
             }
         }
-        if (!bombOffered)
+        if (ManagerGameState.Instance.bws)
         {
-            bombOffered = true;
             NotifyManager.RaiseEvent(EventTypes.ShowBombItem);
+            ManagerGameState.Instance.bws = false;
             return;
         }
         End(false);

@@ -33,6 +33,11 @@ public class ManagerBattlefield : MonoBehaviour
         gameObject.AddComponent<BattleField>();
         ManagerGameState.Instance.CurState = GameState.GS_Select_AttackItem;
         UIManager.GetInstance().ShowWindow(WindowID.WindowID_Game);
+        // 第 0 关是教学：战斗前先放开场的 UIPreview，它说完对话再回到 UIGame
+        if (ModelBattlefield.Instance.curStageId == 1000)
+        {
+            UIManager.GetInstance().ShowWindow(WindowID.WindowID_Preview);
+        }
     }
 
     void OnDestroy()

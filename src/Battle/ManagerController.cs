@@ -24,6 +24,7 @@ public class ManagerController : ToolSingleton<ManagerController>
         {
             list.Add(new CtrUILogic());
             list.Add(new CtrScreenChange());
+            list.Add(new CtrTalk());
         }
         else if (container == BattlefieldContainer.FromTownContainer)
         {

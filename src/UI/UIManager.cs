@@ -43,6 +43,7 @@ public class UIManager : MonoBehaviour
         { WindowID.WindowID_Service, typeof(UIService) },
         { WindowID.WindowID_Activity, typeof(UIActivity) },
         { WindowID.WindowID_FirstRecharge, typeof(UIFirstRecharge) },
+        { WindowID.WindowID_Guidance10, typeof(UITalk) },
         { WindowID.WindowID_Guidance15, typeof(UIManhua2) },
         { WindowID.WindowID_MessageBox, typeof(UIMessageBox) },
         { WindowID.WindowID_ErrorMessage, typeof(UIErrorMessage) },
@@ -149,8 +150,8 @@ public class UIManager : MonoBehaviour
         Type type = windowClasses[id];
         GameObject go = NGUITools.AddChild(normalRoot.gameObject, Resources.Load<GameObject>("UserInterface/Prefab/" + type.Name));
         go.name = type.Name;
-        // 加组件时 Awake 运行 InitWindowOnAwake，之后才知道窗口类型
-        UIBaseWindow window = (UIBaseWindow)go.AddComponent(type);
+        // 加组件时 Awake 运行 InitWindowOnAwake，之后才知道窗口类型（预制体上已接了调用的窗口类不再加第二个）
+        UIBaseWindow window = (UIBaseWindow)go.GetComponent(type);
         go.transform.parent = GetTargetRoot(window.windowData.windowType);
         allWindows[id] = window;
         return window;
