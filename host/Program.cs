@@ -2,7 +2,8 @@
 // 它创建第一个场景里带 ManagerMain 的物体，逐帧运行，并从标准输入读命令：
 //   tap <path>            向该层级路径的物体发送 OnClick（如同 NGUI 的相机）
 //   press <path> <秒>     OnPress(true)，等待，再 OnPress(false)
-//   touch <x> <y>         在屏幕点 (x, y) 按下并抬起（经由 Input）
+//   touch <x> <y> [ctrl]  在屏幕点 (x, y) 按下并抬起（经由 Input；ctrl 时按住 Ctrl）
+//   drag <path> <x> <y> <dx> <dy>  向该物体发送 NGUI 的拖动消息：从 (x, y) 拖过 (dx, dy)
 //   wait <秒>             运行若干帧
 //   quit                  退出
 // 每条命令之后打印屏幕上的内容：显示中的窗口，以及其下显示中的文字和图片名。
@@ -50,9 +51,23 @@ public static class Program
 					break;
 				case "touch":
 					Vector3 pos = new Vector3(Number(words[1]), Number(words[2]), 0);
+					Input.SetKey(KeyCode.LeftControl, words.Length > 3 && words[3] == "ctrl");
 					Input.SetMouse(pos, true);
 					Run(FrameTime);
 					Input.SetMouse(pos, false);
+					Run(0.5f);
+					Input.SetKey(KeyCode.LeftControl, false);
+					break;
+				case "drag":
+					// NGUI 的拖动消息：在 (x, y) 按下开始拖，拖过 (dx, dy) 像素后松开
+					string dragged = Rest(words, 1, 4);
+					Vector3 from = new Vector3(Number(words[words.Length - 4]), Number(words[words.Length - 3]), 0);
+					Input.SetMouse(from, true);
+					Run(FrameTime);
+					Send(dragged, "OnDragStart", null);
+					Send(dragged, "OnDrag", new Vector2(Number(words[words.Length - 2]), Number(words[words.Length - 1])));
+					Send(dragged, "OnDragEnd", null);
+					Input.SetMouse(from, false);
 					Run(0.5f);
 					break;
 				case "wait":
@@ -61,7 +76,7 @@ public static class Program
 				case "quit":
 					return;
 				default:
-					Console.WriteLine("? tap <path> | press <path> <seconds> | touch <x> <y> | wait <seconds> | quit");
+					Console.WriteLine("? tap <path> | press <path> <seconds> | touch <x> <y> [ctrl] | drag <path> <x> <y> <dx> <dy> | wait <seconds> | quit");
 					continue;
 			}
 			Print();
@@ -134,27 +149,36 @@ public static class Program
 		for (; logsShown < Debug.Logs.Count; logsShown++)
 			Console.WriteLine("log: " + Debug.Logs[logsShown]);
 		List<UIBaseWindow> windows = new List<UIBaseWindow>();
-		List<UILabel> labels = new List<UILabel>();
-		List<UISprite> sprites = new List<UISprite>();
 		foreach (GameObject root in Engine.RootObjects)
 		{
 			if (!root.activeSelf)
 				continue;
 			root.GetComponentsInChildren<UIBaseWindow>(windows);
+			// 不在窗口里的界面（如编辑场景的菜单）按根物体打印
+			if (windows.Count == 0)
+				PrintWidgets(root, true);
 			foreach (UIBaseWindow window in windows)
-			{
-				Console.WriteLine("[" + PathOf(window.transform) + "]");
-				window.gameObject.GetComponentsInChildren<UILabel>(labels);
-				foreach (UILabel label in labels)
-					if (!string.IsNullOrEmpty(label.text))
-						Console.WriteLine("  " + PathOf(label.transform) + "  \"" + label.text.Replace("\n", "\\n") + "\"");
-				window.gameObject.GetComponentsInChildren<UISprite>(sprites);
-				foreach (UISprite sprite in sprites)
-					if (!string.IsNullOrEmpty(sprite.spriteName))
-						Console.WriteLine("  " + PathOf(sprite.transform) + "  <" + sprite.spriteName + ">");
-			}
+				PrintWidgets(window.gameObject, false);
 		}
 		Console.WriteLine();
+	}
+
+	static void PrintWidgets(GameObject go, bool withPosition)
+	{
+		List<UILabel> labels = new List<UILabel>();
+		List<UISprite> sprites = new List<UISprite>();
+		go.GetComponentsInChildren<UILabel>(labels);
+		go.GetComponentsInChildren<UISprite>(sprites);
+		if (labels.Count + sprites.Count == 0)
+			return;
+		Console.WriteLine("[" + PathOf(go.transform) + "]");
+		foreach (UILabel label in labels)
+			if (!string.IsNullOrEmpty(label.text))
+				Console.WriteLine("  " + PathOf(label.transform) + "  \"" + label.text.Replace("\n", "\\n") + "\"");
+		foreach (UISprite sprite in sprites)
+			if (!string.IsNullOrEmpty(sprite.spriteName))
+				Console.WriteLine("  " + PathOf(sprite.transform) + "  <" + sprite.spriteName + ">"
+					+ (withPosition ? string.Format(CultureInfo.InvariantCulture, " @ {0:0.#},{1:0.#}", sprite.transform.position.x, sprite.transform.position.y) : ""));
 	}
 
 	static string PathOf(Transform t)

@@ -12,10 +12,13 @@ using Xunit;
 
 public class PartsTests : GameTest
 {
+	static readonly string DataPath = Application.dataPath;
+
 	public override void Dispose()
 	{
-		// 编辑器改的是房间表本身，下个测试重新读表
+		// 编辑器改的是房间表本身，下个测试重新读表；安装包的路径复原
 		SetStatic(typeof(CsvDoubleKeyManager), "mInstance", null);
+		Application.dataPath = DataPath;
 		base.Dispose();
 	}
 
@@ -33,14 +36,14 @@ public class PartsTests : GameTest
 		return new Vector3(480 + x * 100, 320 + y * 100, 0);
 	}
 
-	// 第 0 关（教学）：开场、对话，回到 UIGame；再看 GuideMouse、漫画和 UIPreviewEnd 各自的结果
+	// 第 0 关（教学）：开场、对话，GuideMouse 放兵，战斗结束放漫画，AniEnd 后结束画面回到地图，第 0 关记 0 星，第 2 关开放
 	[Fact]
 	public void TutorialPreviewTalkGuideComicAndEnd()
 	{
 		StartGame();
 		Tap("UILevelWindow/LevelGrid/Level1", 2f);
 		Assert.True(Shown(WindowID.WindowID_Preview) && !Shown(WindowID.WindowID_Game));
-		GameObject talk = Window<UITalk>(WindowID.WindowID_Guidance10).gameObject;
+		GameObject talk = Window<UITalk>(WindowID.WindowID_Talk).gameObject;
 		Assert.Equal(CsvManager.Instance.GetData<TemplateTalk>("10000").text, Texts(talk)[0]);
 		Tap("UITalk");
 		Assert.Equal(CsvManager.Instance.GetData<TemplateTalk>("10001").text, Texts(talk)[0]);
@@ -49,17 +52,21 @@ public class PartsTests : GameTest
 
 		Tap("AttackSelect/MilitoryList/itemPerfab(Clone)");
 		Tap("BottomRight/StartGame", 0);
-		NotifyManager.RaiseEvent(EventTypes.GuideMouse, Screen(-2, 1));
-		Assert.Equal(new Vector3(-2, 1, 0), ModelBattlefield.Instance.ࡈ.units[0].pos);
-		UIManager.GetInstance().ShowWindow(WindowID.WindowID_Guidance15);
-		Run(2.5f);
-		Assert.False(Shown(WindowID.WindowID_Guidance15));
-		Assert.Equal(GameState.GS_Game_Over, ManagerGameState.Instance.CurState);
-		UIManager.GetInstance().ShowWindow(WindowID.WindowID_PreviewEnd);
-		Run(2f);
+		Input.SetMouse(Screen(-2, 1), true);
+		Run(FrameTime);
+		Input.SetMouse(Screen(-2, 1), false);
+		Run(FrameTime);
+		Assert.True(Vector3.Distance(new Vector3(-2, 1, 0), ModelBattlefield.Instance.ࡈ.units[0].pos) < 0.1f);
+		Until(() => Shown(WindowID.WindowID_Guidance15));
+		Assert.Equal(GameState.GS_Game_Pause, ManagerGameState.Instance.CurState);
+		Run(2.2f);
+		Assert.True(Shown(WindowID.WindowID_PreviewEnd) && !Shown(WindowID.WindowID_Guidance15) && !Shown(WindowID.WindowID_Result));
+		Run(1.5f);
 		Assert.True(Shown(WindowID.WindowID_Level));
 		Assert.Null(ModelBattlefield.Instance);
 		Assert.Null(ManagerBattlefield.Instance);
+		Assert.Equal(0, PlayerPrefs.GetInt("0", -1));
+		Assert.Equal(1, LevelManager.Instance.GetNormalAcLevel());
 		Assert.Empty(Debug.Exceptions);
 	}
 
@@ -99,7 +106,7 @@ public class PartsTests : GameTest
 	}
 
 	[Fact]
-	public void ResourcesLoadFromJarFileBundleAndResources()
+	public void ResourcesLoadFromApkBundleAndResources()
 	{
 		StartGame();
 		string dir = Path.Combine(Path.GetTempPath(), "siege-tests", Guid.NewGuid().ToString("N"));
@@ -111,11 +118,11 @@ public class PartsTests : GameTest
 		using (StreamWriter w = new StreamWriter(bundle.CreateEntry("rooms.csv").Open()))
 			w.Write("id\n60001");
 		ManagerResource res = ManagerResource.GetInstance();
-		string url = "jar:file://" + dir + "/game.apk!/assets/hello.txt";
+		Application.dataPath = dir + "/game.apk";
 		List<WWW> got = new List<WWW>();
 		TextAsset rooms = null;
-		Core.Managers.CoroutineManager.StartCoroutine(res.LoadWWW(url, got.Add));
-		Core.Managers.CoroutineManager.StartCoroutine(res.LoadWWW(url, got.Add));
+		Core.Managers.CoroutineManager.StartCoroutine(res.LoadWWW("hello.txt", got.Add));
+		Core.Managers.CoroutineManager.StartCoroutine(res.LoadWWW("hello.txt", got.Add));
 		Core.Managers.CoroutineManager.StartCoroutine(res.LoadFromAssetBundle<TextAsset>("file://" + dir + "/rooms.bundle", "rooms", a => rooms = a));
 		GameObject parent = new GameObject("Speaker");
 		ManagerSound.Instance.PlaySound("Sound/ui/button", parent);

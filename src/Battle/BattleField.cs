@@ -4,7 +4,7 @@ using Core.MVC;
 
 /// <summary>
 /// 战场（ManagerBattlefield / ManagerActivity 在 Start 里加上）：Start 时按 ModelBattlefield 建出建筑
-/// （关卡房间组的 RoomDatas → TemplateEditRoom）和守城首领；每帧把屏幕点击转成 ClickMouse、LongPress、
+/// （关卡房间组的 RoomDatas → TemplateEditRoom）和守城首领；每帧把屏幕点击转成 ClickMouse（教学中 GuideMouse）、LongPress、
 /// MouseStateChange；战斗中（GS_Game_Play）兵走向最近的目标并攻击，建筑和首领按种类还击，
 /// 死去的单位和建筑被移除，分出胜负后调用 GameOver。
 /// 场景坐标 1 = 100 像素、屏幕中心为原点；兵在第 10 层，首领第 11 层，建筑的碰撞体在第 14 层。
@@ -105,7 +105,7 @@ public class BattleField : MonoBehaviour
         {
             if (!longPressed)
             {
-                NotifyManager.RaiseEvent(EventTypes.ClickMouse, mouse);
+                NotifyManager.RaiseEvent(ManagerBattlefield.Instance && ManagerBattlefield.Instance.bwm ? EventTypes.GuideMouse : EventTypes.ClickMouse, mouse);
             }
             NotifyManager.RaiseEvent(EventTypes.MouseStateChange, MouseState.None);
         }

@@ -3,7 +3,7 @@ using Core.Asset;
 
 /// <summary>
 /// 战斗场景的根物体（切到战斗场景时由代码创建）：Awake 时注册战斗控制器并填好本关奖励，Start 时打开选兵的 UIGame。
-/// 只在战斗场景里 Instance 不为 null。bwm 为 true 时点击战场不放兵。
+/// 只在战斗场景里 Instance 不为 null。bwm 为 true（教学战斗中）时点击战场不放兵，改由 GuideMouse 放兵。
 /// 离开战斗的拆除顺序同 BattleResult：DestorySelf → ReleaseCTR → Clean → ChangeSceneBegin。
 /// </summary>
 public class ManagerBattlefield : MonoBehaviour
@@ -33,10 +33,24 @@ public class ManagerBattlefield : MonoBehaviour
         gameObject.AddComponent<BattleField>();
         ManagerGameState.Instance.CurState = GameState.GS_Select_AttackItem;
         UIManager.GetInstance().ShowWindow(WindowID.WindowID_Game);
-        // 第 0 关是教学：战斗前先放开场的 UIPreview，它说完对话再回到 UIGame
+        // 第 0 关是教学：战斗前先放开场的 UIPreview，它说完对话再回到 UIGame；点击战场经 GuideMouse 放兵
         if (ModelBattlefield.Instance.curStageId == 1000)
         {
+            bwm = true;
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_Preview);
+        }
+    }
+
+    /// <summary>
+    /// 教学的漫画放完（AniEnd 置 GS_Game_Over）：记下第 0 关（星级 0，下一关随之开放），显示结束画面，由它回到地图。
+    /// </summary>
+    void Update()
+    {
+        if (bwm && ManagerGameState.Instance.CurState == GameState.GS_Game_Over)
+        {
+            bwm = false;
+            PlayerPrefs.SetInt("0", 0);
+            UIManager.GetInstance().ShowWindow(WindowID.WindowID_PreviewEnd);
         }
     }
 
@@ -55,11 +69,20 @@ public class ManagerBattlefield : MonoBehaviour
     }
 
     /// <summary>
-    /// 战斗结束：胜利且首次通关解锁了兵种时先显示解锁界面（它的按钮再打开结算），否则直接结算。
+    /// 战斗结束：教学放漫画；胜利且首次通关解锁了兵种时先显示解锁界面（它的按钮再打开结算），否则直接结算。
     /// </summary>
     public void GameOver(bool win)
     {
         ModelBattlefield.Instance.modelVictory.IsSuccess = win;
+        // 教学：暂停，从头放漫画 UIManhua2（它的动画放完调用 AniEnd）
+        if (bwm)
+        {
+            ManagerGameState.Instance.CurState = GameState.GS_Game_Pause;
+            UITweener comic = UIManager.GetInstance().ShowWindow(WindowID.WindowID_Guidance15).GetComponentInChildren<UITweener>();
+            comic.ResetToBeginning();
+            comic.PlayForward();
+            return;
+        }
         ManagerGameState.Instance.CurState = GameState.GS_Game_Over;
         int level = LevelManager.Instance.curLevel;
         if (win && UILevelWindow.IsGeneral() && level == LevelManager.Instance.GetNormalAcLevel())

@@ -29,7 +29,9 @@ public class CtrEditRoom : Controller
 
     void AddView(RoomDatas room)
     {
-        GameObject view = new GameObject(CsvManager.Instance.GetData<TemplateEditRoom>(room.EditRoomId).iconName);
+        string icon = CsvManager.Instance.GetData<TemplateEditRoom>(room.EditRoomId).iconName;
+        GameObject view = new GameObject(icon);
+        view.AddComponent<UISprite>().spriteName = icon;
         view.transform.parent = root;
         view.transform.position = new Vector3(room.PosX, room.PosY, 0);
         views.Add(room, view);

@@ -7,7 +7,7 @@ public class CtrTalk : Controller
 {
     private void UnitStartTalkHandle(params object[] param)
     {
-        UIManager.GetInstance().ShowWindow(WindowID.WindowID_Guidance10, new ShowWindowData { parameters = param[0] });
+        UIManager.GetInstance().ShowWindow(WindowID.WindowID_Talk, new ShowWindowData { parameters = param[0] });
     }
 
     public override void RegistEventHandle()

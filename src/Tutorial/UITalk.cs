@@ -10,7 +10,7 @@ public class UITalk : UIBaseWindow
 
     public override void InitWindowOnAwake()
     {
-        windowID = WindowID.WindowID_Guidance10;
+        windowID = WindowID.WindowID_Talk;
         base.InitWindowOnAwake();
         InitWindowData();
         lblText = GameUtility.FindDeepChild<UILabel>(gameObject, "Text");

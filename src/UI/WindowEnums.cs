@@ -24,7 +24,6 @@ public enum WindowID
     WindowID_UIAchievements,
     WindowID_UIBomb,
     WindowID_UIGift,
-    WindowID_GameOver,
     WindowID_VipPanel,
     WindowID_Set,
     WindowID_About,
@@ -33,6 +32,7 @@ public enum WindowID
     WindowID_FirstRecharge,
     WindowID_Guidance10,
     WindowID_Guidance15,
+    WindowID_Talk,
     WindowID_MessageBox,
     WindowID_ErrorMessage,
 }

@@ -151,7 +151,8 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform = RuntimePlatform.Android;
         public static int targetFrameRate = -1;
-        public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
+        // The installed package (on a phone, the .apk that StreamingAssets are read from); settable like platform.
+        public static string dataPath = AppContext.BaseDirectory.TrimEnd('/', '\\');
     }
 
     public static class LayerMask
