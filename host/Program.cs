@@ -6,7 +6,7 @@
 //   drag <path> <x> <y> <dx> <dy>  向该物体发送 NGUI 的拖动消息：从 (x, y) 拖过 (dx, dy)
 //   wait <秒>             运行若干帧
 //   quit                  退出
-// 每条命令之后打印屏幕上的内容：显示中的窗口，以及其下显示中的文字和图片名。
+// 每条命令之后打印屏幕上的内容：显示中的窗口，以及其下显示中的文字、图片名和能点的物体。
 // 选项 --prefs <目录>（或环境变量 GAME_PREFS_DIR）设置 PlayerPrefs 的存放目录；--editor 在地图之后换到房间编辑场景。
 using System;
 using System.Collections.Generic;
@@ -117,10 +117,7 @@ public static class Program
 			Console.WriteLine("no active object at " + path);
 			return;
 		}
-		if (arg == null)
-			found[n - 1].SendMessage(message);
-		else
-			found[n - 1].SendMessage(message, arg);
+		found[n - 1].SendMessage(message, arg);
 	}
 
 	// 显示中的、路径以 names 结尾的物体
@@ -167,9 +164,13 @@ public static class Program
 	{
 		List<UILabel> labels = new List<UILabel>();
 		List<UISprite> sprites = new List<UISprite>();
+		List<UIEventListener> buttons = new List<UIEventListener>();
+		List<UIBtnListener> itemButtons = new List<UIBtnListener>();
 		go.GetComponentsInChildren<UILabel>(labels);
 		go.GetComponentsInChildren<UISprite>(sprites);
-		if (labels.Count + sprites.Count == 0)
+		go.GetComponentsInChildren<UIEventListener>(buttons);
+		go.GetComponentsInChildren<UIBtnListener>(itemButtons);
+		if (labels.Count + sprites.Count + buttons.Count + itemButtons.Count == 0)
 			return;
 		Console.WriteLine("[" + PathOf(go.transform) + "]");
 		foreach (UILabel label in labels)
@@ -179,6 +180,11 @@ public static class Program
 			if (!string.IsNullOrEmpty(sprite.spriteName))
 				Console.WriteLine("  " + PathOf(sprite.transform) + "  <" + sprite.spriteName + ">"
 					+ (withPosition ? string.Format(CultureInfo.InvariantCulture, " @ {0:0.#},{1:0.#}", sprite.transform.position.x, sprite.transform.position.y) : ""));
+		// 能点的物体
+		foreach (UIEventListener button in buttons)
+			Console.WriteLine("  " + PathOf(button.transform) + "  [tap]");
+		foreach (UIBtnListener button in itemButtons)
+			Console.WriteLine("  " + PathOf(button.transform) + "  [tap]");
 	}
 
 	static string PathOf(Transform t)

@@ -132,7 +132,7 @@ public class UIAchievements : UIBaseWindow
 			return;//已领取
 		}
 		var itemView = gameObject.transform.parent.GetComponent<AchvItem>();
-		// rewardPara is read in groups of three, "x;type;amount", e.g. "0;50001;200" adds 200 to
+		// ItemGet is read in groups of three, "x;type;amount", e.g. "0;50001;200" adds 200 to
 		// key 50001; a length not divisible by three throws on the last group.
 		string[] resources = itemView.ItemGet.Split(';');
 		for(int i = 0; i < resources.Length; i += 3)
@@ -205,7 +205,7 @@ public class UIAchievements : UIBaseWindow
 						right.gameObject.SetActive(false);
 						next.gameObject.SetActive(false);
 						// Moves on to the next view only while the current one is claimed and has
-						// lower progressNum, so the first unclaimed step of a chain is kept.
+						// lower get_m_count, so the first unclaimed step of a chain is kept.
 						return right.get_m_count < next.get_m_count && PlayerPrefs.GetInt("Ach" + right.AchiverID.ToString(), 0) == 1 
 							? next : right;
 					}

@@ -123,7 +123,7 @@ public class UIPause : UIBaseWindow, IWindowAnimation {
 		}
 		UpdateSoundBtn();
 		lbLevel.text = string.Format("第{0}关", ToolSingleton<LevelManager>.Instance.curLevel + 1);
-		// The level label shows only inside a battlefield; CurLevel is zero-based, so level 0
+		// The level label shows only inside a battlefield; curLevel is zero-based, so level 0
 		// shows as 1.
 		lbLevel.gameObject.SetActive(ManagerBattlefield.Instance != null);
 		EnterAnimation(delegate{

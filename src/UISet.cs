@@ -75,7 +75,7 @@ public class UISet : UIBaseWindow, IWindowAnimation {
 	public override void ShowWindow(object data = null)
 	{
 		base.ShowWindow (data);
-		// IsInAni stays true from show until the enter tween finishes, covering the whole opening
+		// isOnAnimation stays true from show until the enter tween finishes, covering the whole opening
 		// animation.
 		isOnAnimation = true;
 		UpdateSoundBtn();

@@ -1,6 +1,6 @@
 // Stand-in for the LumenWorks CSV reader (LumenWorks.Framework.IO.Csv.CsvReader)
 // (not LumenWorks' code; written from the game's calls): quoted fields, "" escapes, commas and line breaks in quotes,
-// unquoted fields trimmed, empty lines and lines starting with '#' skipped, optional header row.
+// unquoted fields trimmed, empty lines skipped, optional header row.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,21 +22,11 @@ namespace LumenWorks.Framework.IO.Csv
             if (hasHeaders && rows.Count > 0) { headers = rows[0]; rows.RemoveAt(0); }
         }
 
-        public int FieldCount { get { return headers != null ? headers.Length : rows.Count > 0 ? rows[0].Length : 0; } }
-        public string[] GetFieldHeaders() { return headers == null ? new string[0] : (string[])headers.Clone(); }
+        public string[] GetFieldHeaders() { return headers; }
         public bool ReadNextRecord() { return ++row < rows.Count; }
 
         // A field missing from a short record reads as "".
         public string this[int field] { get { string[] r = rows[row]; return field < r.Length ? r[field] : ""; } }
-        public string this[string field]
-        {
-            get
-            {
-                int i = headers == null ? -1 : Array.IndexOf(headers, field);
-                if (i < 0) throw new ArgumentException("'" + field + "' field header not found.", "field");
-                return this[i];
-            }
-        }
 
         public void Dispose() { reader.Dispose(); }
 
@@ -44,7 +34,7 @@ namespace LumenWorks.Framework.IO.Csv
         {
             List<string> fields = new List<string>();
             StringBuilder f = new StringBuilder();
-            bool quoted = false, wasQuoted = false, lineStart = true;
+            bool quoted = false, wasQuoted = false;
             for (int i = 0; i <= s.Length; i++)
             {
                 char c = i < s.Length ? s[i] : '\n';
@@ -55,8 +45,6 @@ namespace LumenWorks.Framework.IO.Csv
                     else quoted = false;
                     continue;
                 }
-                if (lineStart && c == '#') { while (i < s.Length && s[i] != '\n') i++; continue; }
-                lineStart = false;
                 if (c == '"' && f.ToString().Trim().Length == 0) { f.Clear(); quoted = wasQuoted = true; }
                 else if (c == ',' || c == '\n' || c == '\r')
                 {
@@ -67,7 +55,6 @@ namespace LumenWorks.Framework.IO.Csv
                     if (c == '\r' && i + 1 < s.Length && s[i + 1] == '\n') i++;
                     if (fields.Count > 1 || fields[0].Length > 0) rows.Add(fields.ToArray());
                     fields.Clear();
-                    lineStart = true;
                 }
                 else if (!wasQuoted) f.Append(c);
             }

@@ -7,7 +7,6 @@ public class UIWidget : MonoBehaviour
 {
     public Color color = Color.white;
     public int depth;
-    public float alpha { get { return color.a; } set { color.a = value; } }
 }
 
 public class UILabel : UIWidget
@@ -34,7 +33,7 @@ public class UISlider : UIProgressBar { }
 // Active children in a row, cellWidth apart, in child order.
 public class UIGrid : MonoBehaviour
 {
-    public float cellWidth = 200f, cellHeight = 200f;
+    public float cellWidth = 200f;
     public void Reposition()
     {
         int i = 0;
@@ -66,14 +65,12 @@ public class UIDragScrollView : MonoBehaviour
 public class UIPanel : MonoBehaviour
 {
     public Vector2 cachedClipRange;
-    public float alpha = 1f;
 }
 
 // A disabled button takes no click: GameObject.SendMessage drops OnClick/OnPress for its object.
 public class UIButton : MonoBehaviour
 {
     public bool isEnabled = true;
-    public List<EventDelegate> onClick = new List<EventDelegate>();
     string normal;
     // Also shown on the object's sprite.
     public string normalSprite
@@ -81,7 +78,6 @@ public class UIButton : MonoBehaviour
         get { return normal; }
         set { normal = value; UISprite s = gameObject.GetComponent<UISprite>(); if (s != null) s.spriteName = value; }
     }
-    void OnClick() { if (isEnabled) EventDelegate.Execute(onClick); }
 }
 
 public class UIToggledObjects : MonoBehaviour
@@ -97,26 +93,23 @@ public class UIToggledObjects : MonoBehaviour
     }
 }
 
-// Turns the OnClick / OnPress messages of its object into its delegates.
+// Turns the OnClick message of its object into its delegate.
 public class UIEventListener : MonoBehaviour
 {
     public delegate void VoidDelegate(GameObject go);
-    public delegate void BoolDelegate(GameObject go, bool state);
     public VoidDelegate onClick;
-    public BoolDelegate onPress;
 
     public static UIEventListener Get(GameObject go)
     {
         return go.GetComponent<UIEventListener>() ?? go.AddComponent<UIEventListener>();
     }
     void OnClick() { if (onClick != null) onClick(gameObject); }
-    void OnPress(bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
 }
 
 // Runs only after Play*, over unscaled frame time; at the end it sets the end value, disables itself and calls onFinished.
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
+    public enum Method { Linear }
     public Method method;
     public float duration = 1f;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
@@ -126,7 +119,7 @@ public abstract class UITweener : MonoBehaviour
     public void PlayForward() { Play(true); }
     public void PlayReverse() { Play(false); }
     public void Play(bool forward) { this.forward = forward; playing = true; enabled = true; }
-    public void ResetToBeginning() { factor = forward ? 0f : 1f; Sample(); }
+    public void ResetToBeginning() { factor = forward ? 0f : 1f; OnUpdate(factor); }
 
     void Update()
     {
@@ -134,21 +127,13 @@ public abstract class UITweener : MonoBehaviour
         factor += (forward ? 1f : -1f) * Time.unscaledDeltaTime / Mathf.Max(duration, 0.0001f);
         bool end = forward ? factor >= 1f : factor <= 0f;
         if (end) factor = forward ? 1f : 0f;
-        Sample();
+        OnUpdate(factor);
         if (!end) return;
         playing = false;
         enabled = false;
         EventDelegate.Execute(onFinished);
     }
 
-    void Sample()
-    {
-        float f = factor;
-        if (method == Method.EaseIn) f = f * f;
-        else if (method == Method.EaseOut) f = 1f - (1f - f) * (1f - f);
-        else if (method == Method.EaseInOut) f = f * f * (3f - 2f * f);
-        OnUpdate(f);
-    }
     protected abstract void OnUpdate(float f);
 }
 
@@ -170,15 +155,14 @@ public class TweenRotation : UITweener
     protected override void OnUpdate(float f) { transform.localEulerAngles = Vector3.LerpUnclamped(from, to, f); }
 }
 
-// Sets the alpha of the widget or panel on the same object.
+// Sets the alpha of the widget on the same object.
 public class TweenAlpha : UITweener
 {
     public float from = 1f, to = 1f;
     protected override void OnUpdate(float f)
     {
-        float a = from + (to - from) * f;
-        foreach (Component c in gameObject.GetComponents<Component>())
-            if (c is UIWidget w) w.alpha = a; else if (c is UIPanel p) p.alpha = a;
+        UIWidget w = (UIWidget)gameObject.Get(typeof(UIWidget));
+        if (w != null) w.color.a = from + (to - from) * f;
     }
 }
 
@@ -187,13 +171,13 @@ public class EventDelegate
 {
     public delegate void Callback();
     Callback callback;
-    public MonoBehaviour target;
-    public string methodName;
+    MonoBehaviour target;
+    string methodName;
 
     public EventDelegate(Callback call) { callback = call; }
-    public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
+    internal EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
-    public void Execute()
+    void Execute()
     {
         if (callback != null) callback();
         else if (target)
@@ -203,7 +187,7 @@ public class EventDelegate
         }
     }
 
-    public static void Execute(List<EventDelegate> list)
+    internal static void Execute(List<EventDelegate> list)
     {
         foreach (EventDelegate d in list.ToArray()) d.Execute();
     }
@@ -239,14 +223,6 @@ public static class NGUITools
             t.localScale = Vector3.one;
             go.layer = parent.layer;
         }
-        return go;
-    }
-
-    public static GameObject AddChild(GameObject parent)
-    {
-        GameObject go = new GameObject();
-        go.transform.SetParent(parent.transform, false);
-        go.layer = parent.layer;
         return go;
     }
 

@@ -2,7 +2,7 @@
 // (not Spine's code; written from the game's calls). Nothing is animated: it holds what the code sets.
 using UnityEngine;
 
-public class SkeletonDataAsset : ScriptableObject { }
+public class SkeletonDataAsset : Object { }
 
 public class SkeletonAnimation : MonoBehaviour
 {

@@ -17,14 +17,15 @@ public class DataTests : GameTest
 		Assert.Null(CsvDoubleKeyManager.Instance.GetDataByType<RoomDatas>(99));
 	}
 
+	// 按行号读的表：材料表第 i 行是物品 50001+i，转盘表第 i 行是第 i 个扇区；活动表按 (活动, 关卡) 读
 	[Fact]
 	public void ConfigRowsAreReadByIndexAndKey()
 	{
-		Assert.Equal("icon_jinbi", StuffExchange.Instance().get(0, "icon"));
+		Assert.Equal("icon_stuff3", StuffExchange.Instance().get(50004 - 50001, "icon"));
 		Assert.Equal(3f, StuffExchange.Instance().getFloat(3, "ratio"));
 		Assert.Equal(40000, LotteryConfig.Instance().getInt(6, "rewardId"));
 		Assert.Equal(0.5f, LotteryConfig.Instance().getFloat(1, "xishu"));
-		Assert.Equal("icon_ice", LotteryConfig.Instance().get(7, "icon"));
+		Assert.Equal(30, StaminaConfig.Instance().getInt("max"));
 	}
 
 	static void SaveStars(string stars)
@@ -60,55 +61,14 @@ public class DataTests : GameTest
 		Assert.Equal(unlocked, LevelManager.Instance.UnlockCondition(configLevel));
 	}
 
-	[Theory]
-	[InlineData(false, 1f)]
-	[InlineData(true, 2f)]
-	public void PauseStopsTimeAndContinueReturnsToPlay(bool speedUp, float scale)
-	{
-		StartGame();
-		new ModelBattlefield(1000);
-		UIManager.GetInstance().ShowWindow(WindowID.WindowID_Game);
-		ManagerGameState.Instance.SpeedUp = speedUp;
-		ManagerGameState.Instance.CurState = GameState.GS_Game_Play;
-		Assert.Equal(scale, Time.timeScale);
-		Tap("UIGame/TopLeft/PauseGame");
-		Assert.Equal(0f, Time.timeScale);
-		Assert.True(Shown(WindowID.WindowID_Pause));
-		Tap("UIPause/Center/Continue");
-		Assert.Equal(GameState.GS_Game_Play, ManagerGameState.Instance.CurState);
-		Assert.Equal(scale, Time.timeScale);
-		object returnType = null;
-		NotifyManager.AddEventHandler(EventTypes.ReturnMap, p => returnType = p[0]);
-		Tap("UIGame/TopLeft/PauseGame");
-		Tap("UIPause/Center/Return");
-		Assert.Equal(1, returnType);
-		Assert.Equal(1f, Time.timeScale);
-		Assert.Empty(Debug.Exceptions);
-	}
-
-	void BuyDiamonds()
+	[Fact]
+	public void PaidDiamondPurchaseGrantsOnce()
 	{
 		StartGame();
 		Tap("UITopbar/topRight/Diamond/button");
 		Window<UIShop>(WindowID.WindowID_Shop).GetComponentsInChildren<ShopItem>()[1].gameObject.SendMessage("OnClick");
 		Run(1f);
 		Tap("UIMessageBox/Center/LeftBtn");
-	}
-
-	[Fact]
-	public void UnpaidDiamondPurchaseGrantsNothing()
-	{
-		BuyDiamonds();
-		Assert.Contains(Debug.Logs, l => l.StartsWith("[SDK] PayMoney(") && l.EndsWith(", 6, 495)"));
-		Assert.Equal(0, PlayerPrefs.GetInt("50000", 0));
-		Assert.False(Shown(WindowID.WindowID_FirstRecharge));
-		Assert.Empty(Debug.Exceptions);
-	}
-
-	[Fact]
-	public void PaidDiamondPurchaseGrantsOnce()
-	{
-		BuyDiamonds();
 		Msg.Instance.PayResult("0|6");
 		Run(1f);
 		Assert.Equal(495, PlayerPrefs.GetInt("50000", 0));

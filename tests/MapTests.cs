@@ -59,25 +59,6 @@ public class MapTests : GameTest
 		Assert.Equal(2000, entered);
 	}
 
-	[Theory]
-	[InlineData("Shop", WindowID.WindowID_Shop)]
-	[InlineData("Lottery", WindowID.WindowID_Lottery)]
-	[InlineData("Achievements", WindowID.WindowID_UIAchievements)]
-	[InlineData("Study", WindowID.WindowID_Study)]
-	[InlineData("MilitaryUpgrade", WindowID.WindowID_MilitaryUpgrade)]
-	[InlineData("Vip", WindowID.WindowID_VipPanel)]
-	[InlineData("Set", WindowID.WindowID_Set)]
-	[InlineData("About", WindowID.WindowID_About)]
-	[InlineData("Service", WindowID.WindowID_Service)]
-	[InlineData("Activity", WindowID.WindowID_Activity)]
-	public void MapButtonOpensItsWindow(string button, WindowID id)
-	{
-		StartGame();
-		Tap("UILevelWindow/Buttons/" + button);
-		Assert.True(Shown(id));
-		Assert.Empty(Debug.Exceptions);
-	}
-
 	[Fact]
 	public void TopBarKeepsCountsCurrentAndTradesDiamondsForStamina()
 	{

@@ -99,13 +99,15 @@ public class MenuTests : GameTest
 		Assert.True(start.isEnabled);
 		Assert.False(time.gameObject.activeSelf);
 
+		// 种子 14 抽中第 0 格（钻石）：奖励经 DiamondChange 报出（UILottery.cs:168 传的是 int）
+		UnityEngine.Random.InitState(14);
 		Tap("Animal/Start", 6f);
 		Assert.False(start.isEnabled);
 		UIShowPrizes prizes = Window<UIShowPrizes>(WindowID.WindowID_UIShowPrizes);
 		Assert.True(Shown(WindowID.WindowID_UIShowPrizes));
 		LotteryConfig config = LotteryConfig.Instance();
-		string icon = Child(prizes, "Icon").GetComponent<UISprite>().spriteName;
-		int row = Enumerable.Range(0, 8).Single(i => config.get(i, "icon") == icon);
+		int row = 0;
+		Assert.Equal(config.get(row, "icon"), Child(prizes, "Icon").GetComponent<UISprite>().spriteName);
 		int prize = (int)(config.getFloat(row, "count") * Mathf.Pow(4, config.getFloat(row, "xishu")));
 		Assert.Equal(prize.ToString(), Child(prizes, "count").GetComponent<UILabel>().text);
 		Assert.Equal(prize, PlayerPrefs.GetInt(config.get(row, "rewardId")));

@@ -9,7 +9,6 @@ public class ModelBlock : Model
 {
     public int id;
     public int hp;
-    public int maxHp;
     public int gold;
     public float frozenEndTime;
 
@@ -17,7 +16,6 @@ public class ModelBlock : Model
     {
         this.id = id;
         this.hp = hp;
-        maxHp = hp;
         this.gold = gold;
     }
 

@@ -20,10 +20,6 @@ public class ModelMilitary
 
     public void UnitGetAttack(ModelUnit unit, int damage)
     {
-        if (unit == null)
-        {
-            return;
-        }
         unit.GetAttack(damage);
     }
 
@@ -76,29 +72,17 @@ public class ModelMilitary
 
     public void UnitRepel(ModelUnit unit, float speed, int damage)
     {
-        if (unit == null)
-        {
-            return;
-        }
         unit.GetAttack(damage);
         unit.repelSpeed = speed;
     }
 
     public void SubAttackSpeed(ModelUnit unit, int percent, float duration)
     {
-        if (unit == null)
-        {
-            return;
-        }
         unit.SubAttackSpeed(percent, duration);
     }
 
     public void StopMove(ModelUnit unit, float duration)
     {
-        if (unit == null)
-        {
-            return;
-        }
         unit.StopMove(duration);
     }
 }

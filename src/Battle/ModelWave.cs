@@ -1,9 +1,9 @@
 /// <summary>
-/// 敌方波次。bossId 是守城 boss 的 TemplateMilitary id，默认取表里第一个防守单位。
+/// 敌方波次。GetBossId 是守城首领的 TemplateMilitary id：表里第一个防守单位。
 /// </summary>
 public class ModelWave
 {
-    public int bossId;
+    int bossId;
 
     public ModelWave()
     {

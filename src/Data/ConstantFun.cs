@@ -49,8 +49,6 @@ public static class ConstantFun
     {
         switch (id)
         {
-            case 50000: return "钻石";
-            case 50001: return "金币";
             case 50002: return "水箱";
             case 50003: return "盾牌";
             case 50004: return "强效药";

@@ -86,7 +86,7 @@ public class CsvManager
         return ReadRows(tableName, out headers);
     }
 
-    // 按列名填写行对象的同名公有字段（int/float/string/bool）
+    // 按列名填写行对象的同名公有字段（int/float/string）
     public static T FillRow<T>(Dictionary<string, string> row) where T : new()
     {
         T data = new T();
@@ -101,19 +101,15 @@ public class CsvManager
         return data;
     }
 
-    public static object ParseValue(Type type, string text)
+    static object ParseValue(Type type, string text)
     {
         if (type == typeof(int))
         {
-            return text == string.Empty ? 0 : (int)float.Parse(text, CultureInfo.InvariantCulture);
+            return int.Parse(text);
         }
         if (type == typeof(float))
         {
-            return text == string.Empty ? 0f : float.Parse(text, CultureInfo.InvariantCulture);
-        }
-        if (type == typeof(bool))
-        {
-            return text == "1" || text.ToLower() == "true";
+            return float.Parse(text, CultureInfo.InvariantCulture);
         }
         return text;
     }

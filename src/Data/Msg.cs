@@ -32,14 +32,8 @@ public class Msg : MonoBehaviour
         string[] str = result.Split('|');
         if (str[0] == "0")
         {
-            if (OrderManager != null)
-            {
-                OrderManager(str[1]);
-            }
+            OrderManager(str[1]);
         }
-        if (onCallBack != null)
-        {
-            onCallBack(str[0]);
-        }
+        onCallBack(str[0]);
     }
 }

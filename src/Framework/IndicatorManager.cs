@@ -1,17 +1,13 @@
 /// <summary>
-/// 记住当前选中的塔
+/// 选中塔的指示：指示圈是美术，这里没有要显示或记住的东西
 /// </summary>
 public static class IndicatorManager
 {
-    static ViewBlock selectedTower;
-
     public static void SelectTower(ViewBlock tower)
     {
-        selectedTower = tower;
     }
 
     public static void ClearSelectedTower()
     {
-        selectedTower = null;
     }
 }

@@ -12,7 +12,6 @@ public class UIActivity : UIBaseWindow
         InitWindowData();
 
         closeButton = GameUtility.FindDeepChild(gameObject, "Close").gameObject;
-        GameUtility.FindDeepChild<UILabel>(gameObject, "Title").text = "活动";
         var rows = CsvManager.ReadRows("ActivityConfig");
         for (int i = 0; i < rows.Count; i++)
         {

@@ -12,7 +12,7 @@ public delegate bool BoolDelegate();
 public class UIBaseWindow : MonoBehaviour
 {
     public WindowID windowID;
-    public GameObject closeButton;
+    [System.NonSerialized] public GameObject closeButton;
     public bool isOnAnimation;
     public WindowData windowData = new WindowData();
 

@@ -12,14 +12,12 @@ public class UIGameTarget : MonoBehaviour
 
     UILabel deadLabel;
     UILabel timeLabel;
-    Model model;
     int deadCount;
     float time;
     bool timing;
 
     public void Init(Model model)
     {
-        this.model = model;
         deadLabel = GameUtility.FindDeepChild<UILabel>(gameObject, "Target2/Label");
         timeLabel = GameUtility.FindDeepChild<UILabel>(gameObject, "Target3/Label");
         GameUtility.FindDeepChild<UILabel>(gameObject, "Target1/Label").text = "胜利";

@@ -44,31 +44,20 @@ namespace UnityEngine
         static void Set(string key, char type, string value) { D[key] = type + ":" + value; Save(); }
 
         public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v); }
-        public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, 's') ?? defaultValue; }
         public static void SetInt(string key, int value) { Set(key, 'i', value.ToString()); }
-        public static void SetFloat(string key, float value) { Set(key, 'f', value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, 's', value); }
-        public static bool HasKey(string key) { return D.ContainsKey(key); }
-        public static void DeleteKey(string key) { D.Remove(key); Save(); }
-        public static void DeleteAll() { D.Clear(); Save(); }
-        public static void Save()
+        static void Save()
         {
             Directory.CreateDirectory(Folder);
             File.WriteAllText(Path.Combine(Folder, "playerprefs.json"), JsonSerializer.Serialize(D));
         }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
-    }
-
     public class TextAsset : Object
     {
-        public byte[] bytes;
-        public TextAsset() { bytes = new byte[0]; }
-        public TextAsset(byte[] data) { bytes = data; }
+        byte[] bytes;
+        internal TextAsset(byte[] data) { bytes = data; }
         public string text { get { return new StreamReader(new MemoryStream(bytes), Encoding.UTF8).ReadToEnd(); } }
     }
 
@@ -78,7 +67,7 @@ namespace UnityEngine
         public float length;
     }
 
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+    public enum AudioRolloffMode { Linear }
 
     public class AudioSource : Behaviour
     {
@@ -87,7 +76,6 @@ namespace UnityEngine
         public bool mute, loop, isPlaying;
         public AudioRolloffMode rolloffMode;
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 
     // Reads the output folder's Resources/: text files as TextAsset, prefabs as blank placeholders, audio as empty clips.
@@ -95,11 +83,11 @@ namespace UnityEngine
     {
         static Dictionary<string, Object> cache = new Dictionary<string, Object>();
         internal static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
-        static readonly string[] textExt = { ".csv", ".txt", ".json", ".bytes", ".xml" };
+        internal static readonly string[] textExt = { ".csv", ".txt", ".json", ".bytes", ".xml" };
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static Object Load(string path, Type type)
+        static Object Load(string path, Type type)
         {
             string key = type.Name + ":" + path;
             Object o;
@@ -145,9 +133,7 @@ namespace UnityEngine
                         {
                             if (comp.Name == "GameObject")
                             {
-                                foreach (JsonProperty p in comp.Value.EnumerateObject())
-                                    if (p.Name == "active") g.self = p.Value.GetBoolean();
-                                    else if (p.Name == "layer") g.layer = p.Value.GetInt32();
+                                g.self = comp.Value.GetProperty("active").GetBoolean();
                                 continue;
                             }
                             Component c = g.GetComponent(FindType(comp.Name));
@@ -157,7 +143,8 @@ namespace UnityEngine
             return root;
         }
 
-        // Each null public GameObject/Component field gets a child named after the field carrying that component.
+        // Each null public GameObject/Component field (not [NonSerialized], which a prefab never holds) gets a child
+        // named after the field carrying that component.
         internal static void Fill(Component c)
         {
             Type t = c.GetType();
@@ -167,7 +154,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance))
                 {
                     Type ft = f.FieldType;
-                    if (f.IsInitOnly || f.GetValue(c) != null || (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft))) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || f.GetValue(c) != null || (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft))) continue;
                     GameObject child = c.transform.Find(f.Name).gameObject;
                     f.SetValue(c, ft == typeof(GameObject) ? child : (object)child.GetComponent(ft));
                 }
@@ -197,34 +184,21 @@ namespace UnityEngine
                 const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
                 FieldInfo f = t.GetField(name, all);
                 if (f != null) { f.SetValue(target, Convert(v, f.FieldType, root, target)); return; }
-                PropertyInfo p = t.GetProperty(name, all);
-                if (p != null && p.CanWrite) { p.SetValue(target, Convert(v, p.PropertyType, root, target)); return; }
             }
             throw new ArgumentException("No member " + name + " on " + target.GetType().Name);
         }
 
         static object Convert(JsonElement v, Type t, GameObject root, object self)
         {
-            if (v.ValueKind == JsonValueKind.Null) return null;
-            if (t == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
-            if (t == typeof(bool)) return v.GetBoolean();
-            if (t.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(t, v.GetString()) : Enum.ToObject(t, v.GetInt32());
+            if (t == typeof(string)) return v.GetString();
             if (t.IsPrimitive) return System.Convert.ChangeType(v.GetDouble(), t);
-            if (t == typeof(Vector3) || t == typeof(Vector2) || t == typeof(Color))
+            if (t == typeof(Color))
             {
-                float[] n = v.EnumerateArray().Select(e => e.GetSingle()).Concat(new float[] { 0, 0, 0, 1 }).ToArray();
-                if (t == typeof(Vector3)) return new Vector3(n[0], n[1], n[2]);
-                if (t == typeof(Vector2)) return new Vector2(n[0], n[1]);
-                return new Color(n[0], n[1], n[2], v.GetArrayLength() > 3 ? n[3] : 1f);
+                float[] n = v.EnumerateArray().Select(e => e.GetSingle()).ToArray();
+                return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f);
             }
             if (t == typeof(GameObject)) return root.transform.Find(v.GetString()).gameObject;
             if (typeof(Component).IsAssignableFrom(t)) return root.transform.Find(v.GetString()).gameObject.GetComponent(t);
-            if (typeof(Object).IsAssignableFrom(t))
-            {
-                Object o = (Object)Activator.CreateInstance(t, true);
-                o.name = v.GetString();
-                return o;
-            }
             if (t == typeof(EventDelegate))
             {
                 JsonElement target, comp;
@@ -232,40 +206,35 @@ namespace UnityEngine
                 Type ct = v.TryGetProperty("component", out comp) ? FindType(comp.GetString()) : self.GetType();
                 return new EventDelegate((MonoBehaviour)g.GetComponent(ct), v.GetProperty("method").GetString());
             }
-            if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
-            {
-                Type et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-                object[] items = v.EnumerateArray().Select(e => Convert(e, et, root, self)).ToArray();
-                IList list = t.IsArray ? (IList)Array.CreateInstance(et, items.Length) : (IList)Activator.CreateInstance(t);
-                for (int i = 0; i < items.Length; i++) if (t.IsArray) list[i] = items[i]; else list.Add(items[i]);
-                return list;
-            }
-            return JsonSerializer.Deserialize(v.GetRawText(), t, new JsonSerializerOptions { IncludeFields = true });
+            // An array or a List<>.
+            Type et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+            object[] items = v.EnumerateArray().Select(e => Convert(e, et, root, self)).ToArray();
+            IList list = t.IsArray ? (IList)Array.CreateInstance(et, items.Length) : (IList)Activator.CreateInstance(t);
+            for (int i = 0; i < items.Length; i++) if (t.IsArray) list[i] = items[i]; else list.Add(items[i]);
+            return list;
         }
     }
 
     // http/https load on a background task; file:// and jar:file://archive!/entry load at once.
-    public class WWW : IDisposable
+    // A failed load ends with no data.
+    public class WWW
     {
         static readonly HttpClient http = new HttpClient();
         volatile bool done;
         byte[] data;
-        string err;
         AssetBundle bundle;
-        public readonly string url;
 
         public WWW(string url)
         {
-            this.url = url;
             if (url.StartsWith("http://") || url.StartsWith("https://"))
                 Task.Run(async () =>
                 {
-                    try { data = await http.GetByteArrayAsync(url); } catch (Exception e) { err = e.Message; }
+                    try { data = await http.GetByteArrayAsync(url); } catch (Exception) { }
                     done = true;
                 });
             else
             {
-                try { data = Read(url); } catch (Exception e) { err = e.Message; }
+                try { data = Read(url); } catch (Exception) { }
                 done = true;
             }
         }
@@ -287,21 +256,17 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0f; } }
-        public string error { get { return done ? err : null; } }
         public byte[] bytes { get { return done ? data : null; } }
         public string text { get { return done && data != null ? new TextAsset(data).text : ""; } }
         public AssetBundle assetBundle { get { return bundle ?? (bundle = done && data != null ? new AssetBundle(data) : null); } }
-        public void Dispose() { }
     }
 
     // A zip of named assets: text entries load as TextAsset, others as a blank placeholder prefab.
     public class AssetBundle : Object
     {
         Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>();
-        static readonly string[] textExt = { ".csv", ".txt", ".json", ".bytes", ".xml" };
 
-        public AssetBundle(byte[] zip)
+        internal AssetBundle(byte[] zip)
         {
             using (ZipArchive z = new ZipArchive(new MemoryStream(zip)))
                 foreach (ZipArchiveEntry e in z.Entries)
@@ -311,7 +276,6 @@ namespace UnityEngine
                 }
         }
 
-        public Object Load(string name) { return Load(name, typeof(Object)); }
         public Object Load(string name, Type type)
         {
             string key = entries.Keys.FirstOrDefault(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase)
@@ -320,11 +284,10 @@ namespace UnityEngine
             if (key == null) return null;
             Object o;
             if (type == typeof(AudioClip)) o = new AudioClip();
-            else if (type == typeof(TextAsset) || textExt.Contains(Path.GetExtension(key).ToLowerInvariant())) o = new TextAsset(entries[key]);
+            else if (type == typeof(TextAsset) || Resources.textExt.Contains(Path.GetExtension(key).ToLowerInvariant())) o = new TextAsset(entries[key]);
             else o = Placeholders.Build(null, name);
             o.name = name;
             return o;
         }
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 }

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -24,15 +23,17 @@ namespace UnityEngine
         }
 
         // One frame: Start for new behaviours, Update (tweens run there), coroutines, LateUpdate, then due destroys.
+        // A coroutine started during this frame resumes in the next one.
         public static void Frame(float dt)
         {
             Time.Step(dt);
             Input.Step();
+            Coroutine[] running = routines.ToArray();
             MonoBehaviour[] list = behaviours.ToArray();
             foreach (MonoBehaviour mb in list)
                 if (Live(mb) && !mb.started) { mb.started = true; Call(mb, "Start"); }
             foreach (MonoBehaviour mb in list) if (Live(mb) && mb.started) Call(mb, "Update");
-            foreach (Coroutine c in routines.ToArray()) c.Step();
+            foreach (Coroutine c in running) c.Step();
             routines.RemoveAll(c => c.done);
             foreach (MonoBehaviour mb in list) if (Live(mb) && mb.started) Call(mb, "LateUpdate");
             foreach (var d in doomed.ToArray())
@@ -96,7 +97,7 @@ namespace UnityEngine
             if (m != null && m.GetParameters().Length == 0 && Call(mb, m, null) is IEnumerator e) mb.StartCoroutine(e);
         }
 
-        // Like Unity, an exception in game code is logged and the loop goes on (Debug.Rethrow makes it propagate).
+        // Like Unity, an exception in game code is logged and the loop goes on.
         internal static object Call(object target, MethodInfo m, object[] args)
         {
             try { return m.Invoke(target, args); }
@@ -156,7 +157,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map, List<Component> pairs)
         {
-            GameObject g = new GameObject(src.name) { self = src.self, layer = src.layer, tag = src.tag, ph = src.ph };
+            GameObject g = new GameObject(src.name) { self = src.self, layer = src.layer, ph = src.ph };
             Transform t = g.transform, s = src.transform;
             t.localPosition = s.localPosition; t.localScale = s.localScale; t.localEulerAngles = s.localEulerAngles;
             if (parent != null) { t.p = parent; parent.kids.Add(t); }
@@ -212,21 +213,12 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal float until;
-        public WaitForSeconds(float seconds) { until = Time.time + seconds; }
-    }
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone = true;
-        public float progress = 1f;
-    }
+    public sealed class WaitForEndOfFrame { }
+    // Finished at once.
+    public class AsyncOperation { }
 
     // A running coroutine: a stack of nested iterators and what the top one waits for.
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal bool done;
@@ -239,8 +231,6 @@ namespace UnityEngine
         {
             if (wait is Coroutine c) return c.done;
             if (wait is WWW w) return w.isDone;
-            if (wait is AsyncOperation a) return a.isDone;
-            if (wait is WaitForSeconds s) return Time.time >= s.until;
             return true;
         }
 
@@ -274,8 +264,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static int frameCount { get; private set; }
         public static float timeScale = 1f;
 
         internal static void Step(float dt)
@@ -284,25 +272,23 @@ namespace UnityEngine
             unscaledTime += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
-            frameCount++;
         }
-        internal static void Clear() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1f; }
+        internal static void Clear() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; timeScale = 1f; }
     }
 
     public struct Touch
     {
         public Vector2 position;
-        public int fingerId;
     }
 
     // Input state is set by the host; SetMouse takes effect at the next Engine.Frame (down/up last one frame).
+    // The host has a mouse and no touches.
     public static class Input
     {
         static bool want, held, down, up;
         static HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        static Touch[] touches = new Touch[0];
         public static Vector3 mousePosition { get; private set; }
-        public static Touch[] touches = new Touch[0];
-        public static int touchCount { get { return touches.Length; } }
 
         public static void SetMouse(Vector3 position, bool buttonDown) { mousePosition = position; want = buttonDown; }
         public static void SetKey(KeyCode key, bool pressed) { if (pressed) keys.Add(key); else keys.Remove(key); }
@@ -313,31 +299,26 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
 
         internal static void Step() { down = want && !held; up = !want && held; held = want; }
-        internal static void Clear() { want = held = down = up = false; keys.Clear(); touches = new Touch[0]; mousePosition = Vector3.zero; }
+        internal static void Clear() { want = held = down = up = false; keys.Clear(); mousePosition = Vector3.zero; }
     }
 
-    // Log lines are kept in Debug.Logs (the host may print them); errors also go to standard error.
+    // Log lines are kept in Debug.Logs (the host may print them); exceptions also go to standard error.
     public static class Debug
     {
         public static List<string> Logs = new List<string>();
         public static List<Exception> Exceptions = new List<Exception>();
-        public static bool Echo;
-        public static bool Rethrow;
 
-        static void Add(string line, bool error)
+        static void Add(string line)
         {
             if (Logs.Count > 5000) Logs.RemoveRange(0, 1000);
             Logs.Add(line);
-            if (Echo || error) Console.Error.WriteLine(line);
         }
-        public static void Log(object message) { Add(message + "", false); }
-        public static void LogWarning(object message) { Add("Warning: " + message, false); }
-        public static void LogError(object message) { Add("Error: " + message, true); }
+        public static void Log(object message) { Add(message + ""); }
         public static void LogException(Exception e)
         {
             Exceptions.Add(e);
-            Add("Exception: " + e, true);
-            if (Rethrow) ExceptionDispatchInfo.Capture(e).Throw();
+            Add("Exception: " + e);
+            Console.Error.WriteLine("Exception: " + e);
         }
     }
 }

@@ -27,7 +27,6 @@ namespace UnityEngine
         public static void Destroy(Object o) { Engine.Destroy(o, 0f); }
         public static void Destroy(Object o, float t) { Engine.Destroy(o, t); }
         public static void DestroyObject(Object o) { Engine.Destroy(o, 0f); }
-        public static void DestroyObject(Object o, float t) { Engine.Destroy(o, t); }
         public static void DestroyImmediate(Object o) { Engine.DestroyNow(o); }
         public static void DontDestroyOnLoad(Object o)
         {
@@ -35,15 +34,6 @@ namespace UnityEngine
             if (g != null) g.transform.root.gameObject.ddol = true;
         }
         public static Object Instantiate(Object original) { return Engine.Clone(original); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Engine.Clone(original);
-            Transform t = o is GameObject g ? g.transform : ((Component)o).transform;
-            t.position = position;
-            t.localRotation = rotation;
-            return o;
-        }
     }
 
     public class Component : Object
@@ -53,13 +43,8 @@ namespace UnityEngine
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type t) { return go.GetComponent(t); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-        public void GetComponentsInChildren<T>(List<T> results) { go.GetComponentsInChildren(results); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName, object value = null) { go.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -78,8 +63,6 @@ namespace UnityEngine
             if (!c.done) Engine.routines.Add(c);
             return c;
         }
-        public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
-        public void StopAllCoroutines() { foreach (Coroutine c in Engine.routines) if (ReferenceEquals(c.owner, this)) c.done = true; }
     }
 
     public sealed class GameObject : Object
@@ -88,9 +71,7 @@ namespace UnityEngine
         internal bool self = true, ph, asset, ddol;
         Transform t;
         public int layer;
-        public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -100,7 +81,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return t; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return self; } }
         public bool activeInHierarchy { get { return self && !asset && (t.p == null || t.p.gameObject.activeInHierarchy); } }
 
@@ -152,12 +132,6 @@ namespace UnityEngine
                 if (all || k.gameObject.self) k.gameObject.Collect(list, all, first);
             }
         }
-        public T[] GetComponents<T>()
-        {
-            List<T> l = new List<T>();
-            foreach (Component c in comps) if (!c.dead && c is T x) l.Add(x);
-            return l.ToArray();
-        }
         public T GetComponentInChildren<T>()
         {
             List<T> l = new List<T>();
@@ -171,12 +145,6 @@ namespace UnityEngine
             List<T> l = new List<T>();
             Collect(l, includeInactive, false);
             return l.ToArray();
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform p = t; p != null; p = p.p)
-                foreach (Component c in p.gameObject.comps) if (!c.dead && c is T x) return x;
-            return default(T);
         }
 
         // Calls the method on every MonoBehaviour of this object that has it. A disabled UIButton blocks clicks and presses.
@@ -222,12 +190,12 @@ namespace UnityEngine
 
         public Quaternion localRotation { get { return Quaternion.Euler(localEulerAngles); } set { localEulerAngles = value.eulerAngles; } }
         public Transform parent { get { return p; } set { SetParent(value, true); } }
-        public Transform root { get { return p == null ? this : p.root; } }
+        internal Transform root { get { return p == null ? this : p.root; } }
         public int childCount { get { return kids.Count; } }
         public Transform GetChild(int index) { return kids[index]; }
         public IEnumerator GetEnumerator() { return kids.ToArray().GetEnumerator(); }
 
-        public Vector3 lossyScale { get { return p == null ? localScale : Vector3.Scale(p.lossyScale, localScale); } }
+        internal Vector3 lossyScale { get { return p == null ? localScale : Vector3.Scale(p.lossyScale, localScale); } }
         public Vector3 position
         {
             get { return p == null ? localPosition : p.position + Vector3.Scale(p.lossyScale, localPosition); }
@@ -238,7 +206,7 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : a.x / s.x, s.y == 0 ? 0 : a.y / s.y, s.z == 0 ? 0 : a.z / s.z);
         }
 
-        public void SetParent(Transform newParent, bool worldPositionStays = true)
+        internal void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (ReferenceEquals(newParent, p)) return;
             Vector3 pos = position, scale = lossyScale;

@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public abstract class Collider : Component
     {
-        public bool enabled = true;
         // Distance along the ray (direction normalized) to where it enters the shape, or -1.
         internal abstract float Enter(Vector3 o, Vector3 d);
         internal abstract bool Touches(Vector3 c, float r);
@@ -16,14 +15,12 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
-        Vector3 C { get { return transform.position + Vector3.Scale(center, transform.lossyScale); } }
         float R { get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
-        internal override bool Touches(Vector3 c, float r) { return Vector3.Distance(C, c) <= R + r; }
+        internal override bool Touches(Vector3 c, float r) { return Vector3.Distance(transform.position, c) <= R + r; }
         internal override float Enter(Vector3 o, Vector3 d)
         {
-            Vector3 m = o - C;
+            Vector3 m = o - transform.position;
             float b = Vector3.Dot(m, d), q = m.sqrMagnitude - R * R, disc = b * b - q;
             if (q <= 0 || disc < 0) return -1;
             float t = -b - (float)Math.Sqrt(disc);
@@ -33,11 +30,10 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
         void Bounds(out Vector3 min, out Vector3 max)
         {
-            Vector3 s = transform.lossyScale, c = transform.position + Vector3.Scale(center, s);
+            Vector3 s = transform.lossyScale, c = transform.position;
             Vector3 h = Vector3.Scale(size, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z))) / 2f;
             min = c - h; max = c + h;
         }
@@ -70,7 +66,7 @@ namespace UnityEngine
         static IEnumerable<Collider> Active(int mask)
         {
             return Engine.objects.ToArray().Where(g => !g.dead && ((1 << g.layer) & mask) != 0 && g.activeInHierarchy)
-                .SelectMany(g => g.comps.OfType<Collider>()).Where(c => !c.dead && c.enabled);
+                .SelectMany(g => g.comps.OfType<Collider>()).Where(c => !c.dead);
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1)
@@ -97,7 +93,7 @@ namespace UnityEngine
         }
     }
 
-    public static class Screen
+    internal static class Screen
     {
         public static int width = 960;
         public static int height = 640;
@@ -107,20 +103,16 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         internal static Camera current;
-        public bool orthographic = true;
-        public float orthographicSize = 3.2f;
+        const float orthographicSize = 3.2f;
 
-        // The scene's camera tagged "MainCamera"; without one, a default camera at (0, 0, -10) is made.
+        // The game makes no camera of its own: a default one at (0, 0, -10) is made when needed.
         public static Camera main
         {
             get
             {
-                if (current && current.gameObject.tag == "MainCamera" && current.gameObject.activeInHierarchy) return current;
-                current = Engine.objects.Where(g => !g.dead && g.tag == "MainCamera" && g.activeInHierarchy)
-                    .Select(g => g.Get(typeof(Camera)) as Camera).FirstOrDefault(c => c != null);
-                if (current == null)
+                if (!current)
                 {
-                    GameObject g = new GameObject("Main Camera") { tag = "MainCamera" };
+                    GameObject g = new GameObject("Main Camera");
                     g.transform.localPosition = new Vector3(0, 0, -10);
                     current = g.AddComponent<Camera>();
                 }
@@ -135,17 +127,12 @@ namespace UnityEngine
             Vector3 c = transform.position;
             return new Vector3(c.x + (p.x - Screen.width / 2f) * Unit, c.y + (p.y - Screen.height / 2f) * Unit, c.z + p.z);
         }
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            Vector3 c = transform.position;
-            return new Vector3((w.x - c.x) / Unit + Screen.width / 2f, (w.y - c.y) / Unit + Screen.height / 2f, w.z - c.z);
-        }
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), Vector3.forward); }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
+    public enum RuntimePlatform { Android, IPhonePlayer }
 
-    public enum KeyCode { None, Backspace, Tab, Return, Escape, Space, LeftShift, RightShift, LeftControl, RightControl, LeftAlt, RightAlt, Mouse0, Mouse1 }
+    public enum KeyCode { LeftControl }
 
     public static class Application
     {
@@ -157,10 +144,7 @@ namespace UnityEngine
 
     public static class LayerMask
     {
-        public static Dictionary<string, int> layers = new Dictionary<string, int>
-        {
-            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }, { "Military", 10 },
-        };
+        static Dictionary<string, int> layers = new Dictionary<string, int> { { "UI", 5 }, { "Military", 10 } };
         public static int NameToLayer(string layerName) { int l; return layers.TryGetValue(layerName, out l) ? l : -1; }
     }
 }
