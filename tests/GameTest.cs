@@ -60,44 +60,10 @@ public abstract class GameTest : IDisposable
 	// 如 NGUI 的相机一样点击层级路径上显示中的物体（路径可只写最后几段）
 	protected static void Tap(string path, float seconds = 1f)
 	{
-		GameObject go = Find(path);
+		GameObject go = GameObject.Find(path);
 		Assert.True(go != null, "no active object at " + path);
 		go.SendMessage("OnClick");
 		Run(seconds);
-	}
-
-	protected static GameObject Find(string path)
-	{
-		string[] names = path.Split('/');
-		foreach (GameObject root in Engine.RootObjects)
-		{
-			GameObject found = Find(root.transform, names);
-			if (found != null)
-				return found;
-		}
-		return null;
-	}
-
-	static GameObject Find(Transform t, string[] names)
-	{
-		if (!t.gameObject.activeSelf)
-			return null;
-		Transform x = t;
-		int i = names.Length - 1;
-		while (i >= 0 && x != null && x.name == names[i])
-		{
-			x = x.parent;
-			i--;
-		}
-		if (i < 0)
-			return t.gameObject;
-		foreach (Transform child in t)
-		{
-			GameObject found = Find(child, names);
-			if (found != null)
-				return found;
-		}
-		return null;
 	}
 
 	protected static T Window<T>(WindowID id) where T : UIBaseWindow

@@ -172,10 +172,6 @@ namespace UnityEngine
                 while (i > 0 && x.p != null && x.p.gameObject.name == names[i - 1]) { x = x.p; i--; }
                 if (i == 0 && (!path.StartsWith("/") || x.p == null)) return g;
             }
-            if (names.Length > 1)
-                foreach (GameObject g in Engine.objects.ToArray())
-                    if (!g.dead && g.ph && g.name == names[0] && g.activeInHierarchy)
-                        return g.t.Find(string.Join("/", names, 1, names.Length - 1)).gameObject;
             return null;
         }
     }
