@@ -27,6 +27,8 @@ public abstract class GameTest : IDisposable
 	public virtual void Dispose()
 	{
 		Engine.Reset();
+		if (Directory.Exists(PlayerPrefs.Folder))
+			Directory.Delete(PlayerPrefs.Folder, true);
 	}
 
 	static FieldInfo Field(Type type, string name)
