@@ -6,7 +6,7 @@
 //   drag <path> <x> <y> <dx> <dy>  向该物体发送 NGUI 的拖动消息：从 (x, y) 拖过 (dx, dy)
 //   wait <秒>             运行若干帧
 //   quit                  退出
-// 每条命令之后打印屏幕上的内容：显示中的窗口，以及其下显示中的文字、图片名和能点的物体。
+// 每条命令之后打印屏幕上的内容：显示中的窗口，以及其下显示中的文字、图片名和能点的物体；战场上的建筑、首领和兵带位置。
 // 选项 --prefs <目录>（或环境变量 GAME_PREFS_DIR）设置 PlayerPrefs 的存放目录；--editor 在地图之后换到房间编辑场景。
 using System;
 using System.Collections.Generic;
@@ -142,7 +142,7 @@ public static class Program
 
 	static void Print()
 	{
-		// 新的日志（如 SDK 桥的调用与回答）
+		// 新的日志（如 SDK 桥的调用）
 		for (; logsShown < Debug.Logs.Count; logsShown++)
 			Console.WriteLine("log: " + Debug.Logs[logsShown]);
 		List<UIBaseWindow> windows = new List<UIBaseWindow>();
@@ -151,7 +151,7 @@ public static class Program
 			if (!root.activeSelf)
 				continue;
 			root.GetComponentsInChildren<UIBaseWindow>(windows);
-			// 不在窗口里的界面（如编辑场景的菜单）按根物体打印
+			// 不在窗口里的界面（如编辑场景的菜单、战场）按根物体打印，带位置
 			if (windows.Count == 0)
 				PrintWidgets(root, true);
 			foreach (UIBaseWindow window in windows)

@@ -44,7 +44,7 @@ public class UIPause : UIBaseWindow, IWindowAnimation {
 		lbLevel = GameUtility.FindDeepChild<UILabel>(gameObject, "Center/Level");
 
 		UIEventListener.Get(btnReturn).onClick = delegate(GameObject obj) {
-			ToolSingleton<ManagerGameState>.Instance.CurState = GameState.GS_Game_Play;
+			ToolSingleton<ManagerGameState>.Instance.CurState = ToolSingleton<ManagerGameState>.Instance.preGameState;
 			UIManager.GetInstance().HideWindow(WindowID.WindowID_Pause);
 		};
 

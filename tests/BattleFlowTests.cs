@@ -14,8 +14,13 @@ public class BattleFlowTests : GameTest
 		for (int i = 0; i < cleared; i++)
 			PlayerPrefs.SetInt(i.ToString(), 3);
 		PlayerPrefs.SetInt("55001", stamina);
-		PlayerPrefs.SetInt("VIP", vip);
 		StartGame();
+		if (vip == 1)
+		{
+			Tap("Buttons/Vip");
+			Tap("UIVipPanel/recharge");
+			Msg.Instance.PayResult("0|8");
+		}
 		Tap("LevelGrid/Level" + level);
 	}
 
@@ -117,6 +122,11 @@ public class BattleFlowTests : GameTest
 	public void StartChargesStaminaAndPlaysWithSpeedUpAndPause()
 	{
 		Enter(2, 1, 3);
+		// 开战前暂停再继续：仍在选兵，不判胜负
+		Tap("TopLeft/PauseGame");
+		Tap("Center/Continue");
+		Assert.Equal(GameState.GS_Select_AttackItem, ManagerGameState.Instance.CurState);
+		Assert.False(Shown(WindowID.WindowID_Result));
 		TapUnit(10010001);
 		Tap("BottomRight/StartGame");
 		// 需要 Consume+AddConsume = 3，只扣 Consume = 2
@@ -223,6 +233,7 @@ public class BattleFlowTests : GameTest
 		Tap("Levels/Level1");
 		Assert.NotNull(ManagerActivity.Instance);
 		Assert.Null(ManagerBattlefield.Instance);
+		Assert.False(Shown(WindowID.WindowID_TopBar));
 		Assert.Equal(1001, ModelBattlefield.Instance.curStageId);
 		TapUnit(10010001);
 		Tap("BottomRight/StartGame");

@@ -43,7 +43,11 @@ public class BattlePlayTests : GameTest
 		Assert.Equal(GameState.GS_Game_Over, ManagerGameState.Instance.CurState);
 		Assert.Null(GameObject.Find("Block60001"));
 		Assert.Equal(20, Field.modelGold.curGoldNum);
+		Assert.Equal("20", GameObject.Find("UIGame/TopRight/ItemGold/lblCount").GetComponent<UILabel>().text);
 		Assert.Equal(1, PlayerPrefs.GetInt("60001"));
+		// 结束后表停了：等多久都还是三星
+		Run(200);
+		Assert.Equal(3, Window<UIGame>(WindowID.WindowID_Game).GameTarget.GetTargetFinishCount());
 		Assert.Empty(Debug.Exceptions);
 	}
 

@@ -17,17 +17,6 @@ public class DataTests : GameTest
 		Assert.Null(CsvDoubleKeyManager.Instance.GetDataByType<RoomDatas>(99));
 	}
 
-	// 按行号读的表：材料表第 i 行是物品 50001+i，转盘表第 i 行是第 i 个扇区；活动表按 (活动, 关卡) 读
-	[Fact]
-	public void ConfigRowsAreReadByIndexAndKey()
-	{
-		Assert.Equal("icon_stuff3", StuffExchange.Instance().get(50004 - 50001, "icon"));
-		Assert.Equal(3f, StuffExchange.Instance().getFloat(3, "ratio"));
-		Assert.Equal(40000, LotteryConfig.Instance().getInt(6, "rewardId"));
-		Assert.Equal(0.5f, LotteryConfig.Instance().getFloat(1, "xishu"));
-		Assert.Equal(30, StaminaConfig.Instance().getInt("max"));
-	}
-
 	static void SaveStars(string stars)
 	{
 		foreach (string pair in stars.Split(',', System.StringSplitOptions.RemoveEmptyEntries))

@@ -14,33 +14,6 @@ public class FrameworkTests : GameTest
 	}
 
 	[Fact]
-	public void LockedLevelWindowReceivesTheLevelIdItWasShownWith()
-	{
-		for (int i = 0; i < 3; i++)
-			PlayerPrefs.SetInt(i.ToString(), 1);
-		StartGame();
-		Tap("UILevelWindow/LevelGrid/Level4");
-		Assert.True(Shown(WindowID.WindowID_LevelLock));
-		Assert.True(Shown(WindowID.WindowID_Level));
-		Assert.Contains("[ff0000]收集  6", Texts(Window<UILevelLock>(WindowID.WindowID_LevelLock).gameObject));
-		Assert.Empty(Debug.Exceptions);
-	}
-
-	[Fact]
-	public void HideOtherWindowHidesTheMapAndReturnShowsItAgain()
-	{
-		StartGame();
-		Tap("UILevelWindow/Buttons/Study");
-		Assert.True(Shown(WindowID.WindowID_Study));
-		Assert.False(Shown(WindowID.WindowID_Level));
-		Assert.True(Shown(WindowID.WindowID_TopBar));
-		Tap("UITopbar/topleft/Return");
-		Assert.True(Shown(WindowID.WindowID_Level));
-		Assert.False(Shown(WindowID.WindowID_Study));
-		Assert.Empty(Debug.Exceptions);
-	}
-
-	[Fact]
 	public void GameWindowStaysUnderTheResult()
 	{
 		StartGame();
@@ -76,17 +49,6 @@ public class FrameworkTests : GameTest
 		IDictionary handlers = (IDictionary)typeof(Core.MVC.Model).GetField("handlers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(model);
 		Assert.Single((IList)handlers[InventoryEvents.UseInventory]);
 		Assert.Single((IList)handlers[InventoryEvents.UseMissile]);
-		Assert.Empty(Debug.Exceptions);
-	}
-
-	[Fact]
-	public void WindowShowsAndItsCloseButtonHidesIt()
-	{
-		StartGame();
-		Tap("UILevelWindow/Buttons/Vip");
-		Assert.True(Shown(WindowID.WindowID_VipPanel));
-		Tap("UIVipPanel/close");
-		Assert.False(Shown(WindowID.WindowID_VipPanel));
 		Assert.Empty(Debug.Exceptions);
 	}
 }

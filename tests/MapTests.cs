@@ -44,6 +44,7 @@ public class MapTests : GameTest
 		Assert.Equal("2.步兵[ff0000]达到2级", Text("UILevelLock/item2/Label"));
 		Tap("UILevelLock/item2/Button");
 		Assert.True(Shown(WindowID.WindowID_MilitaryUpgrade));
+		Assert.False(Shown(WindowID.WindowID_Level));
 		Assert.Equal("步兵", Text("UIMilitaryUpgrade/Center/name"));
 		Tap("UITopbar/topleft/Return");
 		Assert.True(Shown(WindowID.WindowID_Level));

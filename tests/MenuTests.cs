@@ -57,6 +57,7 @@ public class MenuTests : GameTest
 	{
 		PlayerPrefs.SetInt("0", 3);
 		StartGame();
+		Assert.NotNull(GameObject.Find("Buttons/Achievements/flag"));
 		Tap("Buttons/Achievements", 1.5f);
 		AchvItem[] items = Window<UIAchievements>(WindowID.WindowID_UIAchievements).GetComponentsInChildren<AchvItem>(true);
 		AchvItem first = items.Single(i => i.AchiverID == 101), next = items.Single(i => i.AchiverID == 102);

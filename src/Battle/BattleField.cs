@@ -40,7 +40,7 @@ public class BattleField : MonoBehaviour
             ModelBlock block = new ModelBlock(room.EditRoomId, data.hp, data.gold);
             Vector3 pos = new Vector3(room.PosX, room.PosY, 0);
             field.ࡀ.AddBlock(block, pos, data.width, data.height);
-            GameObject view = NewView("Block" + room.EditRoomId, pos + new Vector3(data.width / 2f, data.height / 2f, 0));
+            GameObject view = NewView("Block" + room.EditRoomId, pos + new Vector3(data.width / 2f, data.height / 2f, 0), data.iconName);
             view.AddComponent<ViewBlock>().MyModel = block;
             GameObject box = new GameObject("Collider");
             box.layer = 14;
@@ -70,9 +70,13 @@ public class BattleField : MonoBehaviour
         ManagerGameState.Instance.bws = true;
     }
 
-    GameObject NewView(string name, Vector3 pos)
+    /// <summary>
+    /// 建筑和单位的视图：显示它数据里的图标
+    /// </summary>
+    GameObject NewView(string name, Vector3 pos, string icon)
     {
         GameObject view = new GameObject(name);
+        view.AddComponent<UISprite>().spriteName = icon;
         view.transform.parent = transform;
         view.transform.position = pos;
         return view;
@@ -80,7 +84,7 @@ public class BattleField : MonoBehaviour
 
     GameObject NewUnitView(ModelUnit unit, int layer)
     {
-        GameObject view = NewView("Unit" + unit.bxl, unit.pos);
+        GameObject view = NewView("Unit" + unit.bxl, unit.pos, CsvDoubleKeyManager.Instance.GetData<TemplateMilitary>(int.Parse(unit.bxl), 1).Icon);
         view.layer = layer;
         view.AddComponent<View>().MyModel = unit;
         view.AddComponent<SphereCollider>().radius = 0.3f;

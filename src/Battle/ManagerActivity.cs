@@ -40,7 +40,7 @@ public class ManagerActivity : MonoBehaviour
         ManagerGameState.Instance.ActivityId = activityId;
         ManagerGameState.Instance.ActivityLevel = activityLevel;
         new ModelBattlefield(ActivityConfig.Instance().getInt(activityId, activityLevel, "stageId"));
-        NotifyManager.RaiseEvent(EventTypes.ChangeSceneBegin, SceneNames.SceneActivity, "Level");
+        NotifyManager.RaiseEvent(EventTypes.ChangeSceneBegin, SceneNames.SceneActivity, "Battle");
     }
 
     void ReturnMapHandle(params object[] param)

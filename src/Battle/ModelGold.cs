@@ -1,7 +1,7 @@
 using Core.MVC;
 
 /// <summary>
-/// 本场战斗收集的金币；摧毁建筑抢到的金币用 RobGold 加上（SpoilsChange 事件）。
+/// 本场战斗收集的金币；摧毁建筑抢到的金币用 RobGold 加上（SpoilsChange 事件），并以 SourceTypes.Gold 报出新数量。
 /// </summary>
 public class ModelGold : Model
 {
@@ -10,5 +10,6 @@ public class ModelGold : Model
     public void RobGold(int value)
     {
         curGoldNum += value;
+        RaiseEvent(SourceTypes.Gold, curGoldNum);
     }
 }

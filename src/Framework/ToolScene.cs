@@ -16,7 +16,7 @@ public static class ToolScene
     {
         yield return null;
         SceneNames preScene = curScene;
-        UnityEngine.Engine.LoadScene();
+        UnityEngine.Application.LoadLevel(scene.ToString());
         if (scene == SceneNames.SceneBattle)
         {
             new UnityEngine.GameObject("ManagerBattlefield").AddComponent<ManagerBattlefield>();

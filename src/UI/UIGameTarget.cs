@@ -65,7 +65,8 @@ public class UIGameTarget : MonoBehaviour
 
     void Update()
     {
-        if (timing)
+        // 战斗结束（不再是 GS_Game_Play）时停表
+        if (timing && ManagerGameState.Instance.CurState == GameState.GS_Game_Play)
         {
             time += Time.deltaTime;
             ShowCount();

@@ -102,21 +102,20 @@ public class UILevelWindow : UIBaseWindow
     }
 
     /// <summary>
-    /// 成就界面里有可领取的成就时显示红点；成就界面没打开过时不显示
+    /// 成就界面里有可领取的成就时显示红点；成就界面没载入过时先载入它（不显示）
     /// </summary>
     public void UpdateAchievementFlag()
     {
         bool canGet = false;
         UIBaseWindow achievements = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_UIAchievements);
-        if (achievements != null)
+        if (achievements == null)
         {
-            foreach (AchvItem item in achievements.GetComponentsInChildren<AchvItem>(true))
-            {
-                if (item.gameObject.activeSelf && item.btnGet.activeSelf)
-                {
-                    canGet = true;
-                }
-            }
+            achievements = UIManager.GetInstance().LoadWindow(WindowID.WindowID_UIAchievements);
+            NGUITools.SetActive(achievements.gameObject, false);
+        }
+        foreach (AchvItem item in achievements.GetComponentsInChildren<AchvItem>(true))
+        {
+            canGet |= item.UpdateProgressBar();
         }
         achievementFlag.SetActive(canGet);
     }

@@ -144,7 +144,7 @@ public class UIManager : MonoBehaviour
         return window;
     }
 
-    UIBaseWindow LoadWindow(WindowID id)
+    public UIBaseWindow LoadWindow(WindowID id)
     {
         Type type = windowClasses[id];
         GameObject go = NGUITools.AddChild(normalRoot.gameObject, Resources.Load<GameObject>("UserInterface/Prefab/" + type.Name));

@@ -53,12 +53,6 @@ namespace UnityEngine
             Input.Clear();
         }
 
-        // Destroys every scene root that is not DontDestroyOnLoad.
-        public static void LoadScene()
-        {
-            foreach (GameObject g in RootObjects) if (!g.ddol) DestroyNow(g);
-        }
-
         static bool Live(MonoBehaviour mb) { return !mb.dead && mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy; }
 
         internal static void Awake(MonoBehaviour mb)

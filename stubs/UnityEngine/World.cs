@@ -140,6 +140,12 @@ namespace UnityEngine
         public static int targetFrameRate = -1;
         // The installed package (on a phone, the .apk that StreamingAssets are read from); settable like platform.
         public static string dataPath = AppContext.BaseDirectory.TrimEnd('/', '\\');
+
+        // Scenes are not rebuilt: loading one destroys every scene root that is not DontDestroyOnLoad.
+        public static void LoadLevel(string name)
+        {
+            foreach (GameObject g in Engine.RootObjects) if (!g.ddol) Engine.DestroyNow(g);
+        }
     }
 
     public static class LayerMask
