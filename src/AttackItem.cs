@@ -136,7 +136,10 @@ public class AttackItem : MonoBehaviour {
 		}
 		pressed = false;
 		if(tooltip != null)
+		{
 			ToolSingleton<Core.Asset.AssetPrefabFactory>.Instance.ReclaimAsset("UserInterface/Prefab/"+tipName, tooltip, UIManager.GetInstance().prefabCachePool);
+			tooltip = null;
+		}
 	}
 
 	public void AddAction( Action<int> clickAc )

@@ -157,9 +157,9 @@ public class AttackItemTable : UIView
     }
 	
 	/// <summary>
-	/// Puts a chosen unit into the next free slot. The cap is 2 without VIP and 3 with VIP, so with
-	/// four slots and no VIP the cap is 4-2=2. When the cap is reached, the unit in the slot at
-	/// index cap is evicted and replaced.
+	/// Puts a chosen unit into the next free slot. The last slot is index 2 without VIP and 3 with
+	/// VIP, so with four slots and no VIP it is 4-2=2. When every slot up to it is taken, the unit
+	/// in that last slot is evicted and replaced.
 	/// </summary>
 	public void AddItem(AttackSelect item, int id)
     {
@@ -176,7 +176,7 @@ public class AttackItemTable : UIView
             totalCount = attackList.Count - 1;
         }
 
-        if (selectDict.Count >= totalCount)
+        if (selectDict.Count > totalCount)
         {
             showbeginIndex = totalCount;
             selectDict.Remove(attackList[showbeginIndex].GetId());

@@ -112,9 +112,10 @@ public class BossHPBarControl : MonoBehaviour
 
     public void UpdateBossBar(int _LCBossHealth, int _LCBossHealthStart)
     {
-        // Example: with 1000 per layer and 2350 HP, the bar shows 0.35 and the layer number is 2.
-        HPBar.value = (float)(_LCBossHealth % OneInBarHPQuantity) / OneInBarHPQuantity;
-        _BossNewBarNum = _LCBossHealth / OneInBarHPQuantity;
+        // Example: with 1000 per layer and 2350 HP, the bar shows 0.35 and the layer number is 2;
+        // 2000 HP is layer 1 at full, as in InitBoosBar.
+        HPBar.value = (float)((_LCBossHealth - 1) % OneInBarHPQuantity + 1) / OneInBarHPQuantity;
+        _BossNewBarNum = (_LCBossHealth - 1) / OneInBarHPQuantity;
     }
 
     public void InitBoosBar(int _LCBossHealth, int _LCBossHealthStart, string headIcon)

@@ -59,18 +59,24 @@ public class CtrMissileExplode : Controller
             RaycastHit hit;
             // The horizontal ray runs from akr left of the point across a length of 2 * akr, so it
             // spans the whole width; the vertical ray only runs when the horizontal one hits
-            // nothing, and at most one unit is hit.
+            // nothing, and at most one unit is hit, damaged or frozen as in the round blast.
             if (Physics.Raycast(explodePos + Vector3.left * modelMissile.akr, Vector3.right,
                                 out hit, modelMissile.akr * 2, 2048))
             {
                 ModelUnit unitModel = hit.transform.gameObject.GetComponent<View>().MyModel as ModelUnit;
-                ModelBattlefield.Instance.ࡈ.UnitGetAttack(unitModel, modelMissile.ࡃ);
+                if (modelMissile.ࡓ == ModelMissile.MissileType.MT_Attack)
+                    ModelBattlefield.Instance.ࡈ.UnitGetAttack(unitModel, modelMissile.ࡃ);
+                else if (modelMissile.ࡓ == ModelMissile.MissileType.MT_Frozen)
+                    unitModel.StopMove(modelMissile.aku);
             }
             else if (Physics.Raycast(explodePos + Vector3.up * modelMissile.aks, Vector3.down,
                                      out hit, modelMissile.aks * 2, 2048))
             {
                 ModelUnit unitModel = hit.transform.gameObject.GetComponent<View>().MyModel as ModelUnit;
-                ModelBattlefield.Instance.ࡈ.UnitGetAttack(unitModel, modelMissile.ࡃ);
+                if (modelMissile.ࡓ == ModelMissile.MissileType.MT_Attack)
+                    ModelBattlefield.Instance.ࡈ.UnitGetAttack(unitModel, modelMissile.ࡃ);
+                else if (modelMissile.ࡓ == ModelMissile.MissileType.MT_Frozen)
+                    unitModel.StopMove(modelMissile.aku);
             }
         }
         if (gridList.Count != 0)

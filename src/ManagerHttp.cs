@@ -8,13 +8,15 @@ public class ManagerHttp
     {
         WWW www = new WWW(url);
         yield return www;
-        callback(www.text);
+        callback(www.error == null ? www.text : null);
+        www.Dispose();
     }
 
     public static IEnumerator GetBytes(string url, Action<byte[]> callback)
     {
         WWW www = new WWW(url);
         yield return www;
-        callback(www.bytes);
+        callback(www.error == null ? www.bytes : null);
+        www.Dispose();
     }
 }

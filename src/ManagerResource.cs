@@ -50,6 +50,11 @@ public class ManagerResource
             // 把url相同的WWW缓存起来，使用相同的实例。
             _dicCachedWWW.Add(url, www);
             yield return www;
+            // 失败的不留在缓存里，下次重新下载
+            if (www.error != null)
+            {
+                _dicCachedWWW.Remove(url);
+            }
             callback(www);
         }
     }
@@ -59,7 +64,7 @@ public class ManagerResource
         return LoadWWW(url, (www) =>
         {
             AssetBundle ab = www.assetBundle;
-            T result = (T)ab.Load(name, typeof(T));
+            T result = ab != null ? (T)ab.Load(name, typeof(T)) : null;
             callback(result);
         });
     }

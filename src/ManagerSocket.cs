@@ -30,6 +30,11 @@ public class ManagerSocket : MonoBehaviour
         stream = socket.GetStream();
     }
 
+    void OnDestroy()
+    {
+        socket.Close();
+    }
+
     void LateUpdate()
     {
         while (stream.DataAvailable)

@@ -40,12 +40,14 @@ public class StaminaUpdate : MonoBehaviour
         int key = 55001;
         int curStamina = PlayerPrefs.GetInt(key.ToString(), 0);
 
-        // At or above the cap the timer label is hidden and no refill happens.
+        // At or above the cap the timer label is hidden, no refill happens and the timer is kept
+        // at now, so a refill cycle begins when stamina drops below the cap.
         bool isActiveTime = curStamina < MaxCount;
         _curTime.transform.gameObject.SetActive(isActiveTime);
         _curStamina.text = curStamina.ToString() + "/" + MaxCount;
         if (!isActiveTime)
         {
+            PlayerPrefs.SetString("StaminaTime", System.DateTime.Now.ToFileTime().ToString());
             return;
         }
         
@@ -71,7 +73,8 @@ public class StaminaUpdate : MonoBehaviour
             PlayerPrefs.SetInt(key.ToString(), addCount);
 
             _curStamina.text = PlayerPrefs.GetInt(key.ToString(), 0).ToString() + "/" + MaxCount;
-
+            // The countdown starts a full cycle again from the reset.
+            seconds = cd * 60;
         }
         float minute = seconds / 60;
         int s = seconds % 60;

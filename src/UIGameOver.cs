@@ -12,13 +12,13 @@ public class UIGameOver : UIBaseWindow
 
 
     /// <summary>
-    /// Level-cleared popup. Its windowID is WindowID_UIGift, the same ID UIGiftPanel uses.
+    /// Level-cleared popup, under its own WindowID_GameOver.
     /// </summary>
     private static bool bIsLog = true;
     
     public override void InitWindowOnAwake()
     {
-        windowID = WindowID.WindowID_UIGift;
+        windowID = WindowID.WindowID_GameOver;
         base.InitWindowOnAwake();
         InitWindowData();
         

@@ -132,7 +132,7 @@ public class UILottery : UIBaseWindow, IWindowAnimation
         index = LotteryConfig.Instance().getRandIndex();
         float angle = UnityEngine.Random.Range(LotteryConfig.Instance().getFloat(index, "leftAngle"), LotteryConfig.Instance().getFloat(index, "rightAngle"));
         TweenRotation rorate = needle.GetComponent<TweenRotation>();
-        // A fresh TweenRotation is added on every spin, so old ones stay on the needle. The
+        // A fresh TweenRotation is added on every spin and removed when it finishes. The
         // existing one only supplies the easing method.
         TweenRotation t = needle.AddComponent<TweenRotation>();
         t.from = new Vector3(0, 0, rorate.transform.localEulerAngles.z);
@@ -141,6 +141,7 @@ public class UILottery : UIBaseWindow, IWindowAnimation
         t.to = new Vector3(0, 0, -3600 + angle);
         t.duration = 5;
         t.onFinished.Add(new EventDelegate(OnFinish));
+        t.onFinished.Add(new EventDelegate(() => Destroy(t)));
         t.method = rorate.method;
         t.Play(true);
         // 更新最后一次抽奖时间

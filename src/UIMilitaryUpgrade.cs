@@ -230,8 +230,7 @@ public class UIMilitaryUpgrade : UIBaseWindow
         List<int> stuffArray = new List<int>();
         List<string> IconArray = new List<string>();
 
-        // ratio ends as the share missing of the last short resource: the currency share when that
-        // is short, otherwise the unit material share.
+        // ratio is the sum of the shares missing of the unit material and of the currency.
         float ratio = 0;
         if (nowCount < _countNeed)
         {
@@ -245,9 +244,8 @@ public class UIMilitaryUpgrade : UIBaseWindow
         if (_luocao < _needLuoCaoCount)
         {
             int differntLuoCao = _needLuoCaoCount - _luocao;
-            // Overwrites ratio from the material check, so price reflects the currency shortfall
-            // alone when both are short.
-            ratio = (float)differntLuoCao/ _needLuoCaoCount ;
+            // Adds to the material share, so the price covers both shortfalls.
+            ratio += (float)differntLuoCao/ _needLuoCaoCount ;
             stuffArray.Add(differntLuoCao);
             IconArray.Add(ConstantFun.GetItemIcon(50001));
         }
@@ -269,7 +267,7 @@ public class UIMilitaryUpgrade : UIBaseWindow
                 int nowPlayerDiamond = PlayerPrefs.GetInt(playerDiamond.ToString());
                 UIManager.GetInstance().HideWindow(WindowID.WindowID_DiamondExchange);
                 // Not enough premium currency: open the shop and change nothing.
-                if (DiamondNeed > nowPlayerDiamond)
+                if ((int)DiamondNeed > nowPlayerDiamond)
                 {
                     ShowWindowData showData = new ShowWindowData();
                     showData.parameters =  playerDiamond;

@@ -67,8 +67,7 @@ public class UIPause : UIBaseWindow, IWindowAnimation {
 			UIManager.GetInstance().HideWindow(WindowID.WindowID_Pause);
 			Time.timeScale = 1;
 			ToolSingleton<ManagerGameState>.Instance.IsGamePause = false;
-			// returnType tells the map which screen to return to; it keeps its last value between
-			// shows.
+			// returnType tells the map which screen to return to; each show sets it anew.
 			NotifyManager.RaiseEvent(EventTypes.ReturnMap, new object[]{returnType});
 		};
 
@@ -115,10 +114,10 @@ public class UIPause : UIBaseWindow, IWindowAnimation {
 	{
 		base.ShowWindow (data);
 		isOnAnimation = true;
+		returnType = 0;
 		// data must be a boxed int; null or another type throws on this cast.
 		if((int)data == 2)
 		{
-			// Only 2 changes returnType, and it is never reset back, so once set it stays 1.
 			returnType = 1;//从哪打开的界面 回哪去
 		}
 		UpdateSoundBtn();

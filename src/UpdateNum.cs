@@ -17,6 +17,7 @@ public class UpdateNum : MonoBehaviour {
 	{
 		crtCount.text = count.ToString();
 		curCount = count;
+		lerp = false;
 	}
 
 	public void SetCount(int count)

@@ -44,7 +44,7 @@ using UnityEngine;
             var triggerLevel = data.unlockNeedLv;
             objlock.SetActive(( LevelManager.Instance.GetNormalAcLevel() + 1 < triggerLevel));
             
-            if (nowLevel < maxLv && LevelManager.Instance.GetNormalAcLevel() + 1 >= triggerLevel)
+            if (PlayerPrefs.GetInt(GetId() + "level", 1) < maxLv && LevelManager.Instance.GetNormalAcLevel() + 1 >= triggerLevel)
             {
                 var nowStuffCount = PlayerPrefs.GetInt(50001.ToString(), 0);
                 var nowAccount = PlayerPrefs.GetInt(stuffId.ToString(), 0);

@@ -98,6 +98,16 @@ public class BattleFlowTests : GameTest
 		item.gameObject.SendMessage("OnPress", false);
 		Run(0.2f);
 		Assert.DoesNotContain(Texts(item.gameObject), t => t.StartsWith("步兵"));
+		// 再短按一次不再回收那个说明；之后同时长按两格，各有各的说明
+		item.gameObject.SendMessage("OnPress", true);
+		item.gameObject.SendMessage("OnPress", false);
+		TapUnit(10010002);
+		AttackItem other = Game.AttackTable.GetAttackList()[1];
+		item.gameObject.SendMessage("OnPress", true);
+		other.gameObject.SendMessage("OnPress", true);
+		Run(1f);
+		Assert.Contains(Texts(item.gameObject), t => t.StartsWith("步兵"));
+		Assert.Contains(Texts(other.gameObject), t => t.StartsWith("弓箭手"));
 		Tap("VIP/Button");
 		Assert.True(Shown(WindowID.WindowID_VipPanel));
 		Assert.Empty(Debug.Exceptions);

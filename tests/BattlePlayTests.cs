@@ -51,11 +51,11 @@ public class BattlePlayTests : GameTest
 		Assert.Empty(Debug.Exceptions);
 	}
 
-	// 炸弹 40000 是半径 1.5 的圆形伤害；冰弹 40001 是半宽 2、半高 0.5 的矩形，打中首领，冻住城墙
+	// 炸弹 40000 是半径 1.5 的圆形伤害；冰弹 40001 是半宽 2、半高 0.5 的矩形，冻住首领和城墙
 	[Theory]
 	[InlineData("missile1", "40000", 630, 0, 2000)]
 	[InlineData("missile1", "40000", 780, 50, 1900)]
-	[InlineData("missile2", "40001", 780, 30, 1980)]
+	[InlineData("missile2", "40001", 780, 30, 2000)]
 	public void MissileBlastHitsBlocksAndBossInItsShape(string item, string id, float x, int wallHp, int bossHp)
 	{
 		Enter();
@@ -67,6 +67,7 @@ public class BattlePlayTests : GameTest
 		Assert.Equal(bossHp, Field.ࡈ.boss.bxn);
 		Assert.Equal(0, PlayerPrefs.GetInt(id));
 		Assert.Equal(id == "40001", wall.frozenEndTime > Time.time);
+		Assert.Equal(id == "40001", Field.ࡈ.boss.stopMoveEndTime > Time.time);
 		Assert.Empty(Field.ࡈ.units);
 		Assert.Empty(Debug.Exceptions);
 	}

@@ -104,6 +104,12 @@ public class MapTests : GameTest
 		Assert.False(Active("UITopbar", "topRight/Stamina/time"));
 		Tap("UITopbar/topRight/Stamina/add");
 		Assert.False(Shown(WindowID.WindowID_StaminaExchange));
+		// 满了很久之后花掉一点：从花的时候起算，不一下补回
+		PlayerPrefs.SetString("StaminaTime", DateTime.Now.AddMinutes(-60).ToFileTime().ToString());
+		Run(0.1f);
+		Set("55001", 29);
+		Run(0.1f);
+		Assert.Equal(29, Get("55001"));
 		Assert.Empty(Debug.Exceptions);
 	}
 
@@ -158,27 +164,30 @@ public class MapTests : GameTest
 	[Fact]
 	public void MilitaryUpgradeSpendsStuffThenDiamondsForTheShortfallAndStopsAtTheTop()
 	{
-		Set("50002", 2); Set("50001", 150); Set("50000", 12);
+		Set("50002", 2); Set("50001", 250); Set("50000", 12); Set("10010002level", 2); Set("50003", 4);
 		StartGame();
 		Tap("UILevelWindow/Buttons/MilitaryUpgrade");
 		Assert.Equal(8, GameObject.Find("UIMilitaryUpgrade/Bottom/MilitaryList").transform.childCount);
+		// 弓箭手 2 级，升最后一级的材料和金币都够：显示提示
+		Assert.True(GameObject.Find("UIMilitaryUpgrade/Bottom/MilitaryList").GetComponentsInChildren<UpgradeItem>().First(u => u.GetId() == 10010002).moneyTip.activeSelf);
 		Assert.Equal("+30", Text("UIMilitaryUpgrade/Center/right_life/num"));
 		Tap("UIMilitaryUpgrade/upgradeBtn");
 		Assert.Equal(2, Get("10010001level"));
 		Assert.Equal(0, Get("50002"));
-		Assert.Equal(50, Get("50001"));
-		// 第3级要 4 材料 200 金币：按最后不足的金币 150/200 × 20 钻石 + 0.5 = 15；只有 12，去商店
+		Assert.Equal(150, Get("50001"));
+		// 第3级要 4 材料 200 金币：缺的材料 4/4 加缺的金币 50/200，× 20 钻石 + 0.5 = 25.5，显示 25；只有 12，去商店
 		Tap("UIMilitaryUpgrade/upgradeBtn");
-		Assert.Equal("15", Text("UIDiamondExchange/Center/Diamond/count"));
+		Assert.Equal("25", Text("UIDiamondExchange/Center/Diamond/count"));
 		Tap("UIDiamondExchange/Center/Btns/LeftBtn");
 		Assert.True(Shown(WindowID.WindowID_Shop));
 		Assert.Equal(2, Get("10010001level"));
 		Tap("UIShop/topLeft/Close");
-		Set("50000", 20);
+		// 正好有显示的 25 就够
+		Set("50000", 25);
 		Tap("UIMilitaryUpgrade/upgradeBtn");
 		Tap("UIDiamondExchange/Center/Btns/LeftBtn");
 		Assert.Equal(3, Get("10010001level"));
-		Assert.Equal(5, Get("50000"));
+		Assert.Equal(0, Get("50000"));
 		Assert.Equal(0, Get("50001"));
 		Assert.Equal("lv-3", Text("UIMilitaryUpgrade/Center/level"));
 		Assert.False(Active("UIMilitaryUpgrade", "upgradeBtn"));

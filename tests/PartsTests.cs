@@ -132,6 +132,13 @@ public class PartsTests : GameTest
 		Assert.Same(got[0], got[1]);
 		Assert.Equal("hello", got[0].text);
 		Assert.Equal("id\n60001", rooms.text);
+		// 下载失败的不缓存：文件有了之后再载就拿到
+		Core.Managers.CoroutineManager.StartCoroutine(res.LoadWWW("file://" + dir + "/later.txt", got.Add));
+		Until(() => got.Count == 3);
+		File.WriteAllText(Path.Combine(dir, "later.txt"), "later");
+		Core.Managers.CoroutineManager.StartCoroutine(res.LoadWWW("file://" + dir + "/later.txt", got.Add));
+		Until(() => got.Count == 4);
+		Assert.Equal("later", got[3].text);
 		Assert.Empty(Debug.Exceptions);
 	}
 

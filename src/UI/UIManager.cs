@@ -46,6 +46,7 @@ public class UIManager : MonoBehaviour
         { WindowID.WindowID_Talk, typeof(UITalk) },
         { WindowID.WindowID_MessageBox, typeof(UIMessageBox) },
         { WindowID.WindowID_ErrorMessage, typeof(UIErrorMessage) },
+        { WindowID.WindowID_GameOver, typeof(UIGameOver) },
     };
 
     /// <summary>

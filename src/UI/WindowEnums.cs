@@ -35,6 +35,7 @@ public enum WindowID
     WindowID_Talk,
     WindowID_MessageBox,
     WindowID_ErrorMessage,
+    WindowID_GameOver,
 }
 
 /// <summary>

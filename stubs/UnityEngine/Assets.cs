@@ -229,12 +229,12 @@ namespace UnityEngine
             if (url.StartsWith("http://") || url.StartsWith("https://"))
                 Task.Run(async () =>
                 {
-                    try { data = await http.GetByteArrayAsync(url); } catch (Exception) { }
+                    try { data = await http.GetByteArrayAsync(url); } catch (Exception e) { error = e.Message; }
                     done = true;
                 });
             else
             {
-                try { data = Read(url); } catch (Exception) { }
+                try { data = Read(url); } catch (Exception e) { error = e.Message; }
                 done = true;
             }
         }
@@ -256,6 +256,8 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return done; } }
+        public string error { get; private set; }
+        public void Dispose() { data = null; }
         public byte[] bytes { get { return done ? data : null; } }
         public string text { get { return done && data != null ? new TextAsset(data).text : ""; } }
         public AssetBundle assetBundle { get { return bundle ?? (bundle = done && data != null ? new AssetBundle(data) : null); } }
