@@ -13,9 +13,9 @@ public class CtrScreenBeClick : Controller
     private void ClickMouseHandle(params object[] param)
     {
         Vector3 pos = (Vector3)param[0];
-        int newId = ModelBattlefield.Instance.ࢅ;
-        // While the UI's ࡔ flag is set, taps are ignored.
-        if (UIManager.GetInstance().ࡔ) {
+        int newId = ModelBattlefield.Instance.curAttackId;
+        // While a pop-up window is shown, taps are ignored.
+        if (UIManager.GetInstance().IsPopUpShown) {
             return;
         }
         Ray ray = Camera.main.ScreenPointToRay(pos);
@@ -33,7 +33,7 @@ public class CtrScreenBeClick : Controller
         Vector3 detPos = pos.ToScenePos();
         if (ManagerBattlefield.Instance)
         {
-            if (ManagerBattlefield.Instance.bwm || ToolSingleton<ManagerGameState>.Instance.CurState != GameState.GS_Game_Play)
+            if (ManagerBattlefield.Instance.isGuide || ToolSingleton<ManagerGameState>.Instance.CurState != GameState.GS_Game_Play)
             {
                 return;
             }
@@ -41,7 +41,7 @@ public class CtrScreenBeClick : Controller
         if (ConstantFun.IsMilitary(newId))
         {
             // A unit is not placed when a non-empty grid cell lies within 2 of the point.
-            if (ModelBattlefield.Instance.ࡀ.IsNonemptyGridAround(detPos, 2)) {
+            if (ModelBattlefield.Instance.modelGrid.IsNonemptyGridAround(detPos, 2)) {
                 return;
             }
         }
@@ -60,15 +60,15 @@ public class CtrScreenBeClick : Controller
             {
                 int hasBuyCount = ModelBattlefield.Instance.modelInventory.GetUseCount(newId);
                 EffectProp prop = CsvDoubleKeyManager.Instance.GetData<EffectProp>(newId, PlayerPrefs.GetInt(newId.ToString(), 1));
-                // abt holds a ';'-separated price per purchase; empty or "0" means the item can't
+                // cPrice holds a ';'-separated price per purchase; empty or "0" means the item can't
                 // be bought any more.
-                if (prop.abt.Equals(string.Empty) || prop.abt.Equals("0")) {
-                    UIManager.GetInstance().ShowMessageBox(prop.ࡇ + "使用数量为0，不可再购买！", "知道了", delegate(GameObject go) {
+                if (prop.cPrice.Equals(string.Empty) || prop.cPrice.Equals("0")) {
+                    UIManager.GetInstance().ShowMessageBox(prop.Des_Name + "使用数量为0，不可再购买！", "知道了", delegate(GameObject go) {
                                                UIManager.GetInstance().CloseMessageBox();
                     });
                     return;
                 }
-                string[] costs = prop.abt.Split(';');
+                string[] costs = prop.cPrice.Split(';');
                 // Purchases past the end of the list keep the last price; with "5;10;20" and 4
                 // purchases, the price is 20.
                 if (hasBuyCount >= costs.Length)
@@ -111,7 +111,7 @@ public class CtrScreenBeClick : Controller
         }
         // This runs even after the purchase dialog is shown, because the dialog's callback runs
         // later.
-        ModelBattlefield.Instance.ࡈ.CreateMilitary(newId, detPos);
+        ModelBattlefield.Instance.modelMilitary.CreateMilitary(newId, detPos);
         
         UIGame uiGame = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Game) as UIGame;
         if(uiGame != null && ToolSingleton<ManagerGameState>.Instance.CurState == GameState.GS_Game_Play)
@@ -121,8 +121,8 @@ public class CtrScreenBeClick : Controller
     {
         Vector3 pos = (Vector3)param[0];
         Vector3 newPos = pos.ToScenePos();
-        int id = ModelBattlefield.Instance.ࢅ;
-        ModelBattlefield.Instance.ࡈ.CreateMilitary(id, newPos);
+        int id = ModelBattlefield.Instance.curAttackId;
+        ModelBattlefield.Instance.modelMilitary.CreateMilitary(id, newPos);
     }
     /// <summary>
     /// A long press is treated the same as a tap.

@@ -130,25 +130,25 @@ public class CtrUILogic : Controller
 
     private void ShowBombItemHandle(params object[] param)
     {
-        // When ࠐ.aae is 0 the bomb pop-up and death counting are turned off.
-        if(ModelBattlefield.Instance.modelInventory.ࠐ.aae == 0){
+        // When bombGift.isOpen is 0 the bomb pop-up and death counting are turned off.
+        if(ModelBattlefield.Instance.modelInventory.bombGift.isOpen == 0){
             return;
         }
-        // Clearing bws stops UnitDieHandle from showing the pop-up again, and the game is paused
+        // Clearing canShowBombItem stops UnitDieHandle from showing the pop-up again, and the game is paused
         // while it is open.
-        ToolSingleton<ManagerGameState>.Instance.bws = false;
+        ToolSingleton<ManagerGameState>.Instance.canShowBombItem = false;
         ToolSingleton<ManagerGameState>.Instance.CurState = GameState.GS_Game_Pause;
         UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIBomb,null);
     }
 
     private void UnitDieHandle(params object[] param)
     {
-        if(ModelBattlefield.Instance.modelInventory.ࠐ.aae == 0){
+        if(ModelBattlefield.Instance.modelInventory.bombGift.isOpen == 0){
             return;
         }
         // Deaths are counted even when the pop-up can no longer be shown.
-        ModelBattlefield.Instance.modelInventory.ࠏ++;
-        if(!ToolSingleton<ManagerGameState>.Instance.bws){
+        ModelBattlefield.Instance.modelInventory.deadCount++;
+        if(!ToolSingleton<ManagerGameState>.Instance.canShowBombItem){
             return;
         }
         //即使游戏已经结束，除开胜利后死亡数量还是不变，故加这个判断
@@ -165,9 +165,9 @@ public class CtrUILogic : Controller
         int totalCount = itemConfigs.Where(it=>it.GetId()!=0).Sum(it=>ModelBattlefield.Instance.modelInventory.GetUseCount(it.GetId())+ModelBattlefield.Instance.modelInventory.GetCount(it.GetId()));
         // The pop-up shows once deaths go over 70% of bombs and items used plus held; with 10 in
         // total, the 8th death triggers it. A total of 0 gives infinity or NaN.
-        float tempNum = ((float)ModelBattlefield.Instance.modelInventory.ࠏ)/totalCount;
+        float tempNum = ((float)ModelBattlefield.Instance.modelInventory.deadCount)/totalCount;
         if(tempNum > 0.7f){
-            ToolSingleton<ManagerGameState>.Instance.bws = false;
+            ToolSingleton<ManagerGameState>.Instance.canShowBombItem = false;
             ToolSingleton<ManagerGameState>.Instance.CurState = GameState.GS_Game_Pause;
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIBomb,null);
         }

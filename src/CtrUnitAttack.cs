@@ -49,7 +49,7 @@ public class CtrUnitAttack : Controller
         unitModel.GetAttack(damage);
         UIGame ig = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Game) as UIGame;
         // The game window is used without a null check, unlike UnitDieHandle.
-        ig.UpdateHPBar(unitModel.bxn, unitModel.ࠓ);
+        ig.UpdateHPBar(unitModel.hp, unitModel.maxHp);
     }
 
     private void AttackBossHandle(params object[] param)

@@ -2,7 +2,7 @@ using UnityEngine;
 using Core.MVC;
 
 /// <summary>
-/// Sends hit, knockback, slowdown, freeze and area-damage events on to the battlefield's ࡈ.
+/// Sends hit, knockback, slowdown, freeze and area-damage events on to the battlefield's modelMilitary.
 /// </summary>
 public class CtrUnitBeAttacked : Controller
 {
@@ -14,7 +14,7 @@ public class CtrUnitBeAttacked : Controller
         // A param[0] that is not a ModelUnit comes through as null and is passed on unchecked.
         ModelUnit model = param[0] as ModelUnit;
         int damage = (int)param[1];
-        ModelBattlefield.Instance.ࡈ.UnitGetAttack(model, damage);
+        ModelBattlefield.Instance.modelMilitary.UnitGetAttack(model, damage);
     }
 
     private void UnitBeRepelHandle(params object[] param)
@@ -23,7 +23,7 @@ public class CtrUnitBeAttacked : Controller
         // param[1] must be a boxed float; an int throws InvalidCastException when unboxed.
         float speed = (float)param[1];
         int damage = (int)param[2];
-        ModelBattlefield.Instance.ࡈ.UnitRepel(model, speed, damage);
+        ModelBattlefield.Instance.modelMilitary.UnitRepel(model, speed, damage);
     }
 
     private void UnitSubAttackSpeedHandle(params object[] param)
@@ -31,23 +31,23 @@ public class CtrUnitBeAttacked : Controller
         ModelUnit model = param[0] as ModelUnit;
         int percent = (int)param[1];
         float duration = (float)param[2];
-        ModelBattlefield.Instance.ࡈ.SubAttackSpeed(model, percent, duration);
+        ModelBattlefield.Instance.modelMilitary.SubAttackSpeed(model, percent, duration);
     }
 
     private void UnitStopMoveHandle(params object[] param)
     {
         ModelUnit model = param[0] as ModelUnit;
         float duration = (float)param[1];
-        ModelBattlefield.Instance.ࡈ.StopMove(model, duration);
+        ModelBattlefield.Instance.modelMilitary.StopMove(model, duration);
     }
 
     private void UnitByRangeDamageHandle(params object[] param)
     {
         Vector3 pos = (Vector3)param[0];
         ModelBullet modelBullet = (ModelBullet)param[1];
-        // Layer 1024 is bit 10; each unit in radius ain takes aim damage, and colliders with no
+        // Layer 1024 is bit 10; each unit within the bullet's radius takes its damage, and colliders with no
         // View throw.
-        Collider[] colls = Physics.OverlapSphere(pos, modelBullet.ain, 1024);
+        Collider[] colls = Physics.OverlapSphere(pos, modelBullet.radius, 1024);
         foreach(Collider coll in colls)
         {
             ModelUnit unit = coll.gameObject.GetComponent<View>().MyModel as ModelUnit;
@@ -55,7 +55,7 @@ public class CtrUnitBeAttacked : Controller
             {
                 continue;
             }
-            ModelBattlefield.Instance.ࡈ.UnitGetAttack(unit, modelBullet.aim);
+            ModelBattlefield.Instance.modelMilitary.UnitGetAttack(unit, modelBullet.damage);
         }
     }
 

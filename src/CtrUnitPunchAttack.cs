@@ -22,7 +22,7 @@ public class CtrUnitPunchAttack : Controller
                 Vector3 newPos = pos;
                 newPos.x += i;
                 newPos.y += j;
-                SingleGridInfo gridInfo = ModelBattlefield.Instance.ࡀ.GetGridInfoByPos(newPos);
+                SingleGridInfo gridInfo = ModelBattlefield.Instance.modelGrid.GetGridInfoByPos(newPos);
                 // Points with no grid cell, such as those off the map, are skipped.
                 if (gridInfo != null)
                 {
@@ -36,7 +36,7 @@ public class CtrUnitPunchAttack : Controller
             Dictionary<GridItemInfo, int> blockDic = new Dictionary<GridItemInfo, int>();
             gridList.ApplyAllItem(gridItem =>
             {
-                gridItem.ࢆ.ApplyAllItem(info =>
+                gridItem.items.ApplyAllItem(info =>
                 {
                     if (!blockDic.ContainsKey(info))
                     {
@@ -44,7 +44,7 @@ public class CtrUnitPunchAttack : Controller
                     }
                 });
             });
-            blockDic.ApplyAllItem(x => (x.Key.ajc as ModelBlock).GetAttack(x.Value));
+            blockDic.ApplyAllItem(x => (x.Key.block as ModelBlock).GetAttack(x.Value));
         }
     }
 

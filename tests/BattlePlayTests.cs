@@ -31,7 +31,7 @@ public class BattlePlayTests : GameTest
 	{
 		Enter();
 		Touch(300, 300);
-		ModelUnit unit = Assert.Single(Field.ࡈ.units);
+		ModelUnit unit = Assert.Single(Field.modelMilitary.units);
 		Assert.True(Vector3.Distance(new Vector3(-1.8f, -0.2f, 0), unit.pos) < 0.1f);
 		Assert.Equal(0, Field.modelInventory.GetCount(10010001));
 		GameObject view = GameObject.Find("Unit10010001");
@@ -64,11 +64,11 @@ public class BattlePlayTests : GameTest
 		Tap("AttackTable/" + item, 0);
 		Touch(x, 320);
 		Assert.Equal(wallHp, wall.hp);
-		Assert.Equal(bossHp, Field.ࡈ.boss.bxn);
+		Assert.Equal(bossHp, Field.modelMilitary.boss.hp);
 		Assert.Equal(0, PlayerPrefs.GetInt(id));
 		Assert.Equal(id == "40001", wall.frozenEndTime > Time.time);
-		Assert.Equal(id == "40001", Field.ࡈ.boss.stopMoveEndTime > Time.time);
-		Assert.Empty(Field.ࡈ.units);
+		Assert.Equal(id == "40001", Field.modelMilitary.boss.stopMoveEndTime > Time.time);
+		Assert.Empty(Field.modelMilitary.units);
 		Assert.Empty(Debug.Exceptions);
 	}
 
@@ -78,12 +78,12 @@ public class BattlePlayTests : GameTest
 	{
 		Enter();
 		Touch(930, 320);
-		ModelUnit unit = Assert.Single(Field.ࡈ.units);
+		ModelUnit unit = Assert.Single(Field.modelMilitary.units);
 		Run(1.2f);
-		Assert.True(unit.pos.x < 4.5f && unit.bxn == 50 && Field.ࡈ.boss.bxn < 2000);
+		Assert.True(unit.pos.x < 4.5f && unit.hp == 50 && Field.modelMilitary.boss.hp < 2000);
 		NotifyManager.RaiseEvent(EventTypes.UnitBeAttacked, unit, 50);
 		Run(0.2f);
-		Assert.Empty(Field.ࡈ.units);
+		Assert.Empty(Field.modelMilitary.units);
 		Assert.Null(GameObject.Find("Unit10010001"));
 		Assert.Contains("阵亡 1/3", Texts(GameObject.Find("UIGame/TopRight/GameTarget")));
 		Assert.True(Shown(WindowID.WindowID_UIBomb));
@@ -117,14 +117,14 @@ public class BattlePlayTests : GameTest
 		ManagerController.Instance.InitCTR(BattlefieldContainer.FromTownContainer);
 		new GameObject("Field").AddComponent<BattleField>();
 		ManagerGameState.Instance.CurState = GameState.GS_Game_Play;
-		Field.ࡈ.CreateMilitary(10010008, new Vector3(-1, -0.5f, 0));
-		ModelUnit giant = Field.ࡈ.units[0];
+		Field.modelMilitary.CreateMilitary(10010008, new Vector3(-1, -0.5f, 0));
+		ModelUnit giant = Field.modelMilitary.units[0];
 		Run(3.6f);
-		Assert.Equal(210, giant.bxn);
+		Assert.Equal(210, giant.hp);
 		Assert.Null(GameObject.Find("Block60001"));
 		Assert.Equal(20, Field.modelGold.curGoldNum);
 		Run(0.8f);
-		Assert.Equal(202, giant.bxn);
+		Assert.Equal(202, giant.hp);
 		Assert.True(Time.time < giant.subAttackSpeedEndTime);
 		Assert.Equal(2f, giant.AttackInterval());
 		Assert.Empty(Debug.Exceptions);
@@ -137,14 +137,14 @@ public class BattlePlayTests : GameTest
 		Enter();
 		PlayerPrefs.SetInt("50001", 100);
 		Touch(300, 300);
-		ModelUnit unit = Field.ࡈ.units[0];
+		ModelUnit unit = Field.modelMilitary.units[0];
 		NotifyManager.RaiseEvent(EventTypes.UnitBeAttacked, unit, 50);
 		Tap("AttackTable/effectPropGrid/effectProp1", 0);
 		Touch(300, 500);
-		Assert.Equal(70, unit.bxn);
+		Assert.Equal(70, unit.hp);
 		Assert.Equal(90, PlayerPrefs.GetInt("50001"));
 		Touch(300, 500);
-		Assert.Equal(70, unit.bxn);
+		Assert.Equal(70, unit.hp);
 		Assert.True(Shown(WindowID.WindowID_ErrorMessage));
 		Tap("AttackTable/missile1", 0);
 		Touch(300, 500);

@@ -33,7 +33,7 @@ public class FrameworkTests : GameTest
 		StartGame();
 		UIGame game = ShowGame();
 		NotifyManager.RaiseEvent(EventTypes.MilitaryDie, "10010001");
-		Assert.Equal(1, ModelBattlefield.Instance.modelInventory.ࠏ);
+		Assert.Equal(1, ModelBattlefield.Instance.modelInventory.deadCount);
 		Assert.Contains("阵亡 1/3", Texts(game.GameTarget.gameObject));
 		Assert.Empty(Debug.Exceptions);
 	}

@@ -56,7 +56,7 @@ public class PartsTests : GameTest
 		Run(FrameTime);
 		Input.SetMouse(Screen(-2, 1), false);
 		Run(FrameTime);
-		Assert.True(Vector3.Distance(new Vector3(-2, 1, 0), ModelBattlefield.Instance.ࡈ.units[0].pos) < 0.1f);
+		Assert.True(Vector3.Distance(new Vector3(-2, 1, 0), ModelBattlefield.Instance.modelMilitary.units[0].pos) < 0.1f);
 		Until(() => Shown(WindowID.WindowID_Guidance15));
 		Assert.Equal(GameState.GS_Game_Pause, ManagerGameState.Instance.CurState);
 		Run(2.2f);

@@ -39,7 +39,7 @@ public class BattleField : MonoBehaviour
             TemplateEditRoom data = CsvManager.Instance.GetData<TemplateEditRoom>(room.EditRoomId);
             ModelBlock block = new ModelBlock(room.EditRoomId, data.hp, data.gold);
             Vector3 pos = new Vector3(room.PosX, room.PosY, 0);
-            field.ࡀ.AddBlock(block, pos, data.width, data.height);
+            field.modelGrid.AddBlock(block, pos, data.width, data.height);
             GameObject view = NewView("Block" + room.EditRoomId, pos + new Vector3(data.width / 2f, data.height / 2f, 0), data.iconName);
             view.AddComponent<ViewBlock>().MyModel = block;
             GameObject box = new GameObject("Collider");
@@ -53,8 +53,8 @@ public class BattleField : MonoBehaviour
         }
         int bossId = field.waveModel.GetBossId();
         TemplateMilitary boss = CsvDoubleKeyManager.Instance.GetData<TemplateMilitary>(bossId, 1);
-        field.ࡈ.boss = new ModelUnit(bossId.ToString(), boss.Durable, boss.attack, BossPos);
-        unitViews.Add(field.ࡈ.boss, NewUnitView(field.ࡈ.boss, 11));
+        field.modelMilitary.boss = new ModelUnit(bossId.ToString(), boss.Durable, boss.attack, BossPos);
+        unitViews.Add(field.modelMilitary.boss, NewUnitView(field.modelMilitary.boss, 11));
     }
 
     void OnDestroy()
@@ -63,11 +63,11 @@ public class BattleField : MonoBehaviour
     }
 
     /// <summary>
-    /// 开战：本场的炸弹礼包还可以弹出（bws）。
+    /// 开战：本场的炸弹礼包还可以弹出（canShowBombItem）。
     /// </summary>
     void StartGameHandle(params object[] param)
     {
-        ManagerGameState.Instance.bws = true;
+        ManagerGameState.Instance.canShowBombItem = true;
     }
 
     /// <summary>
@@ -84,7 +84,7 @@ public class BattleField : MonoBehaviour
 
     GameObject NewUnitView(ModelUnit unit, int layer)
     {
-        GameObject view = NewView("Unit" + unit.bxl, unit.pos, CsvDoubleKeyManager.Instance.GetData<TemplateMilitary>(int.Parse(unit.bxl), 1).Icon);
+        GameObject view = NewView("Unit" + unit.id, unit.pos, CsvDoubleKeyManager.Instance.GetData<TemplateMilitary>(int.Parse(unit.id), 1).Icon);
         view.layer = layer;
         view.AddComponent<View>().MyModel = unit;
         view.AddComponent<SphereCollider>().radius = 0.3f;
@@ -109,7 +109,7 @@ public class BattleField : MonoBehaviour
         {
             if (!longPressed)
             {
-                NotifyManager.RaiseEvent(ManagerBattlefield.Instance && ManagerBattlefield.Instance.bwm ? EventTypes.GuideMouse : EventTypes.ClickMouse, mouse);
+                NotifyManager.RaiseEvent(ManagerBattlefield.Instance && ManagerBattlefield.Instance.isGuide ? EventTypes.GuideMouse : EventTypes.ClickMouse, mouse);
             }
             NotifyManager.RaiseEvent(EventTypes.MouseStateChange, MouseState.None);
         }
@@ -117,7 +117,7 @@ public class BattleField : MonoBehaviour
         {
             return;
         }
-        ModelMilitary military = field.ࡈ;
+        ModelMilitary military = field.modelMilitary;
         foreach (ModelUnit unit in military.units)
         {
             if (!unitViews.ContainsKey(unit))
@@ -127,7 +127,7 @@ public class BattleField : MonoBehaviour
         }
         foreach (ModelUnit unit in military.units.ToArray())
         {
-            if (unit.bxn > 0)
+            if (unit.hp > 0)
             {
                 UnitAct(unit);
             }
@@ -150,7 +150,7 @@ public class BattleField : MonoBehaviour
         else
         {
             ModelBlock block = null;
-            ModelUnit boss = field.ࡈ.boss.bxn > 0 ? field.ࡈ.boss : null;
+            ModelUnit boss = field.modelMilitary.boss.hp > 0 ? field.modelMilitary.boss : null;
             Vector3 target = boss != null ? boss.pos : unit.pos;
             float distance = boss != null ? Vector3.Distance(unit.pos, target) : float.MaxValue;
             foreach (ModelBlock item in blockViews.Keys)
@@ -181,7 +181,7 @@ public class BattleField : MonoBehaviour
                 {
                     NotifyManager.RaiseEvent(EventTypes.UnitAttackUnit, boss, unit.attack);
                 }
-                else if (unit.bxl == PunchUnit.ToString())
+                else if (unit.id == PunchUnit.ToString())
                 {
                     // 拳落在建筑边上往里一点的格子
                     Vector3 center = blockViews[block].transform.position;
@@ -207,10 +207,10 @@ public class BattleField : MonoBehaviour
     ModelUnit NearestUnit(Vector3 pos, float range, ModelBlock block)
     {
         ModelUnit nearest = null;
-        foreach (ModelUnit unit in field.ࡈ.units)
+        foreach (ModelUnit unit in field.modelMilitary.units)
         {
             float distance = Vector3.Distance(unit.pos, block != null ? ClosestPoint(block, unit.pos) : pos);
-            if (unit.bxn > 0 && distance <= range)
+            if (unit.hp > 0 && distance <= range)
             {
                 nearest = unit;
                 range = distance;
@@ -241,8 +241,8 @@ public class BattleField : MonoBehaviour
             if (block.id == Tower)
             {
                 ModelBullet bullet = new ModelBullet();
-                bullet.ain = 0.5f;
-                bullet.aim = room.attack;
+                bullet.radius = 0.5f;
+                bullet.damage = room.attack;
                 NotifyManager.RaiseEvent(EventTypes.UnitByRangeDamage, unit.pos, bullet);
             }
             else
@@ -251,8 +251,8 @@ public class BattleField : MonoBehaviour
                 NotifyManager.RaiseEvent(EventTypes.UnitSubAttackSpeed, unit, 50, 2f);
             }
         }
-        ModelUnit boss = field.ࡈ.boss;
-        if (boss.bxn > 0 && Time.time >= boss.nextAttackTime && Time.time >= boss.stopMoveEndTime)
+        ModelUnit boss = field.modelMilitary.boss;
+        if (boss.hp > 0 && Time.time >= boss.nextAttackTime && Time.time >= boss.stopMoveEndTime)
         {
             ModelUnit unit = NearestUnit(boss.pos, BossRange, null);
             if (unit != null)
@@ -268,15 +268,15 @@ public class BattleField : MonoBehaviour
     {
         foreach (ModelUnit unit in new List<ModelUnit>(unitViews.Keys))
         {
-            if (unit.bxn > 0)
+            if (unit.hp > 0)
             {
                 continue;
             }
             RemoveView(unitViews[unit]);
             unitViews.Remove(unit);
-            if (field.ࡈ.units.Remove(unit))
+            if (field.modelMilitary.units.Remove(unit))
             {
-                NotifyManager.RaiseEvent(EventTypes.MilitaryDie, unit.bxl);
+                NotifyManager.RaiseEvent(EventTypes.MilitaryDie, unit.id);
             }
         }
         foreach (ModelBlock block in new List<ModelBlock>(blockViews.Keys))
@@ -297,7 +297,7 @@ public class BattleField : MonoBehaviour
 
     /// <summary>
     /// 首领或全部建筑倒下为胜；倒计时走完，或场上没兵、也没兵可放、也没炸弹可用为负。
-    /// 没兵可放时若炸弹礼包还没弹过（bws），先发 ShowBombItem（弹出礼包并暂停，清掉 bws），之后仍然如此才算负。
+    /// 没兵可放时若炸弹礼包还没弹过（canShowBombItem），先发 ShowBombItem（弹出礼包并暂停，清掉 canShowBombItem），之后仍然如此才算负。
     /// </summary>
     void CheckEnd()
     {
@@ -305,8 +305,8 @@ public class BattleField : MonoBehaviour
         {
             return;
         }
-        ModelMilitary military = field.ࡈ;
-        if (military.boss.bxn <= 0 || blockViews.Count == 0)
+        ModelMilitary military = field.modelMilitary;
+        if (military.boss.hp <= 0 || blockViews.Count == 0)
         {
             End(true);
             return;
@@ -328,10 +328,10 @@ public class BattleField : MonoBehaviour
                 return;
             }
         }
-        if (ManagerGameState.Instance.bws)
+        if (ManagerGameState.Instance.canShowBombItem)
         {
             NotifyManager.RaiseEvent(EventTypes.ShowBombItem);
-            ManagerGameState.Instance.bws = false;
+            ManagerGameState.Instance.canShowBombItem = false;
             return;
         }
         End(false);

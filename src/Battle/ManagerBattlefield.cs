@@ -3,14 +3,14 @@ using Core.Asset;
 
 /// <summary>
 /// 战斗场景的根物体（切到战斗场景时由代码创建）：Awake 时注册战斗控制器并填好本关奖励，Start 时打开选兵的 UIGame。
-/// 只在战斗场景里 Instance 不为 null。bwm 为 true（教学战斗中）时点击战场不放兵，改由 GuideMouse 放兵。
+/// 只在战斗场景里 Instance 不为 null。isGuide 为 true（教学战斗中）时点击战场不放兵，改由 GuideMouse 放兵。
 /// 离开战斗的拆除顺序同 BattleResult：DestorySelf → ReleaseCTR → Clean → ChangeSceneBegin。
 /// </summary>
 public class ManagerBattlefield : MonoBehaviour
 {
     public static ManagerBattlefield Instance { get; private set; }
 
-    public bool bwm;
+    public bool isGuide;
 
     void Awake()
     {
@@ -36,7 +36,7 @@ public class ManagerBattlefield : MonoBehaviour
         // 第 0 关是教学：战斗前先放开场的 UIPreview，它说完对话再回到 UIGame；点击战场经 GuideMouse 放兵
         if (ModelBattlefield.Instance.curStageId == 1000)
         {
-            bwm = true;
+            isGuide = true;
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_Preview);
         }
     }
@@ -46,9 +46,9 @@ public class ManagerBattlefield : MonoBehaviour
     /// </summary>
     void Update()
     {
-        if (bwm && ManagerGameState.Instance.CurState == GameState.GS_Game_Over)
+        if (isGuide && ManagerGameState.Instance.CurState == GameState.GS_Game_Over)
         {
-            bwm = false;
+            isGuide = false;
             PlayerPrefs.SetInt("0", 0);
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_PreviewEnd);
         }
@@ -75,7 +75,7 @@ public class ManagerBattlefield : MonoBehaviour
     {
         ModelBattlefield.Instance.modelVictory.IsSuccess = win;
         // 教学：暂停，从头放漫画 UIManhua2（它的动画放完调用 AniEnd）
-        if (bwm)
+        if (isGuide)
         {
             ManagerGameState.Instance.CurState = GameState.GS_Game_Pause;
             UITweener comic = UIManager.GetInstance().ShowWindow(WindowID.WindowID_Guidance15).GetComponentInChildren<UITweener>();

@@ -2,21 +2,21 @@ using Core.MVC;
 
 /// <summary>
 /// 一场战斗的数据根：进入关卡时新建，离开时 DestorySelf。
-/// ࢅ 是当前选中的攻击 id（单位、炸弹或道具），由 ChangeAttackID 事件设置。
+/// curAttackId 是当前选中的攻击 id（单位、炸弹或道具），由 ChangeAttackID 事件设置。
 /// </summary>
 public class ModelBattlefield
 {
     public static ModelBattlefield Instance { get; private set; }
 
     public int curStageId;          // 关卡配置 id（TemplateCastleMap 的键）
-    public int ࢅ;
+    public int curAttackId;
     public ModelInventory modelInventory;
     public ModelVictory modelVictory;
     public ModelGold modelGold;
     public ModelGold modelMain;     // 界面上的金币来源，就是 modelGold
     public ModelWave waveModel;
-    public ModelMilitary ࡈ;
-    public ModelGrid ࡀ;
+    public ModelMilitary modelMilitary;
+    public ModelGrid modelGrid;
 
     public ModelBattlefield(int stageId)
     {
@@ -26,15 +26,15 @@ public class ModelBattlefield
         modelGold = new ModelGold();
         modelMain = modelGold;
         waveModel = new ModelWave();
-        ࡈ = new ModelMilitary();
-        ࡀ = new ModelGrid();
+        modelMilitary = new ModelMilitary();
+        modelGrid = new ModelGrid();
         Instance = this;
         NotifyManager.AddEventHandler(EventTypes.ChangeAttackID, ChangeAttackIDHandle);
     }
 
     void ChangeAttackIDHandle(params object[] param)
     {
-        ࢅ = (int)param[0];
+        curAttackId = (int)param[0];
     }
 
     public void DestorySelf()

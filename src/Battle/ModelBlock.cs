@@ -29,7 +29,7 @@ public class ModelBlock : Model
         if (hp <= 0)
         {
             hp = 0;
-            ModelBattlefield.Instance.ࡀ.RemoveBlock(this);
+            ModelBattlefield.Instance.modelGrid.RemoveBlock(this);
             PlayerPrefs.SetInt(id.ToString(), PlayerPrefs.GetInt(id.ToString(), 0) + 1);
             NotifyManager.RaiseEvent(EventTypes.SpoilsChange, gold);
         }

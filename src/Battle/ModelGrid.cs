@@ -19,7 +19,7 @@ public class ModelGrid
     /// </summary>
     public void AddBlock(ModelBlock block, Vector3 pos, int width, int height)
     {
-        GridItemInfo info = new GridItemInfo { ajc = block };
+        GridItemInfo info = new GridItemInfo { block = block };
         int x0 = Mathf.FloorToInt(pos.x);
         int y0 = Mathf.FloorToInt(pos.y);
         for (int x = x0; x < x0 + width; x++)
@@ -32,7 +32,7 @@ public class ModelGrid
                     grid = new SingleGridInfo { x = x, y = y };
                     grids.Add(Key(x, y), grid);
                 }
-                grid.ࢆ.Add(info);
+                grid.items.Add(info);
             }
         }
     }
@@ -41,7 +41,7 @@ public class ModelGrid
     {
         foreach (var grid in grids.Values)
         {
-            grid.ࢆ.RemoveAll(info => info.ajc == block);
+            grid.items.RemoveAll(info => info.block == block);
         }
     }
 
@@ -62,7 +62,7 @@ public class ModelGrid
         {
             float dx = grid.x + 0.5f - center.x;
             float dy = grid.y + 0.5f - center.y;
-            if (grid.ࢆ.Count > 0 && dx * dx + dy * dy <= radius * radius)
+            if (grid.items.Count > 0 && dx * dx + dy * dy <= radius * radius)
             {
                 list.Add(grid);
             }
@@ -78,7 +78,7 @@ public class ModelGrid
         List<SingleGridInfo> list = new List<SingleGridInfo>();
         foreach (var grid in grids.Values)
         {
-            if (grid.ࢆ.Count > 0 && Mathf.Abs(grid.x + 0.5f - center.x) <= halfWidth
+            if (grid.items.Count > 0 && Mathf.Abs(grid.x + 0.5f - center.x) <= halfWidth
                 && Mathf.Abs(grid.y + 0.5f - center.y) <= halfHeight)
             {
                 list.Add(grid);

@@ -15,8 +15,8 @@ public class ModelInventory : Model
     public Dictionary<int, int> _missileCount = new Dictionary<int, int>();
     public Dictionary<int, int> _propCount = new Dictionary<int, int>();
     public int useInventoryNum;         // 开战时选中单位的总数
-    public BombGift ࠐ = new BombGift();
-    public int ࠏ;                      // 本场死亡的单位数
+    public BombGift bombGift = new BombGift();
+    public int deadCount;               // 本场死亡的单位数
 
     Dictionary<int, int> useCounts = new Dictionary<int, int>();
     Dictionary<int, float> cdEndTimes = new Dictionary<int, float>();
@@ -178,9 +178,9 @@ public class ModelInventory : Model
 }
 
 /// <summary>
-/// 炸弹礼包开关：aae 为 0 时不弹炸弹礼包、也不数死亡。
+/// 炸弹礼包开关：isOpen 为 0 时不弹炸弹礼包、也不数死亡。
 /// </summary>
 public class BombGift
 {
-    public int aae = 1;
+    public int isOpen = 1;
 }

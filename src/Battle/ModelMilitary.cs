@@ -39,12 +39,12 @@ public class ModelMilitary
         {
             TemplateMissile data = CsvManager.Instance.GetData<TemplateMissile>(id);
             ModelMissile missile = new ModelMissile();
-            missile.ࡶ = data.radius;
-            missile.ࡓ = (ModelMissile.MissileType)data.type;
-            missile.ࡃ = data.damage;
-            missile.akr = data.halfWidth;
-            missile.aks = data.halfHeight;
-            missile.aku = data.frozenTime;
+            missile.radius = data.radius;
+            missile.missileType = (ModelMissile.MissileType)data.type;
+            missile.damage = data.damage;
+            missile.halfWidth = data.halfWidth;
+            missile.halfHeight = data.halfHeight;
+            missile.frozenTime = data.frozenTime;
             NotifyManager.RaiseEvent(EventTypes.MissileExplode, scenePos, missile);
             return;
         }
@@ -56,7 +56,7 @@ public class ModelMilitary
                 // 30001 治疗：恢复 nValue% 生命；30002 狂暴：攻击提高 nValue%
                 if (id == 30001)
                 {
-                    unit.bxn = Mathf.Min(unit.ࠓ, unit.bxn + unit.ࠓ * prop.nValue / 100);
+                    unit.hp = Mathf.Min(unit.maxHp, unit.hp + unit.maxHp * prop.nValue / 100);
                 }
                 else if (id == 30002)
                 {

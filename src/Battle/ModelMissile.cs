@@ -1,8 +1,8 @@
 using Core.MVC;
 
 /// <summary>
-/// 一颗炸弹（MissileExplode 事件的参数）：ࡶ > 0 时是半径 ࡶ 的圆形爆炸，否则是半宽 akr、半高 aks 的矩形；
-/// ࡃ 伤害，ࡓ 类型，aku 冰冻时间。
+/// 一颗炸弹（MissileExplode 事件的参数）：radius > 0 时是半径 radius 的圆形爆炸，否则是半宽 halfWidth、半高 halfHeight 的矩形；
+/// damage 伤害，missileType 类型，frozenTime 冰冻时间。
 /// </summary>
 public class ModelMissile : Model
 {
@@ -12,10 +12,10 @@ public class ModelMissile : Model
         MT_Frozen,
     }
 
-    public float ࡶ;
-    public MissileType ࡓ;
-    public int ࡃ;
-    public float akr;
-    public float aks;
-    public float aku;
+    public float radius;
+    public MissileType missileType;
+    public int damage;
+    public float halfWidth;
+    public float halfHeight;
+    public float frozenTime;
 }

@@ -2,14 +2,14 @@ using UnityEngine;
 using Core.MVC;
 
 /// <summary>
-/// 一个单位（进攻方的兵，或守城首领）：bxl 模板 id，bxn 当前血量，ࠓ 最大血量，attack 攻击力，pos 场景位置。
-/// 定身、减攻速的结束时间按 Time.time 记；血量到 0 后由战场移除（兵阵亡时发 MilitaryDie(bxl)）。
+/// 一个单位（进攻方的兵，或守城首领）：id 模板 id，hp 当前血量，maxHp 最大血量，attack 攻击力，pos 场景位置。
+/// 定身、减攻速的结束时间按 Time.time 记；血量到 0 后由战场移除（兵阵亡时发 MilitaryDie(id)）。
 /// </summary>
 public class ModelUnit : Model
 {
-    public string bxl;
-    public int bxn;
-    public int ࠓ;
+    public string id;
+    public int hp;
+    public int maxHp;
     public int attack;
     public Vector3 pos;
     public float nextAttackTime;
@@ -20,19 +20,19 @@ public class ModelUnit : Model
 
     public ModelUnit(string id, int health, int attack, Vector3 pos)
     {
-        bxl = id;
-        bxn = health;
-        ࠓ = health;
+        this.id = id;
+        hp = health;
+        maxHp = health;
         this.attack = attack;
         this.pos = pos;
     }
 
     public void GetAttack(int damage)
     {
-        bxn -= damage;
-        if (bxn < 0)
+        hp -= damage;
+        if (hp < 0)
         {
-            bxn = 0;
+            hp = 0;
         }
     }
 

@@ -11,9 +11,7 @@ public class EffectProp
     public string aIcon;
     // 每次购买的价格 "10;20;30"，空或 "0" 为不可购买
     public string cPrice;
-    public string abt;
     public string Des_Name;
-    public string ࡇ;
     // 升到下一级的材料 "物品id;数量;物品id;数量"
     public string Des_Stuff;
     public string Des_BaseInfo;

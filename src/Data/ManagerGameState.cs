@@ -23,7 +23,7 @@ public class ManagerGameState : ToolSingleton<ManagerGameState>
     public bool IsGamePause;
     public int ActivityId;
     public int ActivityLevel;
-    public bool bws;
+    public bool canShowBombItem;
 
     public GameState CurState
     {

@@ -103,7 +103,7 @@ public class UIManager : MonoBehaviour
     /// <summary>
     /// 有弹出窗口（包括消息框）显示时为 true，这时战场不响应点击
     /// </summary>
-    public bool ࡔ
+    public bool IsPopUpShown
     {
         get
         {
