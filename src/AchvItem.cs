@@ -111,7 +111,7 @@ public class AchvItem : MonoBehaviour
                 break;
             case AchCondition.ACondition_Normal_AllStarCount:     //总共星星数量
                 int starCount = 0;
-                for (int i = 0; i <= ToolSingleton<LevelManager>.Instance.GetMaxLevel(); i++)//0号教学，设置为0
+                for (int i = 0; i <= LevelManager.Instance.GetMaxLevel(); i++)//0号教学，设置为0
                 {
                     starCount += PlayerPrefs.GetInt(i.ToString(), 0);
                 }
@@ -121,7 +121,7 @@ public class AchvItem : MonoBehaviour
                 break;
             case AchCondition.ACondition_Difficult_AllStarCount:
                 starCount = 0;
-                for (int i = 0; i <= ToolSingleton<LevelManager>.Instance.GetMaxLevel(); i++)
+                for (int i = 0; i <= LevelManager.Instance.GetMaxLevel(); i++)
                 {
                     starCount += PlayerPrefs.GetInt((i + 2000).ToString(), 0);
                 }

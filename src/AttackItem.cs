@@ -137,7 +137,7 @@ public class AttackItem : MonoBehaviour {
 		pressed = false;
 		if(tooltip != null)
 		{
-			ToolSingleton<Core.Asset.AssetPrefabFactory>.Instance.ReclaimAsset("UserInterface/Prefab/"+tipName, tooltip, UIManager.GetInstance().prefabCachePool);
+			AssetPrefabFactory.Instance.ReclaimAsset("UserInterface/Prefab/"+tipName, tooltip, UIManager.GetInstance().prefabCachePool);
 			tooltip = null;
 		}
 	}
@@ -162,7 +162,7 @@ public class AttackItem : MonoBehaviour {
 	
 	public void LoadTooltip()
 	{
-		tooltip = ToolSingleton<Core.Asset.AssetPrefabFactory>.Instance.GetAsset("UserInterface/Prefab/"+tipName);
+		tooltip = AssetPrefabFactory.Instance.GetAsset("UserInterface/Prefab/"+tipName);
 		tooltip.transform.parent = transform;
 		tooltip.transform.localPosition = Vector3.zero;
 		tooltip.transform.localScale = transform.localScale;

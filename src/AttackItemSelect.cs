@@ -39,19 +39,18 @@ public class AttackItemSelect : UIView
 		// event listener
 		var stamina = UIEventListener.Get(btnAddSp);
 		if (AddStaminaListener == null) {
-			AddStaminaListener = (GameObject go) => {
+			AddStaminaListener = go => {
 				// Cap is the stored bonus under key 55000 plus the configured max; no exchange
 				// once key 55001 reaches it.
 				int maxSta = PlayerPrefs.GetInt(55000.ToString(), 0) + StaminaConfig.Instance().getInt("max");
-				int refTime = 55001;
-				int RefTimInt = PlayerPrefs.GetInt(refTime.ToString(), 0);
-				if( RefTimInt >= maxSta ){
+				int curStamina = PlayerPrefs.GetInt(((int)InventoryID.IID_CostItem_Crystal).ToString(), 0);
+				if( curStamina >= maxSta ){
 					return ;
 				}
 				NotifyManager.RaiseEvent(EventTypes.StaminaExchange, new object[] { StaminaConfig.Instance().getInt("staminaCount") });}	;
 		}
 		stamina.onClick = AddStaminaListener;
-		UIEventListener.Get(btnVipInfo).onClick = (GameObject go) => {
+		UIEventListener.Get(btnVipInfo).onClick = go => {
 			UIManager.GetInstance().ShowWindow(WindowID.WindowID_VipPanel);
 		};
 	}
@@ -81,8 +80,8 @@ public class AttackItemSelect : UIView
 			TemplateMilitary tempMilitary = CsvDoubleKeyManager.Instance.GetData<TemplateMilitary>(key,(int)TemplateMilitary.MilitaryColumn.level);
 
 			itemInfo.Init(key, crtCount, ( _myModel as ModelInventory).GetIcon(key), false, tempMilitary.unlockNeedLv, 0);
-			UIBtnListener btnListener = UIBtnListener.Get(itemObj as GameObject);
-			btnListener.SetClickListener(new UIBtnListener.IntDelegate(BtnClick), key);
+			UIBtnListener btnListener = UIBtnListener.Get(itemObj);
+			btnListener.SetClickListener(BtnClick, key);
 			m_itemObjList.Add(itemObj);
 		}
 		itemGrid.Reposition();
@@ -91,13 +90,13 @@ public class AttackItemSelect : UIView
 		UpdateVip();
 	}
 	
-	public void BtnClick(GameObject gameObject, int Id)
+	public void BtnClick(GameObject itemObj, int Id)
 	{
 		skeAnimation.gameObject.SetActive(true);
 		skeAnimation.gameObject.layer = LayerMask.NameToLayer(Layers.Military.ToString());
 		// Clears every highlight so only the clicked item shows as selected.
 		m_itemObjList.ApplyAllItem((i) => i.GetComponent<AttackSelect>().Selected(false));
-		AttackSelect attackItem = gameObject.GetComponent<AttackSelect>();
+		AttackSelect attackItem = itemObj.GetComponent<AttackSelect>();
 		attackItem.Selected(true);
 		selectedDescription.text = ( _myModel as ModelInventory ).GetDiscription( Id );
 		// Skeleton data is indexed by id minus 10010001, so troop ids must start there and stay

@@ -26,8 +26,7 @@ public class AttackItemTable : UIView
     public void InitOnAwake()
     {
         attackList = new List<AttackItem>();
-        int attackCount = 4;
-        for (int i = 0; i < attackCount; ++i)
+        for (int i = 0; i < 4; ++i)
         {
             GameObject obj = NGUITools.AddChild(gameObject, fabAttackItem);
             obj.name = "Item" + (i+1);
@@ -39,9 +38,9 @@ public class AttackItemTable : UIView
         selectDict = new Dictionary<int, AttackItem>();
         missileList = new List<MissileItem>();
         effectPropGoList = new List<EffectPropItem>();
-        Dictionary<string, TemplateMissile> terrainDict = CsvManager.Instance.GetCsv<TemplateMissile>();
+        Dictionary<string, TemplateMissile> missileDict = CsvManager.Instance.GetCsv<TemplateMissile>();
         int index = 0;
-        foreach (var item in terrainDict)
+        foreach (var item in missileDict)
         {
             GameObject obj = NGUITools.AddChild(gameObject, fabMissileItem);
             obj.name = "missile" + (index +1);
@@ -51,7 +50,7 @@ public class AttackItemTable : UIView
             int id = int.Parse(item.Value.nId);
             missileItem.Init(id, 0, item.Value.aIcon);
             missileItem.Show(true);
-            missileItem.AddAction((int _id) => {
+            missileItem.AddAction(_id => {
                 BtnClick(_id);
             });
             missileList.Add(missileItem);
@@ -61,18 +60,17 @@ public class AttackItemTable : UIView
 
         index = 0;
 
-        var effectporpDict = CsvDoubleKeyManager.Instance.GetCsv<EffectProp>();
-        foreach (var item in effectporpDict)
+        var effectPropDict = CsvDoubleKeyManager.Instance.GetCsv<EffectProp>();
+        foreach (var item in effectPropDict)
         {
             GameObject obj = NGUITools.AddChild(effectPropGrid.gameObject, Resources.Load<GameObject>("UserInterface/Prefab/EffectPropItem"));
             obj.name = "effectProp" + (index + 1);
             var effectPropItem = obj.GetComponent<EffectPropItem>();
-            int id = item.Key;
             // The icon is taken from the entry under the second key 1, so every effect prop needs
             // a row at that key.
-            effectPropItem.Init(id, 0, item.Value[1].aIcon);
+            effectPropItem.Init(item.Key, 0, item.Value[1].aIcon);
             effectPropItem.Show(true);
-            effectPropItem.AddAction((int _id) =>
+            effectPropItem.AddAction(_id =>
             {
                 PropClick(_id);
             });
@@ -120,8 +118,8 @@ public class AttackItemTable : UIView
             showItemCount = attackList.Count;
         }
 
-        int getgold = ModelBattlefield.Instance.modelInventory.GetCount(40000);
-        if (getgold > 0)
+        int bombCount = ModelBattlefield.Instance.modelInventory.GetCount(40000);
+        if (bombCount > 0)
         {
             showItemCount = 0;
         }
@@ -132,7 +130,7 @@ public class AttackItemTable : UIView
             attackList[i].Show(true);
             // Slots sit 100 units apart along x. Missiles are placed after the last shown slot by
             // UpdateMissilePos.
-            attackList[i].transform.localPosition = new Vector3((float)(100 * i), 0f, 0f);
+            attackList[i].transform.localPosition = new Vector3(100 * i, 0f, 0f);
         }
 
         for (int i = showItemCount; i < attackList.Count; ++i)
@@ -186,7 +184,7 @@ public class AttackItemTable : UIView
 
         attackList[showbeginIndex].Init(id, (_myModel as ModelInventory).GetCount(id), item.GetIcon(), false);
         attackList[showbeginIndex].Show(true);
-        attackList[showbeginIndex].AddAction((int _id) => {
+        attackList[showbeginIndex].AddAction(_id => {
             BtnClick(_id);
         });
         selectDict.Add(id, attackList[showbeginIndex]);
@@ -207,7 +205,7 @@ public class AttackItemTable : UIView
     {
         for (int i = 0; i < missileList.Count; ++i)
         {
-            missileList[i].transform.localPosition = new Vector3((float)(100 * (i+ start)), 0f, 0f);
+            missileList[i].transform.localPosition = new Vector3(100 * (i+ start), 0f, 0f);
         }
     }
 
@@ -218,20 +216,19 @@ public class AttackItemTable : UIView
     /// </summary>
     void UpdateItemList(int deleteId)
     {
-        int index = deleteId;
         int showIndex = 0;
         foreach (var item in selectDict)
         {
             attackList[showIndex].Init(item.Key, (_myModel as ModelInventory).GetCount(item.Key), (_myModel as ModelInventory).GetIcon(item.Key), false);
-            attackList[showIndex].AddAction((int _id) => {
+            attackList[showIndex].AddAction(_id => {
                 BtnClick(_id);
             });
-            attackList[showIndex].transform.localPosition = new Vector3((float)(100 * showIndex), 0f, 0f);
+            attackList[showIndex].transform.localPosition = new Vector3(100 * showIndex, 0f, 0f);
             showIndex++;
         }
 
-        attackList.ApplyAllItem<AttackItem>((AttackItem item) => {
-            if (item.GetId() == index)
+        attackList.ApplyAllItem(item => {
+            if (item.GetId() == deleteId)
             {
                 item.Clear();
             }
@@ -346,12 +343,12 @@ public class AttackItemTable : UIView
         }
     }
 
-    public void PropClick(int index)
+    public void PropClick(int id)
     {
         if (ManagerGameState.Instance.CurState == GameState.GS_Game_Play)
         {
-            AttackIDChange(index);
-            UpdateSelect(index);
+            AttackIDChange(id);
+            UpdateSelect(id);
         }
     }
 

@@ -10,9 +10,9 @@ public class TypeItem : MonoBehaviour {
         id = ID;
     }
 
-    public void SetSelect(bool a) {
+    public void SetSelect(bool isSelect) {
         // Throws if selectObj was not assigned in the Inspector.
-        selectObj.SetActive(a);
+        selectObj.SetActive(isSelect);
     }
 
     public int GetId() {
