@@ -143,9 +143,6 @@ public class UIDiamondExchange : UIBaseWindow, IWindowAnimation
 
     public override void HideWindow(Action onFinish)
     {
-        // Captured so the tween callback calls the finish action given to this hide request.
-        var onThisFinish = onFinish;
-
         // 播放关闭动画
         isOnAnimation = true;
         QuitAnimation(delegate
@@ -157,9 +154,9 @@ public class UIDiamondExchange : UIBaseWindow, IWindowAnimation
             NGUITools.SetActive(gameObject, false);
 
             // 回调关闭窗口
-            if (null != onThisFinish)
+            if (null != onFinish)
             {
-                onThisFinish();
+                onFinish();
             }
         });
     }

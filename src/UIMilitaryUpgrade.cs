@@ -17,7 +17,7 @@ public class UIMilitaryUpgrade : UIBaseWindow
     private SkeletonAnimation _spineAnim;
     private List<GameObject> m_allGridLists;
     private GameObject m_upgradeBtn;
-    private GameObject gridPrefabs;
+    private GameObject previewRoot;
     private GameObject m_moveBtn;
     private int nowSelectMilId;
 
@@ -61,15 +61,15 @@ public class UIMilitaryUpgrade : UIBaseWindow
 
         m_allGridLists = new List<GameObject>();
         _UIGrid = GameUtility.FindDeepChild<UIGrid>(gameObject, "Bottom/MilitaryList");
-        gridPrefabs = ToolSingleton<AssetPrefabFactory>.Instance.GetAsset("Military/Prefab/Upgrade");
+        previewRoot = AssetPrefabFactory.Instance.GetAsset("Military/Prefab/Upgrade");
 
         // The loaded preview is parented under this window and kept hidden until a unit is
         // selected.
-        gridPrefabs.transform.parent = this.transform;
+        previewRoot.transform.parent = this.transform;
 
-        _spineAnim = GameUtility.FindDeepChild<SkeletonAnimation>(gridPrefabs, "SkeletonAnimation");
-        spineLuoXuan = GameUtility.FindDeepChild(gridPrefabs, "luoxuan01").gameObject ;
-        gridPrefabs.SetActive(false);
+        _spineAnim = GameUtility.FindDeepChild<SkeletonAnimation>(previewRoot, "SkeletonAnimation");
+        spineLuoXuan = GameUtility.FindDeepChild(previewRoot, "luoxuan01").gameObject ;
+        previewRoot.SetActive(false);
         spineLuoXuan.SetActive(false);
 
 
@@ -118,9 +118,8 @@ public class UIMilitaryUpgrade : UIBaseWindow
 
             UpgradeItem Item = item.GetComponent<UpgradeItem>();
             var data = CsvDoubleKeyManager.Instance.GetData<TemplateMilitary>(i, 1);
-            var stuffId = data.stuffId;
             // The grid item receives the level-1 stuffId, which it uses for its material icon.
-            Item.Init(i, 0, data.Icon, false, data.unlockNeedLv,stuffId);
+            Item.Init(i, 0, data.Icon, false, data.unlockNeedLv,data.stuffId);
             UIBtnListener btnListener = UIBtnListener.Get(item);
             btnListener.SetClickListener(BtnClick, i);
             m_allGridLists.Add(item);
@@ -189,11 +188,10 @@ public class UIMilitaryUpgrade : UIBaseWindow
         int MilitaryLv = UpdateMilitaryInfo();
 
         var data = CsvDoubleKeyManager.Instance.GetData<TemplateMilitary>(nowSelectMilId, MilitaryLv);
-        var stuffId = data.stuffId;
         // Sprite lookup uses stuffId minus 50001 as the row index; a stuffId of 50002 reads row 1.
-        _icon2.spriteName = StuffExchange.Instance().get(stuffId - 50001, "attackIcon");
+        _icon2.spriteName = StuffExchange.Instance().get(data.stuffId - 50001, "attackIcon");
 
-        gridPrefabs.SetActive(true);
+        previewRoot.SetActive(true);
         // Relies on MilitaryId being inside 10010001..10010008; an id outside it indexes past
         // MilitaryAnim.
         _spineAnim.skeletonDataAsset = UIManager.GetInstance().MilitaryAnim[MilitaryId - 10010001];
@@ -239,7 +237,7 @@ public class UIMilitaryUpgrade : UIBaseWindow
             stuffArray.Add(different);
             IconArray.Add(ConstantFun.GetItemIcon(_stuffItemId));
         }
-        int _luocao = PlayerPrefs.GetInt(50001.ToString(), 0 );
+        int _luocao = PlayerPrefs.GetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), 0 );
         int _needLuoCaoCount = data.luoCaoCnt;
         if (_luocao < _needLuoCaoCount)
         {
@@ -247,7 +245,7 @@ public class UIMilitaryUpgrade : UIBaseWindow
             // Adds to the material share, so the price covers both shortfalls.
             ratio += (float)differntLuoCao/ _needLuoCaoCount ;
             stuffArray.Add(differntLuoCao);
-            IconArray.Add(ConstantFun.GetItemIcon(50001));
+            IconArray.Add(ConstantFun.GetItemIcon((int)PlayerPrefsKeys.MONEY_KEY));
         }
 
         if (ratio > 0)
@@ -300,7 +298,7 @@ public class UIMilitaryUpgrade : UIBaseWindow
                         dirt = 0;
                     }
 
-                    PlayerPrefs.SetInt(50001.ToString(), dirt);
+                    PlayerPrefs.SetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), dirt);
                     NotifyManager.RaiseEvent(EventTypes.GoldUpdate);
                     //升级
                     UpgradeSucceed();
@@ -325,7 +323,7 @@ public class UIMilitaryUpgrade : UIBaseWindow
                 dirt = 0;
             }
 
-            PlayerPrefs.SetInt(50001.ToString(), dirt);
+            PlayerPrefs.SetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), dirt);
 
             NotifyManager.RaiseEvent(EventTypes.GoldUpdate);
             UpgradeSucceed();
@@ -424,8 +422,7 @@ public class UIMilitaryUpgrade : UIBaseWindow
             _attackNext.text = "+" + offset;
             offset = dataNext.defence - data.defence;
             _definNext.text = "+" + offset;
-            int stuffId = dataNext.stuffId;
-            _stuffIcon.spriteName = StuffExchange.Instance().get(stuffId - 50001, "icon");
+            _stuffIcon.spriteName = StuffExchange.Instance().get(dataNext.stuffId - 50001, "icon");
             _stuffCount.text = dataNext.stuffNum.ToString();
             _goldCount.text = dataNext.luoCaoCnt.ToString();
         }
@@ -444,18 +441,18 @@ public class UIMilitaryUpgrade : UIBaseWindow
     public void UpdateAllStuffCount()
     {
         // Keys 50002, 50003 and 50004 fill the three top counters in that order.
-        _sktStuff.SetCount(PlayerPrefs.GetInt(50002.ToString(), 0));
+        _sktStuff.SetCount(PlayerPrefs.GetInt(((int)PlayerPrefsKeys.WATER_BOX).ToString(), 0));
 
-        _luoCao.SetCount(PlayerPrefs.GetInt(50003.ToString(), 0));
+        _luoCao.SetCount(PlayerPrefs.GetInt(((int)PlayerPrefsKeys.SHIELD).ToString(), 0));
 
-        _heCha.SetCount(PlayerPrefs.GetInt(50004.ToString(), 0));
+        _heCha.SetCount(PlayerPrefs.GetInt(((int)PlayerPrefsKeys.STRONG_MEDICINE).ToString(), 0));
 
         m_allGridLists.ApplyAllItem((a) => { a.GetComponent<UpgradeItem>().UpdateIcon(); });
     }
 
     private void UpgradeSucceed()
     {
-        ToolSingleton<ManagerSound>.Instance.PlaySound(UISound.UI_Military_Upgrade);
+        ManagerSound.Instance.PlaySound(UISound.UI_Military_Upgrade);
 
         int id = nowSelectMilId;
         int nowLevel = PlayerPrefs.GetInt(id + "level", 1);

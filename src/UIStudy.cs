@@ -20,7 +20,7 @@ public class UIStudy : UIBaseWindow
 
 
     // 当前选项
-    int m_CurItemIndex = 0;
+    int m_CurItemId = 0;
 
     //=======================================================
      /// <summary>
@@ -132,7 +132,7 @@ public class UIStudy : UIBaseWindow
     /// <param name="index"></param>
     public void ItemClick(GameObject go,int index)
     {
-        m_CurItemIndex = index;
+        m_CurItemId = index;
 
         m_ListStudyItem.ApplyAllItem(item=>{
             item.Selected(false);
@@ -155,8 +155,8 @@ public class UIStudy : UIBaseWindow
     private void UpgradeItem()
     {
         //1.检查是否有足够的材料
-        int level = PlayerPrefs.GetInt(m_CurItemIndex.ToString(),1);
-        var effect = CsvDoubleKeyManager.Instance.GetData<EffectProp>(m_CurItemIndex,level);
+        int level = PlayerPrefs.GetInt(m_CurItemId.ToString(),1);
+        var effect = CsvDoubleKeyManager.Instance.GetData<EffectProp>(m_CurItemId,level);
         string [] stuffArray = effect.Des_Stuff.Split(new char[]{';'});
 
         float diamondCount = 0;
@@ -165,8 +165,8 @@ public class UIStudy : UIBaseWindow
 
         List<string> sStuffIcon = new List<string>();
 
-        List<int> stuffInfo = new List<int>();
-        Dictionary<int,int> stuffInfo1 = new Dictionary<int, int>();
+        List<int> lackStuffIds = new List<int>();
+        Dictionary<int,int> enoughStuffCounts = new Dictionary<int, int>();
         for(int i = 0,length = stuffArray.Length; i < length; i +=2)
         {
             var count = int.Parse(stuffArray[i+1]);
@@ -181,9 +181,9 @@ public class UIStudy : UIBaseWindow
 
                 sStuffIcon.Add(ConstantFun.GetItemIcon(int.Parse(stuffArray[i])));
 
-                stuffInfo.Add(int.Parse(stuffArray[i]));
+                lackStuffIds.Add(int.Parse(stuffArray[i]));
             }else{
-                stuffInfo1.Add(int.Parse(stuffArray[i]),count);
+                enoughStuffCounts.Add(int.Parse(stuffArray[i]),count);
             }
         }
 
@@ -216,13 +216,13 @@ public class UIStudy : UIBaseWindow
                         topBar.SetDiamondCount(count);
                     }
 
-                    for(int i = 0,length = stuffInfo.Count; i < length; i++)
+                    for(int i = 0,length = lackStuffIds.Count; i < length; i++)
                     {
                         //消费材料
-                        PlayerPrefs.SetInt(stuffInfo[i].ToString(),0);
+                        PlayerPrefs.SetInt(lackStuffIds[i].ToString(),0);
                     }
 
-                    foreach(var element in stuffInfo1)
+                    foreach(var element in enoughStuffCounts)
                     {
                          PlayerPrefs.SetInt(element.Key.ToString(),PlayerPrefs.GetInt(element.Key.ToString())-element.Value);
                     }
@@ -263,13 +263,13 @@ public class UIStudy : UIBaseWindow
     {
 
         m_ListStudyItem.ApplyAllItem(x=>{
-             if(x.GetID() == m_CurItemIndex)
+             if(x.GetID() == m_CurItemId)
              {
                  x.SetLevel(level.ToString() + "/" + count.ToString());
              }
         });
 
-        EffectProp effect = CsvDoubleKeyManager.Instance.GetData<EffectProp>(m_CurItemIndex,level);
+        EffectProp effect = CsvDoubleKeyManager.Instance.GetData<EffectProp>(m_CurItemId,level);
 
         string [] stuffArray = effect.Des_Stuff.Split(new char[]{';'});
         int index = 0;
@@ -291,9 +291,9 @@ public class UIStudy : UIBaseWindow
 
     private void UpdateStuffInfo()
     {
-         m_Stuff_1.SetCount(PlayerPrefs.GetInt(50002.ToString(),0));
-         m_Stuff_2.SetCount(PlayerPrefs.GetInt(50003.ToString(),0));
-         m_Stuff_3.SetCount(PlayerPrefs.GetInt(50004.ToString(),0));
+         m_Stuff_1.SetCount(PlayerPrefs.GetInt(((int)PlayerPrefsKeys.WATER_BOX).ToString(),0));
+         m_Stuff_2.SetCount(PlayerPrefs.GetInt(((int)PlayerPrefsKeys.SHIELD).ToString(),0));
+         m_Stuff_3.SetCount(PlayerPrefs.GetInt(((int)PlayerPrefsKeys.STRONG_MEDICINE).ToString(),0));
     }
 
     /// <summary>
@@ -303,8 +303,8 @@ public class UIStudy : UIBaseWindow
     private void ProcessUpgrade(int curLevel)
     {
         curLevel ++;
-        PlayerPrefs.SetInt(m_CurItemIndex.ToString(),curLevel);
-        int maxLevel = CsvDoubleKeyManager.Instance.GetDataByType<EffectProp>(m_CurItemIndex).Count;
+        PlayerPrefs.SetInt(m_CurItemId.ToString(),curLevel);
+        int maxLevel = CsvDoubleKeyManager.Instance.GetDataByType<EffectProp>(m_CurItemId).Count;
         m_UpgradeBtn.SetActive(curLevel < maxLevel);
         m_UpgradeInfoLabel.gameObject.SetActive(curLevel < maxLevel);
         UpdateInfo(curLevel,maxLevel);

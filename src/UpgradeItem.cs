@@ -7,7 +7,7 @@ using UnityEngine;
         public GameObject moneyTip;
      
 
-        private int MilitaryId;
+        private int iconStuffId;
 
 
         public UpgradeItem()
@@ -16,16 +16,16 @@ using UnityEngine;
 
         public void Init(int MilitaryId, int num, string name, bool locked, int lv,int stuffId)
         {
-            // Passes the unit id to the base; the field stores the stuffId despite its name.
+            // Passes the unit id to the base and keeps the stuffId for the material icon.
             base.Init(MilitaryId, num, name, locked, lv , 0);
-            this.MilitaryId = stuffId;
+            this.iconStuffId = stuffId;
 
         }
 
         public void UpdateIcon()
         {
 
-            _StuffUI.spriteName = StuffExchange.Instance().get(MilitaryId - 50001, "attackIcon");
+            _StuffUI.spriteName = StuffExchange.Instance().get(iconStuffId - 50001, "attackIcon");
 
             var maxLv = CsvDoubleKeyManager.Instance.GetDataByType<TemplateMilitary>(GetId()).Count;
             var nowLevel = PlayerPrefs.GetInt(GetId() + "level", 1);
@@ -46,11 +46,11 @@ using UnityEngine;
             
             if (PlayerPrefs.GetInt(GetId() + "level", 1) < maxLv && LevelManager.Instance.GetNormalAcLevel() + 1 >= triggerLevel)
             {
-                var nowStuffCount = PlayerPrefs.GetInt(50001.ToString(), 0);
-                var nowAccount = PlayerPrefs.GetInt(stuffId.ToString(), 0);
+                var nowLuoCaoCount = PlayerPrefs.GetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), 0);
+                var nowStuffCount = PlayerPrefs.GetInt(stuffId.ToString(), 0);
                 // Tip shows only when both currency (key 50001) and the unit material cover the
                 // next level.
-                moneyTip.SetActive(nowStuffCount >= LuoCaoNeed && !(nowAccount < countNeed));
+                moneyTip.SetActive(nowLuoCaoCount >= LuoCaoNeed && !(nowStuffCount < countNeed));
             }
         }
     }
