@@ -19,13 +19,13 @@ using UnityEngine;
         {
         }
 
-        public void Init(string needCount,int num,string iconName)
+        public void Init(string needCount,int num,string stuffKey)
         {
             goldNum = num;
-            _icon.spriteName = StuffExchange.Instance().get(int.Parse(iconName) - 50001 ,"icon");
+            _icon.spriteName = StuffExchange.Instance().get(int.Parse(stuffKey) - 50001 ,"icon");
             _itemCount.text = needCount;
-            // iconName doubles as the PlayerPrefs key for the material and must parse as an int.
-            _key = iconName;
+            // stuffKey, the PlayerPrefs key of the material, also picks its icon and must parse as an int.
+            _key = stuffKey;
         }
 
         public void OnClick()
@@ -46,9 +46,9 @@ using UnityEngine;
                 // click.
                 PlayerPrefs.SetInt(_key,nowCount);
                 // 兑换金币
-                int gold = PlayerPrefs.GetInt(50001.ToString(), 0);
+                int gold = PlayerPrefs.GetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), 0);
                 gold += goldNum;
-                PlayerPrefs.SetInt(50001.ToString(), gold);
+                PlayerPrefs.SetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), gold);
                 NotifyManager.RaiseEvent(EventTypes.GoldUpdate);
             }
         }

@@ -8,7 +8,7 @@ public class ShopItem : MonoBehaviour
 	public UILabel moneyText;
 	public GameObject selectForm;
 	public UILabel privilege;
-	public virtual void Init(string icon, MoneyType moneyType, string price,string m_num, int itemId,string tequan)
+	public virtual void Init(string icon, MoneyType moneyType, string price,string count, int itemId,string tequan)
 	{
         
         if(moneyType==MoneyType.MT_Rmb)
@@ -20,7 +20,7 @@ public class ShopItem : MonoBehaviour
             moneyIcon.spriteName="icon_13";
         }
         moneyText.text = price;
-        lblCount.text = m_num;
+        lblCount.text = count;
 		texIcon.spriteName = icon;
 		lblCount.gameObject.SetActive(itemId != 50005);
 		m_eMoneyType = moneyType;

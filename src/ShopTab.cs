@@ -11,9 +11,9 @@ public class ShopTab : MonoBehaviour
 		lblCount.text = PlayerPrefs.GetInt(item.id).ToString();
 		selectedFrame.SetActive(isSelect);
 		texIcon.spriteName = item.icon01;
-		m_nItems = item.item;
+		m_strItems = item.item;
 		m_eMoneyType = (MoneyType)item.moneytype;
-        m_nRMB = item.num;
+        m_strExplain = item.num;
 		lblCount.gameObject.SetActive(m_nId != 50005);
         m_tequan = item.tequan;
 	}
@@ -35,7 +35,7 @@ public class ShopTab : MonoBehaviour
 	
 	public string item
 	{
-		get {return m_nItems;}
+		get {return m_strItems;}
 	}
 	
 	public string icon
@@ -49,7 +49,7 @@ public class ShopTab : MonoBehaviour
 	}
 
 	public string num {
-		get{ return m_nRMB; }
+		get{ return m_strExplain; }
 	}
 
     public string tequans
@@ -58,8 +58,8 @@ public class ShopTab : MonoBehaviour
     }
 	
 	private int m_nId;
-	private string m_nItems;
+	private string m_strItems;
 	private MoneyType m_eMoneyType;
-	private string m_nRMB;
+	private string m_strExplain;
     private string m_tequan;
 }

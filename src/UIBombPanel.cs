@@ -12,7 +12,7 @@ public class UIBombPanel : UIBaseWindow,IWindowAnimation {
 	private GameObject buyBtn;
 	int itemID;
 	int cost;
-	int mub;
+	int amount;
 	public override void InitWindowOnAwake()
 	{
 		base.InitWindowOnAwake();
@@ -21,16 +21,16 @@ public class UIBombPanel : UIBaseWindow,IWindowAnimation {
 		closeButton = GameUtility.FindDeepChild(this.gameObject,"Close").gameObject;
 		content = GameUtility.FindDeepChild<ShopItem>(gameObject, "ShopItem");
 		buyBtn = GameUtility.FindDeepChild(this.gameObject,"buybtn").gameObject;
-		UIEventListener.Get(buyBtn).onClick =  (GameObject go)=>
+		UIEventListener.Get(buyBtn).onClick =  (go)=>
 		{
-			Debuger.Log(string.Format("用{0}颗钻石购买{1}道具",cost,mub));
+			Debuger.Log(string.Format("用{0}颗钻石购买{1}道具",cost,amount));
 			int diamondKeyCode = 50000;
 			int curDiamond = PlayerPrefs.GetInt(diamondKeyCode.ToString());
 			// Buying needs at least cost diamonds. A missing diamond key reads as 0.
 			if(curDiamond >= cost)
 			{
 				int value =  PlayerPrefs.GetInt(itemID.ToString());
-				value+=mub;
+				value+=amount;
 				PlayerPrefs.SetInt(itemID.ToString(),value);	
 				UIGame gameWwindow = (UIGame)UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Game);
 				if(gameWwindow != null)
@@ -41,20 +41,20 @@ public class UIBombPanel : UIBaseWindow,IWindowAnimation {
 				curDiamond=curDiamond-cost;
 				PlayerPrefs.SetInt(diamondKeyCode.ToString(),curDiamond);
 		
-				NotifyManager.RaiseEvent(EventTypes.DiamondChange, cost, false, itemID,mub);
+				NotifyManager.RaiseEvent(EventTypes.DiamondChange, cost, false, itemID,amount);
 				UIManager.GetInstance().HideWindow(windowID);
-				UIManager.GetInstance().ShowMessageBox("购买成功","取消",(GameObject gop)=>{
+				UIManager.GetInstance().ShowMessageBox("购买成功","取消",(gop)=>{
 					UIManager.GetInstance().CloseMessageBox();
 				});
 			}
 			else
 			{
-				UIManager.GetInstance().ShowMessageBox("没有足够的钻石，\n是否要去购买钻石。","是",(GameObject gop)=>{
+				UIManager.GetInstance().ShowMessageBox("没有足够的钻石，\n是否要去购买钻石。","是",(gop)=>{
 					UIManager.GetInstance().CloseMessageBox();
 					// The shop opens only after this window has finished hiding, through
 					// HideFinish.
 					UIManager.GetInstance().HideWindow(windowID,HideFinish);
-				},"否",(GameObject go)=>{
+				},"否",(go)=>{
 					UIManager.GetInstance().CloseMessageBox();
 				});
 			}
@@ -110,7 +110,7 @@ public class UIBombPanel : UIBaseWindow,IWindowAnimation {
 		string[] priceList = config.item.Split(";"[0]);
 		for(int i=0;i<priceList.Length;i+=2)
 		{
-			mub=int.Parse(priceList[i]);
+			amount=int.Parse(priceList[i]);
 			cost=int.Parse(priceList[i+1]);
 			content.Init(config.icon01,(MoneyType)config.moneytype,priceList[i+1],priceList[i],int.Parse(config.discount),"1");
 			break;

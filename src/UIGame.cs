@@ -75,10 +75,10 @@ public class UIGame : UIBaseWindow
 
         UIEventListener.Get(mGameStart).onClick = delegate
         {
-            int m_InMissileCount = ModelBattlefield.Instance.modelInventory.GetCount(40000);
+            int missileCount = ModelBattlefield.Instance.modelInventory.GetCount(40000);
             // Start is allowed only with item 40000 in the bag or a military selection for the
             // current level; otherwise the click does nothing.
-            if (m_InMissileCount > 0 || AttackTable.IsSelectMilitary(ToolSingleton<LevelManager>.Instance.curLevel))
+            if (missileCount > 0 || AttackTable.IsSelectMilitary(LevelManager.Instance.curLevel))
             {
                 StartGame();
             }
@@ -125,12 +125,11 @@ public class UIGame : UIBaseWindow
         }
         else
         {
-            CallDeviceAPI.GetInStance().LevelBegin((ToolSingleton<LevelManager>.Instance.curLevel +1).ToString());
+            CallDeviceAPI.GetInStance().LevelBegin((LevelManager.Instance.curLevel +1).ToString());
         }
 
-        int strenthCount = 55001;
         // Stamina is kept in PlayerPrefs under the key "55001", defaulting to 0 when unset.
-        int toolsStrength = PlayerPrefs.GetInt(strenthCount.ToString(), 0);
+        int toolsStrength = PlayerPrefs.GetInt(((int)InventoryID.IID_CostItem_Crystal).ToString(), 0);
         if (toolsStrength < _max)
         {
             // Not enough stamina: raises the exchange event with the configured amount and starts
@@ -139,7 +138,7 @@ public class UIGame : UIBaseWindow
             return;
         }
         toolsStrength = toolsStrength - _sub;
-        PlayerPrefs.SetInt(strenthCount.ToString(), toolsStrength);
+        PlayerPrefs.SetInt(((int)InventoryID.IID_CostItem_Crystal).ToString(), toolsStrength);
 
 
         // Loaded here so ShowCountdown can use it; a value of 0 means the level has no countdown.
@@ -157,7 +156,7 @@ public class UIGame : UIBaseWindow
         mGameStart.SetActive(false);
         mNeedLevel.transform.parent.gameObject.SetActive(false);
 
-        NotifyManager.RaiseEvent(EventTypes.StartGame, ToolSingleton<LevelManager>.Instance.curLevel);
+        NotifyManager.RaiseEvent(EventTypes.StartGame, LevelManager.Instance.curLevel);
     }
 
     public override void InitWindowData()
@@ -182,7 +181,7 @@ public class UIGame : UIBaseWindow
         mGameSpeedUp.SetActive(false);
         isShowedCountDown = false;
         // The gold counter starts from the PlayerPrefs key "50001", defaulting to 0.
-        this.mGameGold.Init(PlayerPrefs.GetInt("50001", 0));
+        this.mGameGold.Init(PlayerPrefs.GetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), 0));
         AttackTable.Init(ModelBattlefield.Instance.modelInventory);
         AttackTable.SetRemoveItemFun(RemoveAttackItem);
         AttackSelect.Init(ModelBattlefield.Instance.modelInventory);
@@ -230,18 +229,18 @@ public class UIGame : UIBaseWindow
         mBossHpBar.InitBoosBar(tempMil.Durable, tempMil.Durable, tempMil.WalkSpeed);
         // Having missiles hides attack selection and shows the missile panel with the count
         // instead.
-        int m_InMissileCount = ModelBattlefield.Instance.modelInventory.GetCount(40000);
-        if (m_InMissileCount > 0)
+        int missileCount = ModelBattlefield.Instance.modelInventory.GetCount(40000);
+        if (missileCount > 0)
         {
             AttackSelect.Hide();
             mMissleContainer.SetActive(true);
-            mTextMissleCount.textString = m_InMissileCount.ToString();
+            mTextMissleCount.textString = missileCount.ToString();
         }
         else
         {
             mMissleContainer.SetActive(false);
         }
-        NotifyManager.RaiseEvent(EventTypes.SelectMilitary, ToolSingleton<LevelManager>.Instance.curLevel);
+        NotifyManager.RaiseEvent(EventTypes.SelectMilitary, LevelManager.Instance.curLevel);
     }
 
     public override void HideWindow(Action callback = null)

@@ -42,7 +42,7 @@ public class UIGiftPanel : UIBaseWindow, IWindowAnimation
             // The callback is registered before payment starts so the result is sent to BuyManager
             // and this window closes.
             Msg.Instance.onCallBack = this.OnCallBack;
-            ToolSingleton<BuyManager>.Instance.StartBuy(money, itemType, 50005);
+            BuyManager.Instance.StartBuy(money, itemType, 50005);
             //调用充值接口
             CallDeviceAPI.GetInStance().PayMoney(itemType==2?"001":"002", money.ToString(), itemType);
         };
@@ -53,7 +53,7 @@ public class UIGiftPanel : UIBaseWindow, IWindowAnimation
     /// </summary>
     public void OnCallBack(String res)
     {
-        ToolSingleton<BuyManager>.Instance.OnCallBack(res);
+        BuyManager.Instance.OnCallBack(res);
         UIManager.GetInstance().HideWindow(windowID,null);
     }
 

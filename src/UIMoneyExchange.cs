@@ -105,12 +105,11 @@ public class UIMoneyExchange : UIBaseWindow, IWindowAnimation{
 
 	public override void HideWindow(Action action = null)
 	{
-		Action completeAction = action;
 		QuitAnimation (delegate() {
 			isOnAnimation = false;
 			NGUITools.SetActive(gameObject, false);
-			if (completeAction != null) {
-				completeAction();
+			if (action != null) {
+				action();
 			}
 		});
 	}

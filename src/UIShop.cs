@@ -44,9 +44,9 @@ public class UIShop : UIBaseWindow, IWindowAnimation
 		m_listItems = new List<GameObject>();
 		m_listGifts = new List<GameObject>();
 		
-		Dictionary<string, TemplateShop> m_ListTabses = CsvManager.Instance.GetCsv<TemplateShop>();
+		Dictionary<string, TemplateShop> shopTable = CsvManager.Instance.GetCsv<TemplateShop>();
 		int shopId = 1;
-		foreach(var kv in m_ListTabses)
+		foreach(var kv in shopTable)
 		{
 			GameObject newTab = NGUITools.AddChild(m_TabGrid.gameObject, goShopTab);
 			newTab.SetActive(true);
@@ -288,14 +288,13 @@ public class UIShop : UIBaseWindow, IWindowAnimation
 	
 	public override void HideWindow(System.Action cbFunc)
 	{
-		System.Action action = cbFunc;
 		isOnAnimation = true;
 		QuitAnimation(()=>{
 			isOnAnimation = false;
 			NGUITools.SetActive(gameObject, false);
-			if(action!=null)
+			if(cbFunc!=null)
 			{
-				action.Invoke();
+				cbFunc.Invoke();
 			}
 			if(ManagerGameState.Instance.CurState == GameState.GS_Game_Pause)
 			{
