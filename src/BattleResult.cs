@@ -113,9 +113,9 @@ public class BattleResult : MonoBehaviour
         if(!ModelBattlefield.Instance.modelVictory.IsSuccess)
         {
             CallDeviceAPI.GetInStance().LevelFail((LevelManager.Instance.curLevel + 1).ToString(), "失败");
-            string fail = "LevelFail" + (LevelManager.Instance.curLevel + 1).ToString();
+            string failKey = "LevelFail" + (LevelManager.Instance.curLevel + 1).ToString();
             // Counts failures per level under "LevelFail" plus the level id + 1.
-            PlayerPrefs.SetInt(fail, PlayerPrefs.GetInt(fail, 0) + 1);
+            PlayerPrefs.SetInt(failKey, PlayerPrefs.GetInt(failKey, 0) + 1);
 
             this.fail.SetActive(true);
             victory.SetActive(false);
@@ -138,9 +138,9 @@ public class BattleResult : MonoBehaviour
         winStars.SetCount(starCount);
         this.fail.SetActive(false);
         huaban.SetActive(true);
-        foreach(var info in huaban.transform)
+        foreach(Transform info in huaban.transform)
         {
-            ((Transform)info).gameObject.layer = LayerMask.NameToLayer(Layers.Military.ToString());
+            info.gameObject.layer = LayerMask.NameToLayer(Layers.Military.ToString());
         }
         victory.SetActive(true);
         
@@ -175,11 +175,10 @@ public class BattleResult : MonoBehaviour
         // was already stored.
         int goldNum = ModelBattlefield.Instance.modelGold.curGoldNum;
         goldNum += ModelBattlefield.Instance.modelVictory.victoryReward.reGold;
-        int dwKey = (int)InventoryID.IID_CostItem_Gold;
-        int cacheGold = PlayerPrefs.GetInt(dwKey.ToString(), 0);
+        int goldKey = (int)InventoryID.IID_CostItem_Gold;
+        int cacheGold = PlayerPrefs.GetInt(goldKey.ToString(), 0);
         cacheGold += goldNum;
-        int dwKey1 = (int)InventoryID.IID_CostItem_Gold;
-        PlayerPrefs.SetInt(dwKey1.ToString(), cacheGold);
+        PlayerPrefs.SetInt(goldKey.ToString(), cacheGold);
         goldLabel.transform.parent.gameObject.SetActive(false);
         goldLabel.text = goldNum.ToString();
 
@@ -202,13 +201,12 @@ public class BattleResult : MonoBehaviour
         }
 
         TemplateCastleMap inTemplateCrystal = CsvManager.Instance.GetData<TemplateCastleMap>(ModelBattlefield.Instance.curStageId);
-        int dwKey2 = (int)InventoryID.IID_CostItem_Crystal;
-        int deltaCrystal = PlayerPrefs.GetInt(dwKey2.ToString(), 0);
+        int crystalKey = (int)InventoryID.IID_CostItem_Crystal;
+        int deltaCrystal = PlayerPrefs.GetInt(crystalKey.ToString(), 0);
         // The map's crystal cost is taken from the saved crystals, and the result can go below
         // zero.
         deltaCrystal = deltaCrystal - inTemplateCrystal.nCrystal;
-        int dwKey3 = (int)InventoryID.IID_CostItem_Crystal;
-        PlayerPrefs.SetInt(dwKey3.ToString(), deltaCrystal);
+        PlayerPrefs.SetInt(crystalKey.ToString(), deltaCrystal);
 
         // PassLevel must run before the max-level check below, which reads the level after
         // passing.
@@ -217,9 +215,9 @@ public class BattleResult : MonoBehaviour
         if (LevelManager.Instance.curLevel == LevelManager.Instance.GetMaxLevel())
         {
             gameoverEffect.SetActive(true);
-            foreach (var item in gameoverEffect.transform)
+            foreach (Transform item in gameoverEffect.transform)
             {
-                ((Transform)item).gameObject.layer = LayerMask.NameToLayer(Layers.Military.ToString());
+                item.gameObject.layer = LayerMask.NameToLayer(Layers.Military.ToString());
             }
             gameover.SetActive(true);
            levelDifficult.SetActive(UILevelWindow.IsGeneral());
@@ -248,7 +246,7 @@ public class BattleResult : MonoBehaviour
     /// </summary>
     public void ShowReward()
     {
-        TweenScaleList.ApplyAllItem<TweenScale>((TweenScale obj) =>
+        TweenScaleList.ApplyAllItem(obj =>
         {
             obj.gameObject.SetActive(true);
             obj.ResetToBeginning();

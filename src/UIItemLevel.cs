@@ -19,25 +19,25 @@ public class UIItemLevel : MonoBehaviour
         set
         {
             levelIndex = value;
-            if (ToolSingleton<LevelManager>.Instance.curTopLevel >= value)
+            if (LevelManager.Instance.curTopLevel >= value)
             {
                 LevelLabel.gameObject.SetActive(true);
                 LockSprite.gameObject.SetActive(false);
                 // The index is zero-based, so the label shows index + 1.
                 LevelLabel.textString = (value + 1).ToString();
-                int literIndex;
+                int starKey;
                 if (UILevelWindow.IsGeneral())
                 {
-                    literIndex = levelIndex;
+                    starKey = levelIndex;
                 }
                 else
                 {
                     // Stars are stored in PlayerPrefs keyed by the level index, offset by 2000
                     // outside the general mode.
-                    literIndex = 2000 + levelIndex;
+                    starKey = 2000 + levelIndex;
                 }
-                int _gold = PlayerPrefs.GetInt(literIndex.ToString(), 0);
-                SetCount(_gold);
+                int starCount = PlayerPrefs.GetInt(starKey.ToString(), 0);
+                SetCount(starCount);
                 vip.SetActive(false);
                 if (Unlock)
                 {
@@ -63,13 +63,13 @@ public class UIItemLevel : MonoBehaviour
     /// </summary>
     public void OnLevelItemClick()
     {
-        ToolSingleton<LevelManager>.Instance.curLevel = levelIndex;
-        if (ToolSingleton<LevelManager>.Instance.curTopLevel < levelIndex)
+        LevelManager.Instance.curLevel = levelIndex;
+        if (LevelManager.Instance.curTopLevel < levelIndex)
         {
-            ToolSingleton<ManagerSound>.Instance.PlaySound(UISound.UI_Button_Click);
+            ManagerSound.Instance.PlaySound(UISound.UI_Button_Click);
             // Two or more levels ahead of the top level shows "previous level not yet cleared";
             // exactly one ahead shows "this level is not unlocked, choose another level".
-            if (ToolSingleton<LevelManager>.Instance.curTopLevel < levelIndex - 1)
+            if (LevelManager.Instance.curTopLevel < levelIndex - 1)
             {
                 UIManager.GetInstance().ShowMessageBox("前一关尚未通关", "取消", delegate
                 {
@@ -89,7 +89,7 @@ public class UIItemLevel : MonoBehaviour
         // gives that level one-based.
         if (!UILevelWindow.IsGeneral())
         {
-            int _acLevel = ToolSingleton<LevelManager>.Instance.GetNormalAcLevel();
+            int _acLevel = LevelManager.Instance.GetNormalAcLevel();
             //解开大于1关 存在条件
             if (levelIndex > _acLevel)
             {
@@ -100,7 +100,6 @@ public class UIItemLevel : MonoBehaviour
                 return;
             }
         }
-        int _level = levelIndex;
         int secondIndex;
         if (UILevelWindow.IsGeneral())
         {
@@ -111,10 +110,10 @@ public class UIItemLevel : MonoBehaviour
             secondIndex = 2000;
         }
         // Config ID = index + 1000 in general mode, + 2000 otherwise. Example: index 4 gives 1004.
-        int configLevel = _level + secondIndex;
+        int configLevel = levelIndex + secondIndex;
         // Unlock conditions are checked only on the newest reachable level; earlier levels open
         // directly.
-        if (ToolSingleton<LevelManager>.Instance.curTopLevel == levelIndex && !ToolSingleton<LevelManager>.Instance.UnlockCondition(configLevel))
+        if (LevelManager.Instance.curTopLevel == levelIndex && !LevelManager.Instance.UnlockCondition(configLevel))
         {
             ShowWindowData newData = new ShowWindowData();
             newData.parameters = configLevel;
@@ -122,7 +121,7 @@ public class UIItemLevel : MonoBehaviour
         }
         else
         {
-            ToolSingleton<ManagerSound>.Instance.PlaySound(UISound.UI_Click_Enter);
+            ManagerSound.Instance.PlaySound(UISound.UI_Click_Enter);
             NotifyManager.RaiseEvent(EventTypes.EnterLevel, configLevel);
         }
     }

@@ -91,14 +91,14 @@ public class UILevelLock : UIBaseWindow,IWindowAnimation
         if (template.TotalStar != string.Empty)
         {
             //获取收集关卡多少星星
-            int _num = 0;
+            int starSum = 0;
             // Adds up the stars stored under the general-mode keys 0..curTopLevel and compares the
             // total with TotalStar; red text marks an unmet requirement.
-            for (int i = 0; i <= ToolSingleton<LevelManager>.Instance.curTopLevel; i++)
+            for (int i = 0; i <= LevelManager.Instance.curTopLevel; i++)
             {
-                _num += PlayerPrefs.GetInt(i.ToString(), 0);
+                starSum += PlayerPrefs.GetInt(i.ToString(), 0);
             }
-            hasStar = _num >= int.Parse(template.TotalStar);
+            hasStar = starSum >= int.Parse(template.TotalStar);
             mLabelFirst.textString = hasStar ? "1.收集  " + template.TotalStar : "[ff0000]收集  " + template.TotalStar;
             mFirstObj.SetActive(hasStar);
         }

@@ -10,7 +10,7 @@ public class UIPause : UIBaseWindow, IWindowAnimation {
 
 	TweenScale tweenscale;
 
-	GameObject btnReturn;
+	GameObject btnContinue;
 	GameObject btnRestart;
 	GameObject btnMenu;
 
@@ -34,7 +34,7 @@ public class UIPause : UIBaseWindow, IWindowAnimation {
 
 		InitWindowData();
 
-		btnReturn = GameUtility.FindDeepChild(gameObject, "Center/Continue").gameObject;
+		btnContinue = GameUtility.FindDeepChild(gameObject, "Center/Continue").gameObject;
 		btnRestart = GameUtility.FindDeepChild(gameObject, "Center/Restart").gameObject;
 		btnMenu = GameUtility.FindDeepChild(gameObject, "Center/Return").gameObject;
 
@@ -43,8 +43,8 @@ public class UIPause : UIBaseWindow, IWindowAnimation {
 
 		lbLevel = GameUtility.FindDeepChild<UILabel>(gameObject, "Center/Level");
 
-		UIEventListener.Get(btnReturn).onClick = delegate(GameObject obj) {
-			ToolSingleton<ManagerGameState>.Instance.CurState = ToolSingleton<ManagerGameState>.Instance.preGameState;
+		UIEventListener.Get(btnContinue).onClick = delegate(GameObject obj) {
+			ManagerGameState.Instance.CurState = ManagerGameState.Instance.preGameState;
 			UIManager.GetInstance().HideWindow(WindowID.WindowID_Pause);
 		};
 
@@ -53,7 +53,7 @@ public class UIPause : UIBaseWindow, IWindowAnimation {
 			// Time scale and the pause flag are reset before restarting, so the restarted level
 			// does not start frozen.
 			Time.timeScale = 1;
-			ToolSingleton<ManagerGameState>.Instance.IsGamePause = false;
+			ManagerGameState.Instance.IsGamePause = false;
 			// Restart goes to whichever of the battlefield or activity manager exists; if neither
 			// is present, nothing restarts.
 			if(ManagerBattlefield.Instance){
@@ -66,7 +66,7 @@ public class UIPause : UIBaseWindow, IWindowAnimation {
 		UIEventListener.Get(btnMenu).onClick = delegate(GameObject obj) {
 			UIManager.GetInstance().HideWindow(WindowID.WindowID_Pause);
 			Time.timeScale = 1;
-			ToolSingleton<ManagerGameState>.Instance.IsGamePause = false;
+			ManagerGameState.Instance.IsGamePause = false;
 			// returnType tells the map which screen to return to; each show sets it anew.
 			NotifyManager.RaiseEvent(EventTypes.ReturnMap, new object[]{returnType});
 		};
@@ -121,7 +121,7 @@ public class UIPause : UIBaseWindow, IWindowAnimation {
 			returnType = 1;//从哪打开的界面 回哪去
 		}
 		UpdateSoundBtn();
-		lbLevel.text = string.Format("第{0}关", ToolSingleton<LevelManager>.Instance.curLevel + 1);
+		lbLevel.text = string.Format("第{0}关", LevelManager.Instance.curLevel + 1);
 		// The level label shows only inside a battlefield; curLevel is zero-based, so level 0
 		// shows as 1.
 		lbLevel.gameObject.SetActive(ManagerBattlefield.Instance != null);

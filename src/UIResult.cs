@@ -65,7 +65,7 @@ public class UIResult : UIBaseWindow , IWindowAnimation{
 
 		UIEventListener.Get(strategy).onClick = delegate(GameObject go) {
 			ShowWindowData data = new ShowWindowData();
-			data.parameters = ToolSingleton<LevelManager>.Instance.curLevel;
+			data.parameters = LevelManager.Instance.curLevel;
 
 			UIManager.GetInstance().ShowWindow(WindowID.WindowID_Strategy, data);
 		};
@@ -96,14 +96,14 @@ public class UIResult : UIBaseWindow , IWindowAnimation{
 		uiGame.HideCountdown();
 
 		// A next level needs both a later level to exist and a won level.
-		bool hasNext = ToolSingleton<LevelManager>.Instance.curLevel < ToolSingleton<LevelManager>.Instance.GetMaxLevel() && ModelBattlefield.Instance.modelVictory.IsSuccess;
+		bool hasNext = LevelManager.Instance.curLevel < LevelManager.Instance.GetMaxLevel() && ModelBattlefield.Instance.modelVictory.IsSuccess;
 		if (UILevelWindow.IsGeneral ()) {
 			nextLevel.SetActive(hasNext);
 		} else {
-			int curLevel = ToolSingleton<LevelManager>.Instance.GetNormalAcLevel();
+			int normalAcLevel = LevelManager.Instance.GetNormalAcLevel();
 			// Outside the general mode, next also requires the current level to be below the
 			// reached normal level.
-			nextLevel.SetActive(hasNext && ToolSingleton<LevelManager>.Instance.curLevel < curLevel);
+			nextLevel.SetActive(hasNext && LevelManager.Instance.curLevel < normalAcLevel);
 		}
 
 		// The goal copy from the previous result is destroyed first, so copies do not pile up
@@ -136,7 +136,7 @@ public class UIResult : UIBaseWindow , IWindowAnimation{
 		battleResult.ShowReward();
 
 		// The guidance hint shows while the reached normal level is 2 or less.
-		guidance.SetActive(ToolSingleton<LevelManager>.Instance.GetNormalAcLevel() <= 2);
+		guidance.SetActive(LevelManager.Instance.GetNormalAcLevel() <= 2);
 
 		isOnAnimation = false;
 
@@ -154,13 +154,12 @@ public class UIResult : UIBaseWindow , IWindowAnimation{
 
 	public override void HideWindow(Action action)
 	{
-		Action completeAction = action;
 		isOnAnimation = true;
 		QuitAnimation (delegate() {
 			isOnAnimation = false;
 			NGUITools.SetActive(gameObject, false);
-			if (completeAction != null) {
-				completeAction();
+			if (action != null) {
+				action();
 			}
 		});
 	}

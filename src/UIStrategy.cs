@@ -41,14 +41,13 @@ public class UIStrategy : UIBaseWindow
 
     public override void HideWindow(System.Action cbFunc)
     {
-        System.Action action = cbFunc;
         isOnAnimation = true;
         QuitAnimation(() => {
             isOnAnimation = false;
             NGUITools.SetActive(gameObject, false);
-            if (action != null)
+            if (cbFunc != null)
             {
-                action.Invoke();
+                cbFunc.Invoke();
             }
         });
     }
