@@ -123,7 +123,7 @@ public class UIAchievements : UIBaseWindow
 		});
     }
 
-	void ItemClick(GameObject gameObject, int id)
+	void ItemClick(GameObject button, int id)
 	{
 		// Guards against a second payout if the button is pressed again before the list hides it.
 		if(PlayerPrefs.GetInt("Ach" + id.ToString(), 0) > 0)
@@ -131,7 +131,7 @@ public class UIAchievements : UIBaseWindow
 			UIManager.GetInstance().ShowErrorMessage("已经领取了奖励！");
 			return;//已领取
 		}
-		var itemView = gameObject.transform.parent.GetComponent<AchvItem>();
+		var itemView = button.transform.parent.GetComponent<AchvItem>();
 		// ItemGet is read in groups of three, "x;type;amount", e.g. "0;50001;200" adds 200 to
 		// key 50001; a length not divisible by three throws on the last group.
 		string[] resources = itemView.ItemGet.Split(';');
@@ -142,10 +142,10 @@ public class UIAchievements : UIBaseWindow
 			switch (resType)
 			{
 			case 50000:
-			case 50002:
-			case 50003:
-			case 50004:
-			case 55001:
+			case (int)PlayerPrefsKeys.WATER_BOX:
+			case (int)PlayerPrefsKeys.SHIELD:
+			case (int)PlayerPrefsKeys.STRONG_MEDICINE:
+			case (int)InventoryID.IID_CostItem_Crystal:
 				add += PlayerPrefs.GetInt(resType.ToString(), 0);
 				PlayerPrefs.SetInt(resType.ToString(), add);
 				// The claimed mark is written only inside a known reward type, so an entry whose
@@ -156,7 +156,7 @@ public class UIAchievements : UIBaseWindow
 					NotifyManager.RaiseEvent(EventTypes.DiamondChange, new object[] { add, true, 0, 0});
 				}
 				break;
-			case 50001:
+			case (int)PlayerPrefsKeys.MONEY_KEY:
 				add += PlayerPrefs.GetInt(resType.ToString(), 0);
 				PlayerPrefs.SetInt(resType.ToString(), add);
 				PlayerPrefs.SetInt("Ach" + id.ToString(), 1);
@@ -196,18 +196,18 @@ public class UIAchievements : UIBaseWindow
 	{
 		Dictionary<int, int> FlagSource = new Dictionary<int, int> ();
 
-		itemDic.ApplyAllItem(ID => {
-			(ID.Value).ApplyAllItem(tt => {
+		itemDic.ApplyAllItem(typeEntry => {
+			typeEntry.Value.ApplyAllItem(targetEntry => {
 				// Aggregate throws on an empty list; every list here has at least one view because
 				// a list is only created when a view is added.
-				var achv = (tt.Value).Aggregate(
-					(right, next) => {
-						right.gameObject.SetActive(false);
+				var achv = targetEntry.Value.Aggregate(
+					(current, next) => {
+						current.gameObject.SetActive(false);
 						next.gameObject.SetActive(false);
 						// Moves on to the next view only while the current one is claimed and has
 						// lower get_m_count, so the first unclaimed step of a chain is kept.
-						return right.get_m_count < next.get_m_count && PlayerPrefs.GetInt("Ach" + right.AchiverID.ToString(), 0) == 1 
-							? next : right;
+						return current.get_m_count < next.get_m_count && PlayerPrefs.GetInt("Ach" + current.AchiverID.ToString(), 0) == 1 
+							? next : current;
 					}
 				);
 				achv.gameObject.SetActive(true);

@@ -32,11 +32,11 @@ public class UILottery : UIBaseWindow, IWindowAnimation
         dict = new Dictionary<int, UpdateNum>();
         // Keys are the PlayerPrefs ids of the shown currencies. OnFinish refreshes a label only
         // when the rewarded id is one of these keys.
-        dict.Add(50001, GameUtility.FindDeepChild<UpdateNum>(gameObject, "Top right/Gold"));
-        dict.Add(55001, GameUtility.FindDeepChild<UpdateNum>(gameObject, "Top right/Stamina"));
-        dict.Add(50002, GameUtility.FindDeepChild<UpdateNum>(gameObject, "Top right/Stuff1"));
-        dict.Add(50003, GameUtility.FindDeepChild<UpdateNum>(gameObject, "Top right/Stuff2"));
-        dict.Add(50004, GameUtility.FindDeepChild<UpdateNum>(gameObject, "Top right/Stuff3"));
+        dict.Add((int)PlayerPrefsKeys.MONEY_KEY, GameUtility.FindDeepChild<UpdateNum>(gameObject, "Top right/Gold"));
+        dict.Add((int)InventoryID.IID_CostItem_Crystal, GameUtility.FindDeepChild<UpdateNum>(gameObject, "Top right/Stamina"));
+        dict.Add((int)PlayerPrefsKeys.WATER_BOX, GameUtility.FindDeepChild<UpdateNum>(gameObject, "Top right/Stuff1"));
+        dict.Add((int)PlayerPrefsKeys.SHIELD, GameUtility.FindDeepChild<UpdateNum>(gameObject, "Top right/Stuff2"));
+        dict.Add((int)PlayerPrefsKeys.STRONG_MEDICINE, GameUtility.FindDeepChild<UpdateNum>(gameObject, "Top right/Stuff3"));
 
         items = new List<LotteryItem>();
         gameObject.GetComponentsInChildren<LotteryItem>(items);
@@ -72,7 +72,7 @@ public class UILottery : UIBaseWindow, IWindowAnimation
     {
         base.ShowWindow ( data );
         isOnAnimation = true;
-        items.ApplyAllItem((LotteryItem item) => { item.UpdateCount(); });
+        items.ApplyAllItem(item => { item.UpdateCount(); });
         // 隐藏主界面的上部 TopBar
         UIManager.GetInstance().HideWindow(WindowID.WindowID_TopBar);
         // Each header label is seeded from the saved PlayerPrefs count every time the window
@@ -131,18 +131,18 @@ public class UILottery : UIBaseWindow, IWindowAnimation
     {
         index = LotteryConfig.Instance().getRandIndex();
         float angle = UnityEngine.Random.Range(LotteryConfig.Instance().getFloat(index, "leftAngle"), LotteryConfig.Instance().getFloat(index, "rightAngle"));
-        TweenRotation rorate = needle.GetComponent<TweenRotation>();
+        TweenRotation needleRotation = needle.GetComponent<TweenRotation>();
         // A fresh TweenRotation is added on every spin and removed when it finishes. The
         // existing one only supplies the easing method.
         TweenRotation t = needle.AddComponent<TweenRotation>();
-        t.from = new Vector3(0, 0, rorate.transform.localEulerAngles.z);
+        t.from = new Vector3(0, 0, needleRotation.transform.localEulerAngles.z);
         // Ten full turns backwards, then the chosen angle. With an angle of 30 the needle ends at
         // -3570, which looks like 30.
         t.to = new Vector3(0, 0, -3600 + angle);
         t.duration = 5;
         t.onFinished.Add(new EventDelegate(OnFinish));
         t.onFinished.Add(new EventDelegate(() => Destroy(t)));
-        t.method = rorate.method;
+        t.method = needleRotation.method;
         t.Play(true);
         // 更新最后一次抽奖时间
         PlayerPrefs.SetString("LotteryTime", DateTime.Now.ToFileTime().ToString());
@@ -160,7 +160,7 @@ public class UILottery : UIBaseWindow, IWindowAnimation
         count += (int)value;
         PlayerPrefs.SetInt(id.ToString(), count);
 
-        if (id == 50001)
+        if (id == (int)PlayerPrefsKeys.MONEY_KEY)
         {
             NotifyManager.RaiseEvent(EventTypes.GoldUpdate);
         }

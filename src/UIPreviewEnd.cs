@@ -40,7 +40,7 @@ public class UIPreviewEnd : UIBaseWindow {
 			// into the new scene.
 			ModelBattlefield.Instance.DestorySelf();
 			ManagerController.Instance.ReleaseCTR((int)ControllerType.Battlefield);
-			ToolSingleton<Core.Asset.AssetPrefabFactory>.Instance.Clean();
+			Core.Asset.AssetPrefabFactory.Instance.Clean();
 
 			NotifyManager.RaiseEvent(EventTypes.ChangeSceneBegin, new object[]{SceneNames.SceneLevel, "Level"});
 		});

@@ -41,13 +41,11 @@ public class UIService : UIBaseWindow, IWindowAnimation {
 
 	public override void HideWindow(Action action)
 	{
-		Action completeAction = action;
-		
 		// The window deactivates only when the reverse tween ends, then runs the caller's action.
 		QuitAnimation (delegate() {
 			NGUITools.SetActive(gameObject, false);
-			if (completeAction != null) {
-				completeAction();
+			if (action != null) {
+				action();
 			}
 		});
 	}

@@ -40,8 +40,7 @@ public class UISet : UIBaseWindow, IWindowAnimation {
 			}else{
 				value = 1;
 			}
-			state = value;
-			PlayerPrefs.SetInt ("MusicSet", state);
+			PlayerPrefs.SetInt ("MusicSet", value);
 			UpdateSoundBtn();
 		};
 
@@ -54,8 +53,7 @@ public class UISet : UIBaseWindow, IWindowAnimation {
 			}else{
 				value = 1;
 			}
-			state = value;
-			PlayerPrefs.SetInt ("SoundSet", state);
+			PlayerPrefs.SetInt ("SoundSet", value);
 			UpdateSoundBtn();
 		};
 
@@ -87,15 +85,14 @@ public class UISet : UIBaseWindow, IWindowAnimation {
 
 	public override void HideWindow(Action action)
 	{
-		Action completeAction = action;
 		// Set before the reverse tween and cleared in its callback, so the flag covers the whole
 		// close.
 		isOnAnimation = true;
 		QuitAnimation (delegate() {
 			isOnAnimation = false;
 			NGUITools.SetActive(gameObject, false);
-			if (completeAction != null) {
-				completeAction();
+			if (action != null) {
+				action();
 			}
 		});
 	}

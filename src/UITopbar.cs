@@ -51,8 +51,7 @@ public class UITopbar : UIBaseWindow
 
         UIEventListener.Get(m_AddStamina).onClick =(go)=>{
             var staminaMax =  PlayerPrefs.GetInt(55000.ToString(),0) + StaminaConfig.Instance().getInt("max");
-            int id = 55001;
-            int curStamina = PlayerPrefs.GetInt(id.ToString(),0);
+            int curStamina = PlayerPrefs.GetInt(((int)InventoryID.IID_CostItem_Crystal).ToString(),0);
             if(curStamina >= staminaMax)
             {
                 return;
@@ -80,7 +79,7 @@ public class UITopbar : UIBaseWindow
         base.ShowWindow(data);
 
        m_DiamondCount.Init(PlayerPrefs.GetInt(50000.ToString())); 
-       m_GoldCount.Init(PlayerPrefs.GetInt(50001.ToString(),0));
+       m_GoldCount.Init(PlayerPrefs.GetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(),0));
     }
 
     public void SetDiamondCount(int Count_diamond)

@@ -52,7 +52,7 @@ public class UIVipPanel : UIBaseWindow,IWindowAnimation
             
             btnRecharge.SetActive(PlayerPrefs.GetInt("VIP",0) == 0);
             BuySucceed.SetActive(PlayerPrefs.GetInt("VIP",0) == 1);
-            if(ToolSingleton<ManagerGameState>.Instance.CurState == GameState.GS_Select_AttackItem)
+            if(ManagerGameState.Instance.CurState == GameState.GS_Select_AttackItem)
             {
                 var uiGame = (UIGame)UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Game);
                 if(uiGame)

@@ -36,7 +36,7 @@ public class UpdateNum : MonoBehaviour {
 		{
 			// The fraction runs from 0 to above 1 at the end; Mathf.Lerp clamps it, so the last
 			// frame shows desCount. timeMax of zero divides by zero.
-			curCount = (int)Mathf.Lerp((float)beginCount, (float)desCount, 1- (endTime - Time.time)/timeMax);
+			curCount = (int)Mathf.Lerp(beginCount, desCount, 1- (endTime - Time.time)/timeMax);
 			crtCount.text = curCount.ToString();
 			if(Time.time > endTime)
 			{
