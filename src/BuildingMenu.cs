@@ -24,7 +24,7 @@ public class BuildingMenu : MonoBehaviour {
 			var btnListener = UIBtnListener.Get(itemObj);
 			// The table keys are strings, but id must parse as an int or Start throws partway
 			// through building.
-			btnListener.SetClickListener(new UIBtnListener.IntDelegate(BtnClick), int.Parse(item.Value.id));
+			btnListener.SetClickListener(BtnClick, int.Parse(item.Value.id));
 		}
 		itemGrid.Reposition();
 		UIScrollView scrollView = gameObject.GetComponent<UIScrollView>() ;

@@ -33,7 +33,7 @@ public class CtrScreenBeClick : Controller
         Vector3 detPos = pos.ToScenePos();
         if (ManagerBattlefield.Instance)
         {
-            if (ManagerBattlefield.Instance.isGuide || ToolSingleton<ManagerGameState>.Instance.CurState != GameState.GS_Game_Play)
+            if (ManagerBattlefield.Instance.isGuide || ManagerGameState.Instance.CurState != GameState.GS_Game_Play)
             {
                 return;
             }
@@ -75,37 +75,35 @@ public class CtrScreenBeClick : Controller
                 {
                     hasBuyCount = costs.Length - 1;
                 }
-                int diamond = PlayerPrefs.GetInt(50001.ToString(), 0);
+                int userGold = PlayerPrefs.GetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), 0);
                 int cost = int.Parse(costs[hasBuyCount]);
-                // As written, this shows the CD message and stops when the key-50001 balance
+                // This shows the CD message and stops when the key-50001 balance
                 // covers the cost or the item is still on cooldown.
-                if (diamond >= cost || ModelBattlefield.Instance.modelInventory.GetCDTime(newId) > 0) {
+                if (userGold >= cost || ModelBattlefield.Instance.modelInventory.GetCDTime(newId) > 0) {
                     UIManager.GetInstance().ShowErrorMessage("CD时间未到！");
                     return;
                 }
-                cost -= diamond;
+                cost -= userGold;
                 // Only the missing part is converted to key-50000 currency, rounded half up with a
                 // minimum of 1; a shortfall of 3 at a ratio of 1.2 gives 3.6 + 0.5 = 4.1, so 4.
-                float gold = cost * StuffExchange.Instance().getFloat(0, "ratio");
-                gold += 0.5f;
-                if (gold < 1)
-                    gold = 1;
-                UIManager.GetInstance().ShowStaminaExchange(cost, (int)gold, "icon_jinbi", delegate(GameObject obj) {
+                float diamondCost = cost * StuffExchange.Instance().getFloat(0, "ratio");
+                diamondCost += 0.5f;
+                if (diamondCost < 1)
+                    diamondCost = 1;
+                UIManager.GetInstance().ShowStaminaExchange(cost, (int)diamondCost, "icon_jinbi", delegate(GameObject obj) {
                     UIManager.GetInstance().HideWindow(WindowID.WindowID_StaminaExchange);
-                    int goldRmb = 50000;
-                    int userRmb = PlayerPrefs.GetInt(goldRmb.ToString(), 0);
+                    int userRmb = PlayerPrefs.GetInt(50000.ToString(), 0);
                     // When the key-50000 balance is too low, the shop opens on that currency and
                     // nothing is spent.
-                    if ((int)gold > userRmb) {
+                    if ((int)diamondCost > userRmb) {
                         ShowWindowData param3 = new ShowWindowData{
                             parameters = 50000
                         };
                         UIManager.GetInstance().ShowWindow(WindowID.WindowID_Shop, param3);
                         return;
                     }
-                    int diamondRmb = 50001;
-                    PlayerPrefs.SetInt(diamondRmb.ToString(), PlayerPrefs.GetInt(diamondRmb.ToString(), 0) + cost);
-                    PlayerPrefs.SetInt(goldRmb.ToString(), userRmb - (int)gold);
+                    PlayerPrefs.SetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), PlayerPrefs.GetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), 0) + cost);
+                    PlayerPrefs.SetInt(50000.ToString(), userRmb - (int)diamondCost);
                 });
             }
         }
@@ -114,7 +112,7 @@ public class CtrScreenBeClick : Controller
         ModelBattlefield.Instance.modelMilitary.CreateMilitary(newId, detPos);
         
         UIGame uiGame = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Game) as UIGame;
-        if(uiGame != null && ToolSingleton<ManagerGameState>.Instance.CurState == GameState.GS_Game_Play)
+        if(uiGame != null && ManagerGameState.Instance.CurState == GameState.GS_Game_Play)
             uiGame.ShowCountdown();
     }
     private void GuideMouseHandle(params object[] param)

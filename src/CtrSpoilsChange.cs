@@ -15,7 +15,7 @@ public class CtrSpoilsChange : Controller
         int value = (int)param[0];
         // The sound is skipped for a zero amount, but RobGold is still called with it.
         if(value != 0)
-            ToolSingleton<ManagerSound>.Instance.PlaySound("Sound/battle/steal_coins_01");
+            ManagerSound.Instance.PlaySound("Sound/battle/steal_coins_01");
         ModelBattlefield.Instance.modelGold.RobGold(value);
     }
 

@@ -33,8 +33,7 @@ public class CtrUILogic : Controller
         int costInt = (int)cost;
         UIManager.GetInstance().ShowStaminaExchange(exchangeNum, costInt, "icon_tili", delegate(GameObject obj) {
             UIManager.GetInstance().HideWindow(WindowID.WindowID_StaminaExchange);
-            int diamondRmb = 50000;
-            int userRmb = PlayerPrefs.GetInt(diamondRmb.ToString(), 0);
+            int userRmb = PlayerPrefs.GetInt(50000.ToString(), 0);
             // When the balance is too low, the shop opens and the exchange is cancelled before
             // anything is written.
             if(costInt > userRmb) {
@@ -44,9 +43,8 @@ public class CtrUILogic : Controller
                 UIManager.GetInstance().ShowWindow(WindowID.WindowID_Shop, param2);
                 return;
             }
-            int staminaRmb = 55001;
-            PlayerPrefs.SetInt(staminaRmb.ToString(), PlayerPrefs.GetInt(staminaRmb.ToString(), 0) + exchangeNum);
-            PlayerPrefs.SetInt(diamondRmb.ToString(), userRmb - costInt);
+            PlayerPrefs.SetInt(((int)InventoryID.IID_CostItem_Crystal).ToString(), PlayerPrefs.GetInt(((int)InventoryID.IID_CostItem_Crystal).ToString(), 0) + exchangeNum);
+            PlayerPrefs.SetInt(50000.ToString(), userRmb - costInt);
 
             UITopbar uiTopbar = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_TopBar) as UITopbar;
             if(uiTopbar){
@@ -54,14 +52,14 @@ public class CtrUILogic : Controller
             }
             // The DiamondChange arguments are the amount, false for spending, the stamina item
             // key, and the count, matching DiamondChangeHandle.
-            NotifyManager.RaiseEvent(EventTypes.DiamondChange, costInt, false, staminaRmb, exchangeNum);
+            NotifyManager.RaiseEvent(EventTypes.DiamondChange, costInt, false, (int)InventoryID.IID_CostItem_Crystal, exchangeNum);
         });
     }
 
     private void UpdateGoldHandle(params object[] param)
     {
         // The value stored under key 50001 is shown as gold in every window that is open.
-        int gold = PlayerPrefs.GetInt(50001.ToString(), 0);
+        int gold = PlayerPrefs.GetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), 0);
 
         UITopbar uiTopbar = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_TopBar) as UITopbar;
         if(uiTopbar){
@@ -89,8 +87,7 @@ public class CtrUILogic : Controller
         int itemCount = (int)param[3];
         UITopbar uiTopbar = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_TopBar) as UITopbar;
         if(uiTopbar){
-            int diamondRmb = 50000;
-            uiTopbar.SetDiamondCount(PlayerPrefs.GetInt(diamondRmb.ToString(),0));
+            uiTopbar.SetDiamondCount(PlayerPrefs.GetInt(50000.ToString(),0));
         }
         // isAdd picks whether the change is reported as a reward or as spending on the device.
         if(isAdd) {
@@ -108,11 +105,11 @@ public class CtrUILogic : Controller
         float rand = UnityEngine.Random.Range(0,100);
         Debuger.Log("显示礼包随机数："+rand);
 
-        if(ToolSingleton<LevelManager>.Instance.curLevel>10 && PlayerPrefs.GetInt("VIP",0)==0 && rand>40){
+        if(LevelManager.Instance.curLevel>10 && PlayerPrefs.GetInt("VIP",0)==0 && rand>40){
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_VipPanel,null);
         }else if(gift_type == ShowGiftType.SGT_Fail){
-            float temp = UnityEngine.Random.Range(0,100);
-            if(temp>50){
+            float failRand = UnityEngine.Random.Range(0,100);
+            if(failRand>50){
                 ShowWindowData param2 = new ShowWindowData{
                     parameters = 3
                 };
@@ -136,8 +133,8 @@ public class CtrUILogic : Controller
         }
         // Clearing canShowBombItem stops UnitDieHandle from showing the pop-up again, and the game is paused
         // while it is open.
-        ToolSingleton<ManagerGameState>.Instance.canShowBombItem = false;
-        ToolSingleton<ManagerGameState>.Instance.CurState = GameState.GS_Game_Pause;
+        ManagerGameState.Instance.canShowBombItem = false;
+        ManagerGameState.Instance.CurState = GameState.GS_Game_Pause;
         UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIBomb,null);
     }
 
@@ -148,11 +145,11 @@ public class CtrUILogic : Controller
         }
         // Deaths are counted even when the pop-up can no longer be shown.
         ModelBattlefield.Instance.modelInventory.deadCount++;
-        if(!ToolSingleton<ManagerGameState>.Instance.canShowBombItem){
+        if(!ManagerGameState.Instance.canShowBombItem){
             return;
         }
         //即使游戏已经结束，除开胜利后死亡数量还是不变，故加这个判断
-        if(ToolSingleton<ManagerGameState>.Instance.CurState == GameState.GS_Game_Over){
+        if(ManagerGameState.Instance.CurState == GameState.GS_Game_Over){
             Debuger.Log("游戏已经结束，取消道具礼包的弹窗。");
             return;
         }
@@ -165,10 +162,10 @@ public class CtrUILogic : Controller
         int totalCount = itemConfigs.Where(it=>it.GetId()!=0).Sum(it=>ModelBattlefield.Instance.modelInventory.GetUseCount(it.GetId())+ModelBattlefield.Instance.modelInventory.GetCount(it.GetId()));
         // The pop-up shows once deaths go over 70% of bombs and items used plus held; with 10 in
         // total, the 8th death triggers it. A total of 0 gives infinity or NaN.
-        float tempNum = ((float)ModelBattlefield.Instance.modelInventory.deadCount)/totalCount;
-        if(tempNum > 0.7f){
-            ToolSingleton<ManagerGameState>.Instance.canShowBombItem = false;
-            ToolSingleton<ManagerGameState>.Instance.CurState = GameState.GS_Game_Pause;
+        float deadRatio = ((float)ModelBattlefield.Instance.modelInventory.deadCount)/totalCount;
+        if(deadRatio > 0.7f){
+            ManagerGameState.Instance.canShowBombItem = false;
+            ManagerGameState.Instance.CurState = GameState.GS_Game_Pause;
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIBomb,null);
         }
     }

@@ -47,9 +47,9 @@ public class CtrUnitAttack : Controller
         }
         int damage = (int)param[1];
         unitModel.GetAttack(damage);
-        UIGame ig = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Game) as UIGame;
+        UIGame uiGame = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Game) as UIGame;
         // The game window is used without a null check, unlike UnitDieHandle.
-        ig.UpdateHPBar(unitModel.hp, unitModel.maxHp);
+        uiGame.UpdateHPBar(unitModel.hp, unitModel.maxHp);
     }
 
     private void AttackBossHandle(params object[] param)

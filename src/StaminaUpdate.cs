@@ -18,8 +18,7 @@ public class StaminaUpdate : MonoBehaviour
     {
         // The cap is the configured max plus a bonus saved under 55000.
         MaxCount = PlayerPrefs.GetInt(55000.ToString(), 0) + StaminaConfig.Instance().getInt("max");
-        int key = 55001;
-        int curStamina = PlayerPrefs.GetInt(key.ToString(), 0);
+        int curStamina = PlayerPrefs.GetInt(((int)InventoryID.IID_CostItem_Crystal).ToString(), 0);
 
         string lastRecordTime = PlayerPrefs.GetString("StaminaTime", "0");
         // At full stamina the timer is restarted, so a refill cycle always begins when stamina
@@ -37,7 +36,7 @@ public class StaminaUpdate : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
     {
-        int key = 55001;
+        int key = (int)InventoryID.IID_CostItem_Crystal;
         int curStamina = PlayerPrefs.GetInt(key.ToString(), 0);
 
         // At or above the cap the timer label is hidden, no refill happens and the timer is kept
