@@ -58,7 +58,7 @@ public class ManagerActivity : MonoBehaviour
         if (win)
         {
             int stamina = ActivityConfig.Instance().getInt(ManagerGameState.Instance.ActivityId, ManagerGameState.Instance.ActivityLevel, "staminaByWin");
-            PlayerPrefs.SetInt("55001", PlayerPrefs.GetInt("55001", 0) - stamina);
+            PlayerPrefs.SetInt(((int)InventoryID.IID_CostItem_Crystal).ToString(), PlayerPrefs.GetInt(((int)InventoryID.IID_CostItem_Crystal).ToString(), 0) - stamina);
         }
         UIManager.GetInstance().ShowMessageBox(win ? "挑战成功" : "挑战失败", "返回", delegate
         {

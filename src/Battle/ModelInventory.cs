@@ -109,7 +109,7 @@ public class ModelInventory : Model
                 return false;
             }
             int price = GetPropPrice(id);
-            return GetCount(id) > 0 || (price >= 0 && PlayerPrefs.GetInt("50001", 0) >= price);
+            return GetCount(id) > 0 || (price >= 0 && PlayerPrefs.GetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), 0) >= price);
         }
         return GetCount(id) > 0;
     }
@@ -147,7 +147,7 @@ public class ModelInventory : Model
             }
             else
             {
-                PlayerPrefs.SetInt("50001", PlayerPrefs.GetInt("50001", 0) - GetPropPrice(id));
+                PlayerPrefs.SetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), PlayerPrefs.GetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), 0) - GetPropPrice(id));
                 NotifyManager.RaiseEvent(EventTypes.GoldUpdate);
             }
             useCounts[id] = GetUseCount(id) + 1;
