@@ -29,7 +29,7 @@ public static class ConstantFun
 
     public static string GetItemIcon(int id)
     {
-        if (id >= 50001 && id <= 50004)
+        if (id >= (int)PlayerPrefsKeys.MONEY_KEY && id <= (int)PlayerPrefsKeys.STRONG_MEDICINE)
         {
             return StuffExchange.Instance().get(id - 50001, "icon");
         }
@@ -40,7 +40,7 @@ public static class ConstantFun
         switch (id)
         {
             case 50000: return "icon_13";
-            case 55001: return "icon_tili";
+            case (int)InventoryID.IID_CostItem_Crystal: return "icon_tili";
         }
         return id.ToString();
     }
@@ -49,10 +49,10 @@ public static class ConstantFun
     {
         switch (id)
         {
-            case 50002: return "水箱";
-            case 50003: return "盾牌";
-            case 50004: return "强效药";
-            case 55001: return "体力";
+            case (int)PlayerPrefsKeys.WATER_BOX: return "水箱";
+            case (int)PlayerPrefsKeys.SHIELD: return "盾牌";
+            case (int)PlayerPrefsKeys.STRONG_MEDICINE: return "强效药";
+            case (int)InventoryID.IID_CostItem_Crystal: return "体力";
             case 40000: return "炸弹";
             case 40001: return "冰弹";
         }
@@ -75,7 +75,7 @@ public static class ConstantFun
             {
                 continue;
             }
-            if (PlayerPrefs.GetInt(50001.ToString(), 0) >= data.luoCaoCnt && PlayerPrefs.GetInt(data.stuffId.ToString(), 0) >= data.stuffNum)
+            if (PlayerPrefs.GetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), 0) >= data.luoCaoCnt && PlayerPrefs.GetInt(data.stuffId.ToString(), 0) >= data.stuffNum)
             {
                 return true;
             }

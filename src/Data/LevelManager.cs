@@ -46,20 +46,20 @@ public class LevelManager : ToolSingleton<LevelManager>
         TemplateCastleMap template = CsvManager.Instance.GetData<TemplateCastleMap>(configLevel);
         if (template.TotalStar != string.Empty)
         {
-            int num = 0;
+            int starCount = 0;
             for (int i = 0; i <= curTopLevel; i++)
             {
-                num += PlayerPrefs.GetInt(i.ToString(), 0);
+                starCount += PlayerPrefs.GetInt(i.ToString(), 0);
             }
-            if (num < int.Parse(template.TotalStar))
+            if (starCount < int.Parse(template.TotalStar))
             {
                 return false;
             }
         }
         if (template.RequirMilitaryNeed != string.Empty)
         {
-            string[] str = template.RequirMilitaryNeed.Split(';');
-            if (PlayerPrefs.GetInt(str[0] + "level", 1) < int.Parse(str[1]))
+            string[] militaryNeed = template.RequirMilitaryNeed.Split(';');
+            if (PlayerPrefs.GetInt(militaryNeed[0] + "level", 1) < int.Parse(militaryNeed[1]))
             {
                 return false;
             }

@@ -84,7 +84,7 @@ public class UILevelWindow : UIBaseWindow
     /// </summary>
     void UpdateLevelItems()
     {
-        int count = ToolSingleton<LevelManager>.Instance.GetMaxLevel() + 1;
+        int count = LevelManager.Instance.GetMaxLevel() + 1;
         GameObject itemPrefab = Resources.Load<GameObject>("UserInterface/Prefab/UIItemLevel");
         while (levelItems.Count < count)
         {
