@@ -26,7 +26,8 @@ public class AttackItemTable : UIView
     public void InitOnAwake()
     {
         attackList = new List<AttackItem>();
-        for (int i = 0; i < 4; ++i)
+        int attackCount = 4;
+        for (int i = 0; i < attackCount; ++i)
         {
             GameObject obj = NGUITools.AddChild(gameObject, fabAttackItem);
             obj.name = "Item" + (i+1);
