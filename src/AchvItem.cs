@@ -153,7 +153,7 @@ public class AchvItem : MonoBehaviour
 
 
 
-    public int ID
+    public int Diamond
     {
         get{
             return m_iDiamond;
@@ -167,7 +167,7 @@ public class AchvItem : MonoBehaviour
         }
     }
 
-    public int get_m_count
+    public int TargetCount
     {
         get
                 {

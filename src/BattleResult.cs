@@ -59,7 +59,7 @@ public class BattleResult : MonoBehaviour
         UIEventListener.Get(buttonOk).onClick = (go) =>
         {
             ModelBattlefield.Instance.DestorySelf();
-            ManagerController.Instance.ReleaseCTR(1);
+            ManagerController.Instance.ReleaseCTR(BattlefieldContainer.FromTownContainer);
             AssetPrefabFactory.Instance.Clean();
             NotifyManager.RaiseEvent(EventTypes.ChangeSceneBegin, SceneNames.SceneLevel, "MilitaryUpgrade2");
         };

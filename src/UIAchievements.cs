@@ -32,17 +32,17 @@ public class UIAchievements : UIBaseWindow
 		InitWindowData();
 		closeBtn = GameUtility.FindDeepChild(gameObject, "btnEsc").gameObject;
 
-		scrollTables = new UITable[3];
+		scrollTables = new UITable[TAB_COUNT];
 		scrollTables[0] = GameUtility.FindDeepChild<UITable>(gameObject, "Scroll View1/ItemGrid1");
 		scrollTables[1] = GameUtility.FindDeepChild<UITable>(gameObject, "Scroll View2/ItemGrid2");
 		scrollTables[2] = GameUtility.FindDeepChild<UITable>(gameObject, "Scroll View3/ItemGrid3");
 
-		tabObjs = new GameObject[3];
+		tabObjs = new GameObject[TAB_COUNT];
 		tabObjs[0] = GameUtility.FindDeepChild(gameObject, "TabGrid/AchvTab1").gameObject;
 		tabObjs[1] = GameUtility.FindDeepChild(gameObject, "TabGrid/AchvTab2").gameObject;
 		tabObjs[2] = GameUtility.FindDeepChild(gameObject, "TabGrid/AchvTab3").gameObject;
 		
-		flags = new GameObject[3];
+		flags = new GameObject[TAB_COUNT];
 		flags[0] = GameUtility.FindDeepChild(gameObject, "TabGrid/AchvTab1/flag").gameObject;
 		flags[1] = GameUtility.FindDeepChild(gameObject, "TabGrid/AchvTab2/flag").gameObject;
 		flags[2] = GameUtility.FindDeepChild(gameObject, "TabGrid/AchvTab3/flag").gameObject;
@@ -205,8 +205,8 @@ public class UIAchievements : UIBaseWindow
 						current.gameObject.SetActive(false);
 						next.gameObject.SetActive(false);
 						// Moves on to the next view only while the current one is claimed and has
-						// lower get_m_count, so the first unclaimed step of a chain is kept.
-						return current.get_m_count < next.get_m_count && PlayerPrefs.GetInt("Ach" + current.AchiverID.ToString(), 0) == 1 
+						// lower TargetCount, so the first unclaimed step of a chain is kept.
+						return current.TargetCount < next.TargetCount && PlayerPrefs.GetInt("Ach" + current.AchiverID.ToString(), 0) == 1 
 							? next : current;
 					}
 				);
@@ -223,7 +223,7 @@ public class UIAchievements : UIBaseWindow
 		});
 			
 		// Reposition after visibility changes so hidden entries leave no gaps.
-		for(int i = 0; i < 3; i++)
+		for(int i = 0; i < TAB_COUNT; i++)
 		{
 			scrollTables[i].Reposition();
 			flags[i].SetActive (false);
@@ -241,7 +241,7 @@ public class UIAchievements : UIBaseWindow
 		// Resets the scroll panel and its clip offset so a newly opened tab starts at the top.
 		panel.transform.localPosition = new Vector3(68f, 172f ,0);
 		panel.GetComponent<UIPanel>().cachedClipRange = new Vector2 (0f, -140f);
-		for(int i = 0; i < 3; i ++){
+		for(int i = 0; i < TAB_COUNT; i ++){
 			scrollTables[i].gameObject.transform.localPosition = new Vector3 (-143f, 46f, 0f);
 		}
 	}

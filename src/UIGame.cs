@@ -197,7 +197,7 @@ public class UIGame : UIBaseWindow
             _max = _max + ActivityConfig.Instance().getInt(ManagerGameState.Instance.ActivityId,
                 ManagerGameState.Instance.ActivityLevel, "staminaByWin");
         }
-        mNeedEnergy.textString = _max.ToString();
+        mNeedEnergy.text = _max.ToString();
         Dictionary<int, RoomDatas> dicRooms = CsvDoubleKeyManager.Instance.GetDataByType<RoomDatas>(stagemap.RoomGroupId);
         if (dicRooms != null)
         {
@@ -206,11 +206,11 @@ public class UIGame : UIBaseWindow
             var dictEnum = dicRooms.GetEnumerator();
             dictEnum.MoveNext();
             var curItem = dictEnum.Current;
-            mNeedLevel.textString = curItem.Value.RoomLevel.ToString();
+            mNeedLevel.text = curItem.Value.RoomLevel.ToString();
         }
         else
         {
-            mNeedLevel.textString = "1";
+            mNeedLevel.text = "1";
         }
         // The level requirement is shown only when a ManagerBattlefield instance exists.
         mNeedLevel.transform.parent.gameObject.SetActive(ManagerBattlefield.Instance != null);
@@ -220,7 +220,7 @@ public class UIGame : UIBaseWindow
 
         mCountdown.gameObject.SetActive(false);
         mGameStart.SetActive(true);
-        mGold.Init(ModelBattlefield.Instance.modelMain, SourceTypes.Gold);
+        mGold.Init(ModelBattlefield.Instance.modelGold, SourceTypes.Gold);
         mBossHpBar.gameObject.SetActive(false);
         int bossId = ModelBattlefield.Instance.waveModel.GetBossId();
         TemplateMilitary tempMil = CsvDoubleKeyManager.Instance.GetData<TemplateMilitary>(bossId, 1);
@@ -234,7 +234,7 @@ public class UIGame : UIBaseWindow
         {
             AttackSelect.Hide();
             mMissleContainer.SetActive(true);
-            mTextMissleCount.textString = missileCount.ToString();
+            mTextMissleCount.text = missileCount.ToString();
         }
         else
         {

@@ -111,14 +111,14 @@ public class UIGiftPanel : UIBaseWindow, IWindowAnimation
             // Prices and discount labels are fixed here: type 2 costs 4 and shows "20% off"; any
             // other type costs 15 and shows "60% off".
             money = 4;
-            mShopItem1.moneyText.textString = "4";
-            mShopItem1.privilege.textString = "优惠20%";
+            mShopItem1.moneyText.text = "4";
+            mShopItem1.privilege.text = "优惠20%";
         }
         else
         {
             money = 15;
-            mShopItem1.moneyText.textString = "15";
-            mShopItem1.privilege.textString = "优惠60%";
+            mShopItem1.moneyText.text = "15";
+            mShopItem1.privilege.text = "优惠60%";
         }
 
         Dictionary<int, FirstRechargeConfig> dicGift = CsvDoubleKeyManager.Instance.GetDataByType<FirstRechargeConfig>(itemType);

@@ -24,7 +24,7 @@ public class UIItemLevel : MonoBehaviour
                 LevelLabel.gameObject.SetActive(true);
                 LockSprite.gameObject.SetActive(false);
                 // The index is zero-based, so the label shows index + 1.
-                LevelLabel.textString = (value + 1).ToString();
+                LevelLabel.text = (value + 1).ToString();
                 int starKey;
                 if (UILevelWindow.IsGeneral())
                 {

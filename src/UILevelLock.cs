@@ -78,8 +78,8 @@ public class UILevelLock : UIBaseWindow,IWindowAnimation
         mSecondObj.SetActive(false);
         mBtnGoto.SetActive(false);
         // The defaults are "collect 0" marked finished, with no second requirement.
-        mLabelFirst.textString = "收集  0";
-        mLabelSecond.textString = string.Empty;
+        mLabelFirst.text = "收集  0";
+        mLabelSecond.text = string.Empty;
         mSpriteSecond.spriteName = string.Empty;
         
         TemplateCastleMap template = CsvManager.Instance.GetData<TemplateCastleMap>(data.ToString());
@@ -99,7 +99,7 @@ public class UILevelLock : UIBaseWindow,IWindowAnimation
                 starSum += PlayerPrefs.GetInt(i.ToString(), 0);
             }
             hasStar = starSum >= int.Parse(template.TotalStar);
-            mLabelFirst.textString = hasStar ? "1.收集  " + template.TotalStar : "[ff0000]收集  " + template.TotalStar;
+            mLabelFirst.text = hasStar ? "1.收集  " + template.TotalStar : "[ff0000]收集  " + template.TotalStar;
             mFirstObj.SetActive(hasStar);
         }
         if (template.RequirMilitaryNeed != string.Empty)
@@ -118,7 +118,7 @@ public class UILevelLock : UIBaseWindow,IWindowAnimation
             // The military level is read from PlayerPrefs key "<id>level", defaulting to 1; the
             // go-to button shows only when it is not reached.
             bool hasLevel = PlayerPrefs.GetInt(str[0] + "level", 1) >= int.Parse(str[1]);
-            mLabelSecond.textString = "2." + (hasLevel ? _name + "达到" + str[1] + "级" : _name + "[ff0000]达到" + str[1] + "级");
+            mLabelSecond.text = "2." + (hasLevel ? _name + "达到" + str[1] + "级" : _name + "[ff0000]达到" + str[1] + "级");
             mSecondObj.SetActive(hasLevel);
             mBtnGoto.SetActive(!hasLevel);
             mSpriteSecond.spriteName = _iconname;

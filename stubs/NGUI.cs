@@ -12,7 +12,6 @@ public class UIWidget : MonoBehaviour
 public class UILabel : UIWidget
 {
     public string text = "";
-    public string textString { get { return text; } set { text = value; } }
 }
 
 public class UISprite : UIWidget

@@ -13,7 +13,6 @@ public class ModelBattlefield
     public ModelInventory modelInventory;
     public ModelVictory modelVictory;
     public ModelGold modelGold;
-    public ModelGold modelMain;     // 界面上的金币来源，就是 modelGold
     public ModelWave waveModel;
     public ModelMilitary modelMilitary;
     public ModelGrid modelGrid;
@@ -24,7 +23,6 @@ public class ModelBattlefield
         modelInventory = new ModelInventory();
         modelVictory = new ModelVictory();
         modelGold = new ModelGold();
-        modelMain = modelGold;
         waveModel = new ModelWave();
         modelMilitary = new ModelMilitary();
         modelGrid = new ModelGrid();
