@@ -112,7 +112,7 @@ namespace UnityEngine
         internal static void Clear() { cache.Clear(); }
     }
 
-    // Blank prefabs (DESIGN §2): marked objects where lookups make what is missing; optional values from
+    // Blank prefabs: marked objects where lookups make what is missing; optional values from
     // Resources/<path>.prefab.json = { "<child path>": { "<Component>": { "<field>": value }, "GameObject": { "active": false } } }.
     // Child paths in values are relative to the prefab's root.
     internal static class Placeholders
