@@ -92,7 +92,8 @@ public class CtrScreenBeClick : Controller
                     diamondCost = 1;
                 UIManager.GetInstance().ShowStaminaExchange(cost, (int)diamondCost, "icon_jinbi", delegate(GameObject obj) {
                     UIManager.GetInstance().HideWindow(WindowID.WindowID_StaminaExchange);
-                    int userRmb = PlayerPrefs.GetInt(50000.ToString(), 0);
+                    int diamondKey = 50000;
+                    int userRmb = PlayerPrefs.GetInt(diamondKey.ToString(), 0);
                     // When the key-50000 balance is too low, the shop opens on that currency and
                     // nothing is spent.
                     if ((int)diamondCost > userRmb) {
@@ -102,8 +103,9 @@ public class CtrScreenBeClick : Controller
                         UIManager.GetInstance().ShowWindow(WindowID.WindowID_Shop, param3);
                         return;
                     }
-                    PlayerPrefs.SetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), PlayerPrefs.GetInt(((int)PlayerPrefsKeys.MONEY_KEY).ToString(), 0) + cost);
-                    PlayerPrefs.SetInt(50000.ToString(), userRmb - (int)diamondCost);
+                    int goldKey = (int)PlayerPrefsKeys.MONEY_KEY;
+                    PlayerPrefs.SetInt(goldKey.ToString(), PlayerPrefs.GetInt(goldKey.ToString(), 0) + cost);
+                    PlayerPrefs.SetInt(diamondKey.ToString(), userRmb - (int)diamondCost);
                 });
             }
         }

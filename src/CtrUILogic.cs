@@ -33,7 +33,8 @@ public class CtrUILogic : Controller
         int costInt = (int)cost;
         UIManager.GetInstance().ShowStaminaExchange(exchangeNum, costInt, "icon_tili", delegate(GameObject obj) {
             UIManager.GetInstance().HideWindow(WindowID.WindowID_StaminaExchange);
-            int userRmb = PlayerPrefs.GetInt(50000.ToString(), 0);
+            int diamondKey = 50000;
+            int userRmb = PlayerPrefs.GetInt(diamondKey.ToString(), 0);
             // When the balance is too low, the shop opens and the exchange is cancelled before
             // anything is written.
             if(costInt > userRmb) {
@@ -43,8 +44,9 @@ public class CtrUILogic : Controller
                 UIManager.GetInstance().ShowWindow(WindowID.WindowID_Shop, param2);
                 return;
             }
-            PlayerPrefs.SetInt(((int)InventoryID.IID_CostItem_Crystal).ToString(), PlayerPrefs.GetInt(((int)InventoryID.IID_CostItem_Crystal).ToString(), 0) + exchangeNum);
-            PlayerPrefs.SetInt(50000.ToString(), userRmb - costInt);
+            int staminaKey = (int)InventoryID.IID_CostItem_Crystal;
+            PlayerPrefs.SetInt(staminaKey.ToString(), PlayerPrefs.GetInt(staminaKey.ToString(), 0) + exchangeNum);
+            PlayerPrefs.SetInt(diamondKey.ToString(), userRmb - costInt);
 
             UITopbar uiTopbar = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_TopBar) as UITopbar;
             if(uiTopbar){
@@ -52,7 +54,7 @@ public class CtrUILogic : Controller
             }
             // The DiamondChange arguments are the amount, false for spending, the stamina item
             // key, and the count, matching DiamondChangeHandle.
-            NotifyManager.RaiseEvent(EventTypes.DiamondChange, costInt, false, (int)InventoryID.IID_CostItem_Crystal, exchangeNum);
+            NotifyManager.RaiseEvent(EventTypes.DiamondChange, costInt, false, staminaKey, exchangeNum);
         });
     }
 

@@ -129,7 +129,8 @@ public class UIGame : UIBaseWindow
         }
 
         // Stamina is kept in PlayerPrefs under the key "55001", defaulting to 0 when unset.
-        int toolsStrength = PlayerPrefs.GetInt(((int)InventoryID.IID_CostItem_Crystal).ToString(), 0);
+        int staminaKey = (int)InventoryID.IID_CostItem_Crystal;
+        int toolsStrength = PlayerPrefs.GetInt(staminaKey.ToString(), 0);
         if (toolsStrength < _max)
         {
             // Not enough stamina: raises the exchange event with the configured amount and starts
@@ -138,7 +139,7 @@ public class UIGame : UIBaseWindow
             return;
         }
         toolsStrength = toolsStrength - _sub;
-        PlayerPrefs.SetInt(((int)InventoryID.IID_CostItem_Crystal).ToString(), toolsStrength);
+        PlayerPrefs.SetInt(staminaKey.ToString(), toolsStrength);
 
 
         // Loaded here so ShowCountdown can use it; a value of 0 means the level has no countdown.
